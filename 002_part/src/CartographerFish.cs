@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class CartographerFish : AllyFish
+{
+
+	public MapTile nextTile = null;
+	public CartographerFish nextFish = null;
+
+	private StackChecker stackChecker = null;
+
+	public override void Awake ()
+	{
+		base.Awake ();
+		stackChecker = GetComponentInChildren<StackChecker> ();
+		if (!stackChecker) {
+				Debug.Log ("Warning: Cartographer Fish without StackChecker");
+		}
+	
+		if (!nextFish) {
+				Debug.Log ("Warning: Cartographer Fish without connection to other fish");
+		}
+	}
+
+	public override void DoAction ()
+	{
+		base.DoAction ();
+
+		foreach (Ring r in stackChecker.GetStackedRings()) {
+				r.DoChangeTileActions ();
+
+				// Parenting to this fish first gives the pose relative to it, which is then copied
+				// under the next fish so the rings keep the same place on it.
+				r.transform.parent = transform;
+
+				Vector3 pos = r.transform.localPosition;
+				Quaternion rot = r.transform.localRotation;
+
+				r.transform.parent = nextFish.transform;
+				r.transform.localPosition = pos;
+				r.transform.localRotation = rot;
+				nextTile.MoveRingToTile (r);
+		}
+
+		// The stack is cleared only after every ring has been handed to the next tile.
+		stackChecker.ClearStackedRings ();
+		// The next tile becomes the main one after the rings are moved.
+		nextTile.SetAsMainTile ();
+	}
+}

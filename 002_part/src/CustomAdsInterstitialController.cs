@@ -1,0 +1,195 @@
+using System;
+using SimpleJSON;
+using UnityEngine;
+
+/// <summary>
+/// Full-screen promotion read from bundled resources. One instance persists across scenes; later
+/// copies destroy themselves, so only current draws.
+/// </summary>
+public class CustomAdsInterstitialController : MonoBehaviour
+{
+	public string[] InternalUrl;
+
+	public Texture[] InternalTextureAd;
+
+	public Texture closebutton;
+
+	public static CustomAdsInterstitialController current;
+
+	private int currentBanner;
+
+	private bool init;
+
+	private bool hidden = true;
+
+	private bool goingtomarket;
+
+	private void Awake()
+	{
+		if (current == null)
+		{
+			DontDestroyOnLoad(base.gameObject);
+			current = this;
+		}
+		else if (current != this)
+		{
+			Destroy(base.gameObject);
+			return;
+		}
+		this.init = false;
+		this.InitAds();
+	}
+
+	private void InitAds()
+	{
+		if (this.init)
+		{
+			return;
+		}
+		TextAsset textAsset = Resources.Load("InternalAds/Interstitial/android") as TextAsset;
+		if (textAsset == null)
+		{
+			return;
+		}
+		// Only text starting with '{' is parsed; otherwise init stays false and the next
+		// RequestInterstitial tries again.
+		if (textAsset.text[0] != '{')
+		{
+			return;
+		}
+		JSONNode jSONNode = JSON.Parse(textAsset.text);
+		int asInt = jSONNode["numberOfItems"].AsInt;
+		this.InternalUrl = new string[asInt];
+		this.InternalTextureAd = new Texture[asInt];
+		for (int i = 0; i < asInt; i++)
+		{
+			Debug.Log(jSONNode["banners"][i]["name"] + "   " + jSONNode["banners"][i]["url"]);
+			this.InternalUrl[i] = jSONNode["banners"][i]["url"];
+			this.InternalTextureAd[i] = (Resources.Load("InternalAds/Interstitial/" + jSONNode["banners"][i]["name"], typeof(Texture)) as Texture);
+			// A missing texture stops loading with init still false, so nothing is drawn and the
+			// next request reloads the whole list.
+			if (this.InternalTextureAd[i] == null)
+			{
+				return;
+			}
+		}
+		this.currentBanner = 0;
+		this.init = true;
+	}
+
+	public void RequestInterstitial()
+	{
+		this.goingtomarket = false;
+		if (!this.init)
+		{
+			this.InitAds();
+		}
+		// The int overload excludes the upper bound, so the index runs from 0 to Length-1. With an
+		// empty list it returns 0, and OnGUI's bounds check skips drawing.
+		this.currentBanner = UnityEngine.Random.Range(0, this.InternalUrl.Length);
+		this.Show();
+	}
+
+	public void Show()
+	{
+		if (this.hidden)
+		{
+			this.hidden = false;
+		}
+	}
+
+	public void Hide()
+	{
+		if (!this.hidden)
+		{
+			this.hidden = true;
+		}
+	}
+
+	public void ClickBanner()
+	{
+		Debug.Log("Opening: " + this.InternalUrl[this.currentBanner] + "  " + this.InternalUrl[this.currentBanner].Trim().ToUpper());
+		// STORE and SHARE match after trimming and upper-casing. fb:/ and twitter:/ match
+		// case-sensitively anywhere in the string. Anything else goes to Application.OpenURL.
+		if (this.InternalUrl[this.currentBanner].Trim().ToUpper() == "STORE")
+		{
+			Debug.Log("Loading Market...");
+			// Set before the scene change, so isGoingToMarket tells callers the close came from a
+			// store tap.
+			this.goingtomarket = true;
+			ScenesController.returnToLevelSelection = true;
+			this.Hide();
+			Application.LoadLevel(ScenesController.MARKET_SCREEN);
+		}
+		else if (this.InternalUrl[this.currentBanner].Trim().ToUpper() == "SHARE")
+		{
+			SocialOpen.instance.OpenShareExperience();
+		}
+		else if (this.InternalUrl[this.currentBanner].Contains("fb:/"))
+		{
+			SocialOpen.instance.OpenFacebookPage(this.InternalUrl[this.currentBanner]);
+		}
+		else if (this.InternalUrl[this.currentBanner].Contains("twitter:/"))
+		{
+			SocialOpen.instance.OpenTwitterPage(this.InternalUrl[this.currentBanner]);
+		}
+		else
+		{
+			Application.OpenURL(this.InternalUrl[this.currentBanner]);
+		}
+		this.Hide();
+	}
+
+	public bool isHidden()
+	{
+		return this.hidden;
+	}
+
+	public bool isGoingToMarket()
+	{
+		return this.goingtomarket;
+	}
+
+	private void OnGUI()
+	{
+		if (this.currentBanner >= this.InternalTextureAd.Length || this.currentBanner < 0)
+		{
+			return;
+		}
+		if (this.InternalTextureAd[this.currentBanner] == null)
+		{
+			return;
+		}
+		if (this.InternalTextureAd[this.currentBanner].height <= 0)
+		{
+			return;
+		}
+		if (!this.hidden && this.init && this.InternalTextureAd.Length > 0)
+		{
+			// Square of 80% of screen height, centred. At 1920x1080 that is side 864 at (528,
+			// 108).
+			float num2 = (float)Screen.height * 0.8f;
+			float num3 = num2;
+			if (this.GUIButtonTexture2D(new Rect((float)Screen.width / 2f - num3 / 2f, (float)Screen.height / 2f - num2 / 2f, num3, num2), this.InternalTextureAd[this.currentBanner]))
+			{
+				this.ClickBanner();
+			}
+			// Close button is 10% of the side, centred on the ad's top-right corner. At 1920x1080
+			// it is 86.4 px at (1348.8, 64.8).
+			if (this.GUIButtonTexture2D(new Rect((float)Screen.width / 2f + num3 / 2f - num3 * 0.05f, (float)Screen.height / 2f - num2 / 2f - num2 * 0.05f, num3 * 0.1f, num2 * 0.1f), this.closebutton))
+			{
+				this.Hide();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Draws the texture, then an unstyled button over the same rect, so the picture itself is
+	/// clickable.
+	/// </summary>
+	private bool GUIButtonTexture2D(Rect r, Texture t)
+	{
+		GUI.DrawTexture(r, t);
+		return GUI.Button(r, string.Empty, string.Empty);
+	}
+}

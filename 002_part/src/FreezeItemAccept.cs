@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FreezeItemAccept : MonoBehaviour {
+	
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from PatrolObject.
+/// </summary>
+public class PatrolFish : PatrolObject {
+
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+/// <summary>
+/// Holds no behaviour of its own.
+/// </summary>
+public class SwitchTrigger : MonoBehaviour {}
