@@ -50,7 +50,7 @@ public class AdsController : MonoBehaviour
 	{
 		InitializeAdColony ();
 		// The first banner is requested 10 s after start.
-		Invoke ("RequestBanner", 10);
+		Invoke ("RequestTimedBanner", 10);
 
 		if (current == null)
 		{
@@ -61,6 +61,9 @@ public class AdsController : MonoBehaviour
 			Destroy(gameObject);
 		}
 	}
+
+	// Invoke calls only parameterless methods, so the timed first banner comes through here.
+	private void RequestTimedBanner() { RequestBanner(); }
 
 	// request and show next banner
 	public void RequestBanner(bool forced = false) {

@@ -10,7 +10,7 @@ public class Explosion : MonoBehaviour {
 	private ComplexParticleEmitter secondaryParticlesEmitter;
 	
 	private ParticleController.ComplexEmitterType mainExplosionType = ParticleController.ComplexEmitterType.Explosion;
-	private ParticleController.ComplexEmitterType secondaryExplosionType = ParticleController.ComplexEmitterType.NONE;
+	private ParticleController.ComplexEmitterType secondaryExplosionType = ParticleController.ComplexEmitterType.None;
 	
 	public float explosionRadius = 5f;
 	public float explosionBreakRadius = 2f;
@@ -33,7 +33,7 @@ public class Explosion : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if(ParticleController.currentParticleController != null) {
-			if(mainExplosionType != ParticleController.ComplexEmitterType.NONE) {
+			if(mainExplosionType != ParticleController.ComplexEmitterType.None) {
 				mainParticlesEmitter = ParticleController.currentParticleController.GetComplexEmitterInstance(mainExplosionType);
 				if(mainParticlesEmitter) {
 					mainParticlesEmitter.transform.position = this.transform.position;
@@ -42,7 +42,7 @@ public class Explosion : MonoBehaviour {
 				}
 			}
 
-			if(secondaryExplosionType != ParticleController.ComplexEmitterType.NONE) {
+			if(secondaryExplosionType != ParticleController.ComplexEmitterType.None) {
 				secondaryParticlesEmitter = ParticleController.currentParticleController.GetComplexEmitterInstance(secondaryExplosionType);
 				if(secondaryParticlesEmitter) {
 					secondaryParticlesEmitter.transform.position = this.transform.position;

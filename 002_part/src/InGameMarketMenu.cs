@@ -301,7 +301,7 @@ public class InGameMarketMenu : GUI3DItem
 			return;
 		}
 
-		if(itemType == MarketItemsType.NONE)
+		if(itemType == MarketItemsType.NULL)
 		{
 			Debug.LogError("Item is null.", gameObject);
 			return;

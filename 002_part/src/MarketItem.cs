@@ -363,12 +363,12 @@ public class MarketItem : MonoBehaviour
             return;
         }
 
-		// FREEZE_TRY never goes to the store. If HasBoughtTryFreezer is true, it grants one
-		// FREEZE_TRY plus the FREEZE_COMBO1 quantity listed for FREEZE_TRY. It always returns, so
-		// InitiatePurchase is never reached for it.
+		// FREEZE_TRY never goes to the store. If HasBoughtTryFreezer is false, it grants one
+		// FREEZE_TRY plus the FREEZE_COMBO1 quantity listed for FREEZE_TRY, so the try is granted
+		// once. It always returns, so InitiatePurchase is never reached for it.
 		if (itemID == IAPManager.MarketItemsID[MarketItemsType.FREEZE_TRY])
 		{
-			if(IAPManager.HasBoughtTryFreezer())
+			if(!IAPManager.HasBoughtTryFreezer())
 			{
                 GlobalSoundsController.PlayButtonSound();
                 IAPManager.AddItem(MarketItemsType.FREEZE_TRY, 1);

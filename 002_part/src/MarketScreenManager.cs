@@ -25,6 +25,12 @@ public class MarketScreenManager : MonoBehaviour
 	
 	private void CloseMarketWindow(GUI3DItem item, ScreenInput touch, Vector3 touch3D)
 	{
+		// Opened from the area selection (or an ad), the shop goes back there.
+		if (ScenesController.returnToLevelSelection)
+		{
+			ScenesController.returnToLevelSelection = false;
+			Application.LoadLevel(ScenesController.AREA_SELECT_SCREEN);
+		}
 		// Hides the whole object, this manager included.
 		this.gameObject.SetActive(false);
 	}

@@ -28,7 +28,16 @@ public class SelectionButton : GUI3DItem
 	{
 		base.Start();
 		moveThreshold = 5;
-		SetInputClickListener(LoadLevel);
+		if(menu)
+		{
+			// A drag on the button moves the menu's pages; HandleEndInput loads the level on a tap.
+			SetInputDownListener(HandleStartInput);
+			SetInputEnterListener(HandleEnterInput);
+			SetInputMoveListener(HandleMoveInput);
+			SetInputUpListener(HandleEndInput);
+		}
+		else
+			SetInputClickListener(LoadLevel);
 	}
 
 	public void SetParentMenu(SelectionMenu m)

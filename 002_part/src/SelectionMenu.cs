@@ -70,6 +70,11 @@ public class SelectionMenu : GUI3DItem
 			}
 		}
 		backButton.SetInputClickListener(BackScene);
+		// A drag on the menu itself moves the pages too.
+		SetInputDownListener(HandleStartInput);
+		SetInputEnterListener(HandleEnterInput);
+		SetInputMoveListener(HandleMoveInput);
+		SetInputUpListener(HandleEndInput);
 		// Needs a LoadingCourtain in the scene; Hide is called on the result without a null check.
 		loadingCourtain = FindObjectOfType(typeof(LoadingCourtain)) as LoadingCourtain;
 		loadingCourtain.Hide();

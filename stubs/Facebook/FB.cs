@@ -1,0 +1,127 @@
+// Stand-in for the Facebook SDK 6 FB class (Init completes; login, sharing and "/me" answer as the host or a test sets; default: not logged in, share cancelled).
+using System.Collections.Generic;
+using Facebook;
+using UnityEngine;
+
+public static class FB
+{
+	/// <summary>How the stand-in answers a login or a share.</summary>
+	public enum Answer
+	{
+		Cancelled,
+		Error,
+		Accepted
+	}
+
+	public const string CancelledText = "{\"cancelled\":true}";
+
+	/// <summary>Host/test setting: the answer to FB.Login (default Cancelled: not logged in).</summary>
+	public static Answer LoginAnswer = Answer.Cancelled;
+	/// <summary>Host/test setting: the answer to FB.Feed (default Cancelled).</summary>
+	public static Answer ShareAnswer = Answer.Cancelled;
+	/// <summary>Host/test setting: the user id an accepted login gives.</summary>
+	public static string LoginUserId = DefaultUserId;
+	/// <summary>Host/test setting: the answer text to FB.API queries on "/me" while logged in.</summary>
+	public static string UserInfoJson = DefaultUserInfoJson;
+	/// <summary>Every feed post asked for, in order, as "linkName | linkCaption | linkDescription" (for tests).</summary>
+	public static readonly List<string> FeedPosts = new List<string>();
+
+	private const string DefaultUserId = "1000000000000001";
+	private const string DefaultUserInfoJson = "{\"id\":\"1000000000000001\",\"name\":\"Test User\",\"gender\":\"female\",\"age_range\":{\"min\":21}}";
+	private const string ErrorText = "Facebook stand-in: the request failed";
+
+	public static bool IsInitialized { get; private set; }
+	public static bool IsLoggedIn { get; private set; }
+	public static string UserId { get; private set; } = string.Empty;
+
+	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+	{
+		IsInitialized = true;
+		Debug.Log("Facebook stand-in: initialized");
+		if (onInitComplete != null)
+			onInitComplete();
+	}
+
+	public static void Login(string scope = "", FacebookDelegate callback = null)
+	{
+		FBResult result;
+		switch (LoginAnswer)
+		{
+			case Answer.Accepted:
+				IsLoggedIn = true;
+				UserId = LoginUserId;
+				result = new FBResult("{\"is_logged_in\":true,\"user_id\":\"" + UserId + "\"}");
+				break;
+			case Answer.Error:
+				result = new FBResult(null, ErrorText);
+				break;
+			default:
+				result = new FBResult(CancelledText);
+				break;
+		}
+		Debug.Log("Facebook stand-in: login (" + scope + ") answered " + LoginAnswer);
+		if (callback != null)
+			callback(result);
+	}
+
+	public static void Feed(
+		string toId = "",
+		string link = "",
+		string linkName = "",
+		string linkCaption = "",
+		string linkDescription = "",
+		string picture = "",
+		string mediaSource = "",
+		string actionName = "",
+		string actionLink = "",
+		string reference = "",
+		Dictionary<string, string[]> properties = null,
+		FacebookDelegate callback = null)
+	{
+		string post = linkName + " | " + linkCaption + " | " + linkDescription;
+		FeedPosts.Add(post);
+		FBResult result;
+		switch (ShareAnswer)
+		{
+			case Answer.Accepted:
+				result = new FBResult("{\"id\":\"" + (IsLoggedIn ? UserId : LoginUserId) + "_" + FeedPosts.Count + "\"}");
+				break;
+			case Answer.Error:
+				result = new FBResult(null, ErrorText);
+				break;
+			default:
+				result = new FBResult(CancelledText);
+				break;
+		}
+		Debug.Log("Facebook stand-in: feed \"" + post + "\" answered " + ShareAnswer);
+		if (callback != null)
+			callback(result);
+	}
+
+	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
+	{
+		FBResult result;
+		if (!IsLoggedIn)
+			result = new FBResult(null, "Facebook stand-in: not logged in");
+		else if (query != null && query.TrimStart('/').StartsWith("me"))
+			result = new FBResult(UserInfoJson);
+		else
+			result = new FBResult(null, "Facebook stand-in: no answer for " + query);
+		Debug.Log("Facebook stand-in: API " + method + " " + query + (result.Error != null ? " failed" : " answered"));
+		if (callback != null)
+			callback(result);
+	}
+
+	/// <summary>Test-only: not initialized, logged out, default answers, no feed posts.</summary>
+	public static void ResetForTest()
+	{
+		IsInitialized = false;
+		IsLoggedIn = false;
+		UserId = string.Empty;
+		LoginAnswer = Answer.Cancelled;
+		ShareAnswer = Answer.Cancelled;
+		LoginUserId = DefaultUserId;
+		UserInfoJson = DefaultUserInfoJson;
+		FeedPosts.Clear();
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Base of every test: an empty scene, clean PlayerPrefs and time at zero.</summary>
+public abstract class SceneTest : IDisposable
+{
+	protected SceneTest()
+	{
+		EngineHost.Reset();
+		Screen.width = 1024;
+		Screen.height = 768;
+	}
+
+	public virtual void Dispose()
+	{
+		EngineHost.Reset();
+	}
+
+	/// <summary>A GameObject with the given components, made active, at a position.</summary>
+	protected static GameObject Make(string name, Vector3 position, params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		go.transform.position = position;
+		return go;
+	}
+}
