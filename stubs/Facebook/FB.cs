@@ -13,8 +13,6 @@ public static class FB
 		Accepted
 	}
 
-	public const string CancelledText = "{\"cancelled\":true}";
-
 	/// <summary>Host/test setting: the answer to FB.Login (default Cancelled: not logged in).</summary>
 	public static Answer LoginAnswer = Answer.Cancelled;
 	/// <summary>Host/test setting: the answer to FB.Feed (default Cancelled).</summary>
@@ -28,15 +26,14 @@ public static class FB
 
 	private const string DefaultUserId = "1000000000000001";
 	private const string DefaultUserInfoJson = "{\"id\":\"1000000000000001\",\"name\":\"Test User\",\"gender\":\"female\",\"age_range\":{\"min\":21}}";
+	private const string CancelledText = "{\"cancelled\":true}";
 	private const string ErrorText = "Facebook stand-in: the request failed";
 
-	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get; private set; }
 	public static string UserId { get; private set; } = string.Empty;
 
-	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+	public static void Init(InitDelegate onInitComplete)
 	{
-		IsInitialized = true;
 		Debug.Log("Facebook stand-in: initialized");
 		if (onInitComplete != null)
 			onInitComplete();
@@ -65,17 +62,11 @@ public static class FB
 	}
 
 	public static void Feed(
-		string toId = "",
 		string link = "",
 		string linkName = "",
 		string linkCaption = "",
 		string linkDescription = "",
 		string picture = "",
-		string mediaSource = "",
-		string actionName = "",
-		string actionLink = "",
-		string reference = "",
-		Dictionary<string, string[]> properties = null,
 		FacebookDelegate callback = null)
 	{
 		string post = linkName + " | " + linkCaption + " | " + linkDescription;
@@ -98,12 +89,12 @@ public static class FB
 			callback(result);
 	}
 
-	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
+	public static void API(string query, HttpMethod method, FacebookDelegate callback = null)
 	{
 		FBResult result;
 		if (!IsLoggedIn)
 			result = new FBResult(null, "Facebook stand-in: not logged in");
-		else if (query != null && query.TrimStart('/').StartsWith("me"))
+		else if (query != null && query.TrimStart('/').StartsWith("me", System.StringComparison.Ordinal))
 			result = new FBResult(UserInfoJson);
 		else
 			result = new FBResult(null, "Facebook stand-in: no answer for " + query);
@@ -112,10 +103,9 @@ public static class FB
 			callback(result);
 	}
 
-	/// <summary>Test-only: not initialized, logged out, default answers, no feed posts.</summary>
+	/// <summary>Test-only: logged out, default answers, no feed posts.</summary>
 	public static void ResetForTest()
 	{
-		IsInitialized = false;
 		IsLoggedIn = false;
 		UserId = string.Empty;
 		LoginAnswer = Answer.Cancelled;

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK 6 FBResult and its delegates (FacebookDelegate; Facebook.InitDelegate, Facebook.HideUnityDelegate, Facebook.HttpMethod).
+// Stand-in for the Facebook SDK 6 FBResult and its delegates (FacebookDelegate; Facebook.InitDelegate, Facebook.HttpMethod).
 public class FBResult
 {
 	public string Text { get; private set; }
@@ -17,12 +17,8 @@ namespace Facebook
 {
 	public delegate void InitDelegate();
 
-	public delegate void HideUnityDelegate(bool isUnityShown);
-
 	public enum HttpMethod
 	{
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
 			Application.level = 0;
 			Application.levelName = "";
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			Physics.gravity = new Vector3(0f, -9.81f, 0f);
+			Physics.ResetState();
 			AudioListener.volume = 1f;
 			AudioListener.pause = false;
 			Input.Reset();

@@ -113,8 +113,8 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
-		/// <summary>The Unity 4 form: rotates about an axis through the transform's own position.</summary>
-		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
+		/// <summary>The Unity 4 form: rotates by an angle in radians about a world axis through the transform's own position.</summary>
+		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation; }
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
