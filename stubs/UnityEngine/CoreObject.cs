@@ -221,12 +221,13 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>Physics and mouse messages; like Unity, they reach disabled scripts too.</summary>
 		internal void SendMessageInternal(string method, object arg)
 		{
 			foreach (Component c in components.ToArray())
 			{
 				Behaviour b = c as Behaviour;
-				if (b != null && !b.destroyed && b.enabled && b.awoken) Engine.Call(b, method, arg, true);
+				if (b != null && !b.destroyed && b.awoken) Engine.Call(b, method, arg, true);
 			}
 		}
 	}

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -55,7 +54,7 @@ namespace UnityEngine
 				Finish(null, e.Message);
 				return;
 			}
-			Task.Run(() => Send(request));
+			System.Threading.Tasks.Task.Run(() => Send(request));
 		}
 
 		public string url { get; private set; }
@@ -101,7 +100,7 @@ namespace UnityEngine
 			}
 		}
 
-		private async Task Send(HttpRequestMessage request)
+		private async System.Threading.Tasks.Task Send(HttpRequestMessage request)
 		{
 			try
 			{
