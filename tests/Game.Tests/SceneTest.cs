@@ -12,6 +12,7 @@ public abstract class SceneTest : IDisposable
 		EngineHost.Reset();
 		Screen.width = 1024;
 		Screen.height = 768;
+		SaveLoadController.LoadGameData();
 	}
 
 	public virtual void Dispose()
