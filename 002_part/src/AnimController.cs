@@ -45,6 +45,17 @@ public class AnimController : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Loops the idle clip on layer 1 and sets the action clip to play once on layer 2 above it, so
+	/// the idle loop shows again when the action ends.
+	/// </summary>
+	protected void PlayIdleWithAction(string idle, string action)
+	{
+		SetWrapModeAndLayer(idle, WrapMode.Loop, 1);
+		SetWrapModeAndLayer(action, WrapMode.Once, 2);
+		PlayAnim(idle);
+	}
+
+	/// <summary>
 	/// Plays the clip from its start. Only clips of the same layer stop, so an action on layer 2
 	/// leaves the idle loop on layer 1 running, and the idle shows again when the action ends.
 	/// </summary>

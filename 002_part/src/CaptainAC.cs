@@ -14,13 +14,9 @@ public class CaptainAC : AnimController
 	{
 		base.Start();
 
-		SetWrapModeAndLayer(IdleAnim, WrapMode.Loop, 1);
-		// Actions play once on the layer above, so the idle loop shows again when one ends.
 		for(int i = 0; i < ActionAnims.Length; i++){
-			SetWrapModeAndLayer(ActionAnims[i], WrapMode.Once, 2);
+			PlayIdleWithAction(IdleAnim, ActionAnims[i]);
 		}
-
-		PlayAnim(IdleAnim);
 	}
 
 	/// <summary>

@@ -13,11 +13,7 @@ public class DispenserFishAC : AnimController
 	{
 		base.Start();
 
-		SetWrapModeAndLayer(IdleAnim, WrapMode.Loop, 1);
-		// Played once on the layer above, so the idle loop shows again when it ends.
-		SetWrapModeAndLayer(DispenseAnim, WrapMode.Once, 2);
-
-		PlayAnim(IdleAnim);
+		PlayIdleWithAction(IdleAnim, DispenseAnim);
 	}
 
 	/// <summary>

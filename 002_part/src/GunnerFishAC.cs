@@ -22,11 +22,7 @@ public class GunnerFishAC : AnimController
 	{
 		base.Start();
 
-		SetWrapModeAndLayer(IdleAnim, WrapMode.Loop, 1);
-		// Played once on the layer above, so the idle loop shows again when it ends.
-		SetWrapModeAndLayer(FireAnim, WrapMode.Once, 2);
-
-		PlayAnim(IdleAnim);
+		PlayIdleWithAction(IdleAnim, FireAnim);
 	}
 
 	public void SetFishController(GunnerFish fish)

@@ -12,11 +12,7 @@ public class MorenaAC : AnimController
 	{
 		base.Start();
 
-		SetWrapModeAndLayer(IdleAnim, WrapMode.Loop, 1);
-		// Played once on the layer above, so the idle loop shows again when it ends.
-		SetWrapModeAndLayer(BiteAnim, WrapMode.Once, 2);
-
-		PlayAnim(IdleAnim);
+		PlayIdleWithAction(IdleAnim, BiteAnim);
 	}
 
 	public void DoBiteAnim()
