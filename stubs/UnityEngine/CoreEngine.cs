@@ -558,6 +558,20 @@ namespace UnityEngine
 			return t.IsSerializable && !t.IsAbstract && !t.IsGenericType;
 		}
 
+		/// <summary>As the engine's serializer does, a script's serialized fields are never null: strings are
+		/// empty, arrays and lists empty, serializable classes made.</summary>
+		internal static void FillSerializedDefaults(object target)
+		{
+			foreach (FieldInfo f in CopiedFields(target.GetType(), true))
+			{
+				if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+				Type t = f.FieldType;
+				if (t == typeof(string)) f.SetValue(target, "");
+				else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsClass && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(target, Activator.CreateInstance(t));
+			}
+		}
+
 		static void CopyFields(Component source, Component copy, Dictionary<object, object> map)
 		{
 			Behaviour sb = source as Behaviour;

@@ -138,6 +138,7 @@ namespace UnityEngine
 			foreach (Type required in Engine.RequiredTypes(type))
 				if (GetComponent(required) == null && !required.IsAbstract) AddComponent(required);
 			Component c = (Component)Activator.CreateInstance(type, true);
+			if (c is MonoBehaviour) Engine.FillSerializedDefaults(c);
 			c.owner = this;
 			components.Add(c);
 			Engine.ComponentAdded(c);

@@ -38,6 +38,7 @@ namespace UnityEngine
 		public Texture2D background;
 	}
 
+	[System.Serializable]
 	public class GUIStyle
 	{
 		private GUIStyleState normalState = new GUIStyleState();
