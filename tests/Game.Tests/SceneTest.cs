@@ -12,6 +12,11 @@ public abstract class SceneTest : IDisposable
 		EngineHost.Reset();
 		Screen.width = 1024;
 		Screen.height = 768;
+		Unibiller.ResetForTest();
+		FB.ResetForTest();
+		AdColony.ResetForTest();
+		UnityEngine.Advertisements.Advertisement.ResetForTest();
+		GA_Design.Events.Clear();
 	}
 
 	public virtual void Dispose()
