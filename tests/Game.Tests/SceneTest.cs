@@ -13,6 +13,11 @@ public abstract class SceneTest : IDisposable
 		Screen.width = 1024;
 		Screen.height = 768;
 		SaveLoadController.LoadGameData();
+		Unibiller.ResetForTest();
+		FB.ResetForTest();
+		AdColony.ResetForTest();
+		UnityEngine.Advertisements.Advertisement.ResetForTest();
+		GA_Design.Events.Clear();
 	}
 
 	public virtual void Dispose()
