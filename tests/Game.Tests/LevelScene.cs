@@ -1,0 +1,282 @@
+using System;
+using UnityEngine;
+
+/// <summary>The plainest level scene (made inside EngineHost.Build, so the level's own scripts run) and touches on it.</summary>
+public static class LevelScene
+{
+	/// <summary>The objects of one built level that tests reach for.</summary>
+	public class Level
+	{
+		public ClassicGameController Game;
+		public InputController InputControl;
+		public ClassicPropeller LeftPropeller, RightPropeller;
+		public GUI3DItem LeftButton, RightButton;
+		public PauseButton PauseButton;
+		public PauseMenu PauseMenu;
+		public VictoryWindow Victory;
+		public TryAgainWindow TryAgain;
+		public ConfirmationWindow Confirmation;
+		public TimeVisualControl Timer;
+		public ResourceFrontBar ResourceBar;
+	}
+
+	/// <summary>Where the GUI camera looks, away from the play field.</summary>
+	public static readonly Vector3 GuiOrigin = new Vector3(0f, 500f, 0f);
+	/// <summary>The next free place for a GUI button; the holder of the prefabs.</summary>
+	static int slot;
+	static GameObject prefabs;
+
+	/// <summary>Cameras, water (CameraRayCast, front face at z 0), the controller object, windows, HUD, propellers and their buttons; add a Ring, or a ringless level fails at once.</summary>
+	public static Level Create(InputController.TouchFreedom freedom = InputController.TouchFreedom.Fixed)
+	{
+		slot = 0;
+		Level level = new Level();
+		GameObject main = new GameObject("MainCamera", typeof(Camera));
+		main.tag = "MainCamera";
+		main.transform.position = new Vector3(0f, 0f, -20f);
+		GameObject gui = new GameObject("GUICamera", typeof(Camera), typeof(GUI3DCamera));
+		gui.GetComponent<Camera>().orthographic = true;
+		gui.GetComponent<Camera>().orthographicSize = 10f;
+		gui.transform.position = GuiOrigin + new Vector3(0f, 0f, -10f);
+		GameObject water = new GameObject("Water", typeof(BoxCollider));
+		water.layer = LayerMask.NameToLayer("CameraRayCast");
+		water.transform.position = new Vector3(0f, 0f, 1f);
+		water.GetComponent<BoxCollider>().size = new Vector3(200f, 200f, 2f);
+		new GameObject("FacebookManager", typeof(FacebookManager));
+
+		GameObject control = new GameObject("GameController", typeof(ClassicGameController), typeof(InputController), typeof(GUIInputController));
+		level.Game = control.GetComponent<ClassicGameController>();
+		level.InputControl = control.GetComponent<InputController>();
+		level.InputControl.guiController = control.GetComponent<GUIInputController>();
+		level.InputControl.touchFreedom = freedom;
+		level.Game.impulseObject = Prefab("Impulse", typeof(TouchImpulse)).GetComponent<TouchImpulse>();
+		level.Game.watercourseObject = Prefab("Watercourse", typeof(Watercourse)).GetComponent<Watercourse>();
+		GameObject node = Prefab("Node", typeof(SphereCollider), typeof(WatercourseNode));
+		node.GetComponent<SphereCollider>().isTrigger = true;
+		level.Game.courseNode = node.GetComponent<WatercourseNode>();
+		level.LeftPropeller = Propeller("LeftPropeller", new Vector3(-8f, -5f, 0f));
+		level.RightPropeller = Propeller("RightPropeller", new Vector3(8f, -5f, 0f));
+		level.Game.leftPropeller = level.LeftPropeller;
+		level.Game.rightPropeller = level.RightPropeller;
+		level.LeftButton = Button<GUI3DItem>("ClasicButtonLeft");
+		level.RightButton = Button<GUI3DItem>("ClasicButtonRight");
+
+		level.Victory = EndWindow<VictoryWindow>("VictoryWindow");
+		Transform v = level.Victory.transform;
+		level.Victory.gameObject.AddComponent<AudioSource>();
+		level.Victory.starOff1 = Child("StarOff1", v);
+		level.Victory.starOff2 = Child("StarOff2", v);
+		level.Victory.starOff3 = Child("StarOff3", v);
+		level.Victory.facebookShareButton = Button<GUI3DItem>("ShareButton", v);
+		level.Victory.nextButton = Button<GUI3DItem>("NextButton", v);
+		TitleSelector titles = new GameObject("TitleObject").AddComponent<TitleSelector>();
+		titles.T1S = titles.T2S = titles.T3S = new[] { Child("Title", titles.transform), Child("Title1", titles.transform), Child("Title2", titles.transform), Child("Title3", titles.transform) };
+		level.TryAgain = EndWindow<TryAgainWindow>("TryAgainWindow");
+
+		level.Confirmation = new GameObject("ConfirmationWindow").AddComponent<ConfirmationWindow>();
+		Transform c = level.Confirmation.transform;
+		level.Confirmation.acceptButton = Button<GUI3DItem>("AcceptButton", c);
+		level.Confirmation.cancelButton = Button<GUI3DItem>("CancelButton", c);
+		level.Confirmation.itemsLeftText = Text("ItemsLeft", c);
+		level.Confirmation.itemRenderer = Child("ItemImage", c).AddComponent<MeshRenderer>();
+		LoadingCourtain courtain = new GameObject("LoadingCourtain").AddComponent<LoadingCourtain>();
+		courtain.children = Child("Loading", courtain.transform);
+
+		level.PauseMenu = new GameObject("PauseMenu").AddComponent<PauseMenu>();
+		Transform p = level.PauseMenu.transform;
+		level.PauseMenu.levelName = Text("LevelName", p);
+		level.PauseMenu.bonusTime1a = Text("Bonus1a", p);
+		level.PauseMenu.bonusTime1b = Text("Bonus1b", p);
+		level.PauseMenu.bonusTime2a = Text("Bonus2a", p);
+		level.PauseMenu.bonusTime2b = Text("Bonus2b", p);
+		level.PauseMenu.bonusTime3a = Text("Bonus3a", p);
+		level.PauseMenu.bonusTime3b = Text("Bonus3b", p);
+		level.PauseMenu.resumeButton = Button<GUI3DItem>("ResumeButton", p);
+		level.PauseMenu.restartButton = Button<GUI3DItem>("RestartButton", p);
+		level.PauseMenu.quitButton = Button<GUI3DItem>("QuitButton", p);
+		VolumeControlButton volume = Button<VolumeControlButton>("VolumeButton");
+		volume.soundOnRender = Child("SoundOn", volume.transform);
+		volume.soundOffRender = Child("SoundOff", volume.transform);
+		level.PauseButton = Button<PauseButton>("PauseButton");
+
+		level.Timer = new GameObject("Timer", typeof(GUI3DItem), typeof(TimeVisualControl)).GetComponent<TimeVisualControl>();
+		Transform t = level.Timer.transform;
+		level.Timer.forwardDisplay = Text("Forward", t).gameObject;
+		level.Timer.forwardDisplay.AddComponent<TimeDisplayForward>();
+		level.Timer.backwardDisplay = Text("Backward", t).gameObject;
+		level.Timer.backwardDisplay.AddComponent<TimeDisplayBackward>();
+		level.Timer.normalClockObject = Child("Clock", t);
+		level.Timer.freezedClockObject = Child("FrozenClock", t);
+		TimerStars stars = new GameObject("TimerStars").AddComponent<TimerStars>();
+		stars.timeControl = level.Timer;
+		stars.star1 = Child("Star1", stars.transform);
+		stars.star2 = Child("Star2", stars.transform);
+		stars.star3 = Child("Star3", stars.transform);
+		LevelVisualControl number = new GameObject("LevelNumber", typeof(GUI3DItem), typeof(LevelVisualControl)).GetComponent<LevelVisualControl>();
+		number.numberText = Text("Number", number.transform);
+		new GameObject("Music", typeof(AudioSource), typeof(MainGameMusic));
+		level.ResourceBar = new GameObject("ResourceBar").AddComponent<ResourceFrontBar>();
+		level.ResourceBar.transform.localScale = new Vector3(0.8f, 0.1f, 1f);
+		level.Game.resourceBar = level.ResourceBar;
+		return level;
+	}
+
+	/// <summary>The level being played, as LevelSelectMenu leaves it: a LevelDataController kept across loads.</summary>
+	public static LevelDataController LevelData(int number)
+	{
+		LevelDataController data = new GameObject("LevelData").AddComponent<LevelDataController>();
+		data.SetLevelNumber(number);
+		UnityEngine.Object.DontDestroyOnLoad(data.gameObject);
+		return data;
+	}
+
+	/// <summary>A ring (FullRings layer, radius 0.5) with its two RingCheckers 0.3 to each side.</summary>
+	public static Ring Ring(Vector3 position)
+	{
+		GameObject go = new GameObject("Ring", typeof(SphereCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Ring));
+		go.layer = LayerMask.NameToLayer("FullRings");
+		go.transform.position = position;
+		Ring ring = go.GetComponent<Ring>();
+		ring.checkCollider1 = Checker(go.transform, -0.3f);
+		ring.checkCollider2 = Checker(go.transform, 0.3f);
+		return ring;
+	}
+
+	/// <summary>A peg: a thin trigger column with its StackChecker, centred at position.</summary>
+	public static StackChecker Peg(Vector3 position, float height = 4f)
+	{
+		GameObject go = new GameObject("Peg", typeof(BoxCollider), typeof(StackChecker));
+		go.transform.position = position;
+		go.GetComponent<BoxCollider>().size = new Vector3(0.8f, height, 1f);
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		return go.GetComponent<StackChecker>();
+	}
+
+	/// <summary>An object kept out of the scene (under an inactive holder) for the game to Instantiate, as a prefab.</summary>
+	public static GameObject Prefab(string name, params Type[] components)
+	{
+		if (!prefabs)
+		{
+			prefabs = new GameObject("Prefabs");
+			prefabs.SetActive(false);
+		}
+		GameObject go = new GameObject(name, components);
+		go.transform.parent = prefabs.transform;
+		return go;
+	}
+
+	/// <summary>A GUI item of type T with a 2x2 collider on the GUI layer, at the next free place before the GUI camera.</summary>
+	public static T Button<T>(string name, Transform parent = null) where T : GUI3DItem
+	{
+		GameObject go = new GameObject(name, typeof(BoxCollider));
+		go.layer = LayerMask.NameToLayer("GUI");
+		go.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+		go.transform.parent = parent;
+		go.transform.position = GuiOrigin + new Vector3(-12f + (slot % 9) * 3f, -9f + (slot / 9) * 3f, 0f);
+		slot++;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The screen point of a GUI item, through the GUI camera.</summary>
+	public static Vector2 OnScreen(GUI3DItem item)
+	{
+		GUI3DCamera gui = (GUI3DCamera)UnityEngine.Object.FindObjectOfType(typeof(GUI3DCamera));
+		return gui.GetCamera().WorldToScreenPoint(item.transform.position);
+	}
+
+	/// <summary>The screen point of a world point, through the main camera.</summary>
+	public static Vector2 OnScreen(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	/// <summary>One frame with finger 0 at a screen point in the given phase.</summary>
+	public static void Touch(Vector2 screen, TouchPhase phase)
+	{
+		Input.SetTouches(new UnityEngine.Touch(0, screen, phase));
+		EngineHost.Step();
+		Input.SetTouches();
+	}
+
+	/// <summary>A tap (down one frame, up the next), then frames enough for the fixed step to read it.</summary>
+	public static void Tap(Vector2 screen)
+	{
+		Touch(screen, TouchPhase.Began);
+		Touch(screen, TouchPhase.Ended);
+		EngineHost.Run(0.05f);
+	}
+
+	/// <summary>A tap on a GUI item.</summary>
+	public static void Tap(GUI3DItem item)
+	{
+		Tap(OnScreen(item));
+	}
+
+	/// <summary>A finger put down at one screen point, moved in steps (one a frame) to another and lifted there.</summary>
+	public static void Drag(Vector2 from, Vector2 to, int steps)
+	{
+		Touch(from, TouchPhase.Began);
+		for (int i = 1; i <= steps; i++)
+		{
+			Touch(Vector2.Lerp(from, to, (float)i / steps), TouchPhase.Moved);
+		}
+		Touch(to, TouchPhase.Ended);
+		EngineHost.Run(0.05f);
+	}
+
+	/// <summary>An end-of-level window with the texts, buttons and stars EndLevelWindow uses.</summary>
+	static T EndWindow<T>(string name) where T : EndLevelWindow
+	{
+		T w = new GameObject(name).AddComponent<T>();
+		Transform t = w.transform;
+		w.timeScore = Text("TimeScore", t);
+		w.menuButton = Button<GUI3DItem>("MenuButton", t);
+		w.restartButton = Button<GUI3DItem>("RestartButton", t);
+		w.restartFreezedButton = Button<GUI3DItem>("RestartFreezedButton", t);
+		w.bonusTime1a = Text("Bonus1a", t);
+		w.bonusTime1b = Text("Bonus1b", t);
+		w.bonusTime2a = Text("Bonus2a", t);
+		w.bonusTime2b = Text("Bonus2b", t);
+		w.bonusTime3a = Text("Bonus3a", t);
+		w.bonusTime3b = Text("Bonus3b", t);
+		w.starOn1 = Child("StarOn1", t);
+		w.starOn2 = Child("StarOn2", t);
+		w.starOn3 = Child("StarOn3", t);
+		return w;
+	}
+
+	/// <summary>A propeller whose force reaches 4 units (its InvisibleObjectGizmo radius).</summary>
+	static ClassicPropeller Propeller(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name, typeof(ClassicPropeller), typeof(InvisibleObjectGizmo));
+		go.transform.position = position;
+		go.GetComponent<InvisibleObjectGizmo>().radius = 4f;
+		return go.GetComponent<ClassicPropeller>();
+	}
+
+	/// <summary>A small trigger RingChecker on a ring, x to its side.</summary>
+	static RingChecker Checker(Transform ring, float x)
+	{
+		GameObject go = Child("Checker", ring);
+		go.transform.localPosition = new Vector3(x, 0f, 0f);
+		go.AddComponent<SphereCollider>().radius = 0.15f;
+		go.GetComponent<SphereCollider>().isTrigger = true;
+		return go.AddComponent<RingChecker>();
+	}
+
+	/// <summary>A GUI3DText with its TextMesh.</summary>
+	static GUI3DText Text(string name, Transform parent)
+	{
+		GameObject go = Child(name, parent);
+		go.AddComponent<TextMesh>();
+		return go.AddComponent<GUI3DText>();
+	}
+
+	/// <summary>A plain object under a parent.</summary>
+	static GameObject Child(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		return go;
+	}
+}
