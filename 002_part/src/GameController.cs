@@ -251,6 +251,7 @@ public class GameController : MonoBehaviour
 			}
 
 			SetResourceBarSize();
+			StartCoroutine(RefillResourcesTask());
 		}
 
 		if(resourceButton)
@@ -779,14 +780,8 @@ public class GameController : MonoBehaviour
 		float lastTime = timeDisplay ? timeDisplay.GetLastDisplayedTime() : Time.timeSinceLevelLoad;
 		float elapsed = timeDisplay ? timeDisplay.GetElapsedTime() : Time.timeSinceLevelLoad;
 
-		//Analytics
-		string eventInfo = "Level" + ScenesController.GetLevelDisplayName(levelData.data.number);
-		// "POST" marks a fail on a level already beaten, "PRE" one not yet beaten.
-		string playType = SaveLoadController.levels[levelData.data.number].complete ? "POST" : "PRE";
-
+		//Analytics: RegisterFail sends the one fail event ("POST" on a level already beaten, "PRE" one not yet beaten).
 		AnalyticsManager.RegisterFail(levelData.data.number, SaveLoadController.levels[levelData.data.number].complete, -1);
-
-		GA.API.Design.NewEvent(eventInfo+":EndResult:FAIL:"+playType);
 		
 		if(tryAgainMessage && levelData)
 		{

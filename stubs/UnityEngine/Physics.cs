@@ -14,7 +14,8 @@ namespace UnityEngine
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
+		/// <summary>The hit body's transform, else the collider's, as in the engine.</summary>
+		public Transform transform { get { return rigidbody != null ? rigidbody.transform : (m_Collider != null ? m_Collider.transform : null); } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 
 		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)

@@ -74,6 +74,7 @@ public class LevelInputTests : SceneTest
 		{
 			level = LevelScene.Create(InputController.TouchFreedom.FreeStream);
 			level.Game.resourceLimit = 20f;
+			level.Game.maxRefillTime = 2f;
 			onCourse = LevelScene.Ring(new Vector3(0f, 0f, 0f));
 			offCourse = LevelScene.Ring(new Vector3(0f, 6f, 0f));
 		});
@@ -86,11 +87,15 @@ public class LevelInputTests : SceneTest
 		Assert.True(course.IsComplete());
 		int nodes = course.GetComponentsInChildren<WatercourseNode>().Length;
 		Assert.True(nodes >= 5, nodes + " nodes");
-		Assert.Equal((20f - nodes) / 20f * 0.8f, level.ResourceBar.transform.localScale.x, 3);
+		// Each node costs one; the refill (one, then a wait of maxRefillTime times the missing share)
+		// gives back at most three during the 0.2 s drag, and all of them a few seconds later.
+		Assert.InRange(level.ResourceBar.transform.localScale.x, (20f - nodes) / 20f * 0.8f - 1e-4f, (20f - nodes + 3) / 20f * 0.8f);
 
 		EngineHost.Run(0.5f);
 		Assert.True(onCourse.transform.position.x > 0.3f, "ring on the course at " + onCourse.transform.position);
 		Assert.Equal(Vector3.zero, offCourse.rigidbody.velocity);
+		EngineHost.Run(3f);
+		Assert.Equal(0.8f, level.ResourceBar.transform.localScale.x, 3);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -13,17 +14,6 @@ public class ProgressTests : SceneTest
 	}
 
 	/// <summary>The store's item counts and the shop's return flag are static: left as a fresh install has them.</summary>
-	public override void Dispose()
-	{
-		foreach (MarketItemsType item in new System.Collections.Generic.List<MarketItemsType>(IAPManager.RingedItemsDB.Keys))
-		{
-			IAPManager.RingedItemsDB[item] = 0;
-		}
-		ScenesController.returnToLevelSelection = false;
-		Unibiller.ResetForTest();
-		base.Dispose();
-	}
-
 	// ---- scene pieces ----
 
 	static GameObject Child(GameObject parent, string name, Vector3 localPosition, params System.Type[] components)
@@ -388,10 +378,12 @@ public class ProgressTests : SceneTest
 		// Level 1 gives 55 seconds.
 		EngineHost.Run(50f, 0.1f);
 		Assert.False(level.TryAgain.gameObject.activeSelf);
-		EngineHost.Run(7f, 0.1f);
+		EngineHost.Run(7f);
 		Assert.True(level.TryAgain.gameObject.activeSelf);
 		Assert.False(level.Victory.gameObject.activeSelf);
 		Assert.False(SaveLoadController.levels[0].complete);
+		// The fail is counted once.
+		Assert.Equal(new[] { "Level1:EndResult:FAIL:PRE" }, GA_Design.Events.Select(e => e.EventId).ToArray());
 
 		LevelScene.Level failed = level;
 		LevelScene.Tap(level.TryAgain.restartButton);

@@ -13,6 +13,12 @@ public abstract class SceneTest : IDisposable
 		Screen.width = 1024;
 		Screen.height = 768;
 		SaveLoadController.LoadGameData();
+		// The game's statics, as a fresh start leaves them.
+		foreach (MarketItemsType item in new System.Collections.Generic.List<MarketItemsType>(IAPManager.RingedItemsDB.Keys))
+			IAPManager.RingedItemsDB[item] = 0;
+		ScenesController.returnToLevelSelection = false;
+		ScenesController.UnlockAllLevels = false;
+		SelectionMenu.unlockAll = false;
 		Unibiller.ResetForTest();
 		FB.ResetForTest();
 		AdColony.ResetForTest();
