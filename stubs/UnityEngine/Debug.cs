@@ -30,11 +30,6 @@ namespace UnityEngine
 			Write("Error: ", message);
 		}
 
-		public static void LogException(Exception exception)
-		{
-			Write("Exception: ", exception);
-		}
-
 		private static void Write(string prefix, object message)
 		{
 			// The engine prints a null message as "Null".

@@ -93,16 +93,6 @@ namespace UnityEngine
 			get { return (Touch[])touchState.Clone(); }
 		}
 
-		public static int touchCount
-		{
-			get { return touchState.Length; }
-		}
-
-		public static Touch GetTouch(int index)
-		{
-			return touchState[index];
-		}
-
 		// Screen pixels, origin at the bottom left. Set by the host.
 		public static Vector3 mousePosition { get; set; }
 

@@ -89,11 +89,6 @@ namespace UnityEngine
 			Set(key, value ?? string.Empty);
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Get(key) != null;
-		}
-
 		public static void DeleteKey(string key)
 		{
 			lock (sync)
