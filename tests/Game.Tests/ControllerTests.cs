@@ -1,0 +1,631 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's controllers for sharing, the house banner, the animated fish and the captain, the
+/// shared cannon glow and the focus button, each run through the objects that use it.
+/// </summary>
+public class ControllerTests : SceneTest
+{
+	static readonly int GuiLayer = LayerMask.NameToLayer("GUI");
+	static readonly int TouchableLayer = LayerMask.NameToLayer("Touchable");
+	static readonly int RingsLayer = LayerMask.NameToLayer("FullRings");
+
+	public ControllerTests()
+	{
+		FB.ResetForTest();
+	}
+
+	//--- Builders ----------------------------------------------------------------------------
+
+	static GameObject Child(Component parent, string name, Vector3 localPosition)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	/// <summary>
+	/// A disabled holder for prefabs: what lies under it runs nothing and is found by nothing, and
+	/// Instantiate gives an active copy, as with a prefab asset.
+	/// </summary>
+	static GameObject Prefab(string name, params Type[] components)
+	{
+		GameObject holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GameObject go = new GameObject(name, components);
+		go.transform.parent = holder.transform;
+		return go;
+	}
+
+	static T Trigger<T>(GameObject go, Vector3 size) where T : Component
+	{
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = true;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The model of an animated fish or captain: a child with the clips and its controller.</summary>
+	static Animation Model<T>(Component owner, params string[] clips) where T : AnimController
+	{
+		GameObject go = Child(owner, "Model", Vector3.zero);
+		Animation animation = go.AddComponent<Animation>();
+		foreach (string clip in clips)
+		{
+			animation.AddClip(clip, 0.5f);
+		}
+		go.AddComponent<T>();
+		return animation;
+	}
+
+	/// <summary>A puffer body: a skinned mesh with its inflated (0) and deflated (1) shapes.</summary>
+	static BalloonFishMC PufferBody(Component owner)
+	{
+		GameObject go = Child(owner, "Body", Vector3.zero);
+		go.AddComponent<SkinnedMeshRenderer>();
+		BalloonFishMC morpher = go.AddComponent<BalloonFishMC>();
+		Mesh inflated = new Mesh();
+		inflated.vertices = new[] { new Vector3(-1, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0) };
+		Mesh deflated = new Mesh();
+		deflated.vertices = new[] { new Vector3(-0.5f, 0, 0), new Vector3(0.5f, 0, 0), new Vector3(0, 0.5f, 0) };
+		morpher.meshes = new[] { inflated, deflated };
+		morpher.morphTime = 0.5f;
+		return morpher;
+	}
+
+	/// <summary>A ring on the FullRings layer with its two stack checkers (small triggers at its sides).</summary>
+	static Ring MakeRing(string name, Vector3 position)
+	{
+		GameObject go = Make(name, position, typeof(SphereCollider), typeof(Rigidbody), typeof(AudioSource));
+		go.layer = RingsLayer;
+		go.GetComponent<SphereCollider>().radius = 0.5f;
+		Ring ring = go.AddComponent<Ring>();
+		ring.checkCollider1 = Checker(ring, new Vector3(-0.6f, 0, 0));
+		ring.checkCollider2 = Checker(ring, new Vector3(0.6f, 0, 0));
+		return ring;
+	}
+
+	static RingChecker Checker(Ring ring, Vector3 localPosition)
+	{
+		GameObject go = Child(ring, "Checker", localPosition);
+		go.layer = ring.gameObject.layer;
+		SphereCollider c = go.AddComponent<SphereCollider>();
+		c.radius = 0.2f;
+		c.isTrigger = true;
+		return go.AddComponent<RingChecker>();
+	}
+
+	static T Window<T>(string name) where T : EndLevelWindow
+	{
+		T window = Make(name, Vector3.zero).AddComponent<T>();
+		window.menuButton = Child(window, "Menu", Vector3.zero).AddComponent<GUI3DItem>();
+		window.restartButton = Child(window, "Restart", Vector3.zero).AddComponent<GUI3DItem>();
+		return window;
+	}
+
+	/// <summary>
+	/// The plainest level whose game controller (of type T) wakes and steps clean: the main camera
+	/// looking at the origin from z -10, the controller's object with its InputController, what
+	/// GameController.Awake looks up (windows, clock, music, loading courtain) and a ring left
+	/// off any peg far away, since a level whose rings are all stacked is over.
+	/// </summary>
+	static T Level<T>() where T : GameController
+	{
+		Physics.gravity = Vector3.zero;
+		Make("MainCamera", new Vector3(0, 0, -10), typeof(Camera));
+		T game = Make("GameController", Vector3.zero, typeof(T), typeof(InputController)).GetComponent<T>();
+
+		LoadingCourtain courtain = Make("LoadingCourtain", Vector3.zero).AddComponent<LoadingCourtain>();
+		courtain.children = Child(courtain, "Courtain", Vector3.zero);
+
+		VictoryWindow victory = Window<VictoryWindow>("VictoryWindow");
+		victory.nextButton = Child(victory, "Next", Vector3.zero).AddComponent<GUI3DItem>();
+		victory.facebookShareButton = Child(victory, "Share", Vector3.zero).AddComponent<GUI3DItem>();
+		TitleSelector titles = Make("TitleObject", Vector3.zero).AddComponent<TitleSelector>();
+		titles.T1S = titles.T2S = titles.T3S = new GameObject[0];
+		Make("FacebookManager", Vector3.zero, typeof(FacebookManager));
+		Window<TryAgainWindow>("TryAgainWindow");
+		ConfirmationWindow confirmation = Make("ConfirmationWindow", Vector3.zero).AddComponent<ConfirmationWindow>();
+		confirmation.acceptButton = Child(confirmation, "Accept", Vector3.zero).AddComponent<GUI3DItem>();
+		confirmation.cancelButton = Child(confirmation, "Cancel", Vector3.zero).AddComponent<GUI3DItem>();
+
+		PauseMenu pause = Make("PauseMenu", Vector3.zero).AddComponent<PauseMenu>();
+		pause.resumeButton = Child(pause, "Resume", Vector3.zero).AddComponent<GUI3DItem>();
+		pause.restartButton = Child(pause, "Restart", Vector3.zero).AddComponent<GUI3DItem>();
+		pause.quitButton = Child(pause, "Quit", Vector3.zero).AddComponent<GUI3DItem>();
+		VolumeControlButton volume = Make("Volume", Vector3.zero).AddComponent<VolumeControlButton>();
+		volume.soundOnRender = Child(volume, "On", Vector3.zero);
+		volume.soundOffRender = Child(volume, "Off", Vector3.zero);
+
+		TimeVisualControl clock = Make("Clock", Vector3.zero, typeof(GUI3DItem)).AddComponent<TimeVisualControl>();
+		clock.forwardDisplay = Child(clock, "Forward", Vector3.zero);
+		clock.forwardDisplay.AddComponent<TimeDisplayForward>();
+		clock.backwardDisplay = Child(clock, "Backward", Vector3.zero);
+		clock.backwardDisplay.AddComponent<TimeDisplayBackward>();
+		Make("Music", Vector3.zero, typeof(MainGameMusic));
+
+		MakeRing("IdleRing", new Vector3(-40, -40, 0));
+		return game;
+	}
+
+	/// <summary>The orthographic GUI camera and the GUIInputController that casts touches through it.</summary>
+	static void GuiCamera()
+	{
+		Camera cam = Make("GUICamera", new Vector3(0, 0, -10), typeof(Camera), typeof(GUI3DCamera)).GetComponent<Camera>();
+		cam.orthographic = true;
+		Make("GUIInput", Vector3.zero, typeof(GUIInputController));
+	}
+
+	/// <summary>A GUI3DItem of type T with a box collider on the GUI layer.</summary>
+	static T GuiButton<T>(string name, Vector3 position) where T : GUI3DItem
+	{
+		GameObject go = Make(name, position, typeof(BoxCollider));
+		go.layer = GuiLayer;
+		return go.AddComponent<T>();
+	}
+
+	static Vector3 ScreenPoint(Camera cam, Vector3 world)
+	{
+		Vector3 s = cam.WorldToScreenPoint(world);
+		return new Vector3(s.x, s.y, 0);
+	}
+
+	/// <summary>Press and release the mouse at a screen point (GUI buttons and the GUI input's stand-in finger).</summary>
+	static void ClickAt(Vector3 screen)
+	{
+		Input.mousePosition = screen;
+		Input.SetMouseButton(0, true);
+		EngineHost.Step();
+		Input.SetMouseButton(0, false);
+		EngineHost.Step();
+	}
+
+	static void Click(GUI3DItem item)
+	{
+		ClickAt(ScreenPoint(UnityEngine.Object.FindObjectOfType<GUI3DCamera>().GetCamera(), item.transform.position));
+	}
+
+	/// <summary>A finger tapping a world point seen by the main camera; frames run until InputController has used it.</summary>
+	static void Tap(Vector3 world)
+	{
+		Vector3 s = ScreenPoint(Camera.main, world);
+		Vector2 p = new Vector2(s.x, s.y);
+		Input.SetTouches(new Touch(1, p, TouchPhase.Began));
+		EngineHost.Step();
+		Input.SetTouches(new Touch(1, p, TouchPhase.Ended));
+		EngineHost.Step();
+		Input.SetTouches();
+		EngineHost.Step();
+		EngineHost.Step();
+	}
+
+	static void AssertClean()
+	{
+		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
+	}
+
+	static void AssertNear(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
+	{
+		Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + ", was " + actual);
+	}
+
+	//--- Sharing -----------------------------------------------------------------------------
+
+	/// <summary>
+	/// The area selection: three area buttons (the third one, area index 2, opens by a share),
+	/// their map, the loading courtain, the persistent FacebookManager and the share message
+	/// with its button.
+	/// </summary>
+	static void AreaSelection()
+	{
+		GuiCamera();
+		Make("FacebookManager", Vector3.zero, typeof(FacebookManager));
+		LoadingCourtain courtain = Make("LoadingCourtain", Vector3.zero).AddComponent<LoadingCourtain>();
+		courtain.children = Child(courtain, "Courtain", Vector3.zero);
+
+		GroupSelectMenu menu = Make("AreaMenu", Vector3.zero).AddComponent<GroupSelectMenu>();
+		menu.backButton = Child(menu, "Back", Vector3.zero).AddComponent<BackButton>();
+		MapProgress map = Child(menu, "Map", Vector3.zero).AddComponent<MapProgress>();
+		map.progressPaths = new[] { Child(map, "Path1", Vector3.zero), Child(map, "Path2", Vector3.zero), Child(map, "Path3", Vector3.zero) };
+		map.disablePaths = new[] { Child(map, "Off1", Vector3.zero), Child(map, "Off2", Vector3.zero), Child(map, "Off3", Vector3.zero) };
+		for (int i = 1; i <= 3; i++)
+		{
+			GroupSelectButton button = Child(menu, "Area" + i, new Vector3(i * 2 - 4, 2, 0)).AddComponent<GroupSelectButton>();
+			button.unlockedVisual = Child(button, "Unlocked", Vector3.zero).transform;
+			button.lockedVisual = Child(button, "Locked", Vector3.zero).transform;
+			button.closedVisual = Child(button, "Closed", Vector3.zero).transform;
+			button.starsLogo = Child(button, "Stars", Vector3.zero).transform;
+			button.unlockStarLogo = Child(button, "UnlockStars", Vector3.zero).transform;
+			button.groupUnlockStarsMsg = Child(button, "UnlockMsg", Vector3.zero).AddComponent<GUI3DText>();
+		}
+
+		LevelSelectNeedsFacebookShareMsg message = Make("NeedsShareMsg", new Vector3(0, -2, 0)).AddComponent<LevelSelectNeedsFacebookShareMsg>();
+		message.facebookShareButton = GuiButton<GUI3DItem>("ShareButton", new Vector3(2, -2, 0));
+		message.marketButton = Child(message, "MarketButton", Vector3.zero).AddComponent<GUI3DItem>();
+	}
+
+	static bool SharedAreaIsOpen()
+	{
+		GroupSelectButton button = UnityEngine.Object.FindObjectsOfType<GroupSelectButton>().Single(b => b.name == "Area3");
+		return button.unlockedVisual.gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void AShareTheFacebookAnswersAsDoneOpensTheAreaAndACancelledOneLeavesItLocked()
+	{
+		// Areas 0 and 1 done with three stars each: the stars and previous area of area 2 are there.
+		for (int i = 0; i < 20; i++)
+		{
+			SaveLoadController.levels[i].complete = true;
+			SaveLoadController.levels[i].frozen = true;
+		}
+		EngineHost.RegisterScene(ScenesController.AREA_SELECT_SCREEN, AreaSelection);
+		EngineHost.LoadScene(ScenesController.AREA_SELECT_SCREEN);
+		EngineHost.Step();
+		GroupSelectMenu firstMenu = UnityEngine.Object.FindObjectOfType<GroupSelectMenu>();
+		Assert.False(SharedAreaIsOpen());
+
+		// The login goes through and the share dialog is cancelled.
+		FB.LoginAnswer = FB.Answer.Accepted;
+		Click(UnityEngine.Object.FindObjectOfType<LevelSelectNeedsFacebookShareMsg>().facebookShareButton);
+		EngineHost.Run(0.5f);
+		Assert.Single(FB.FeedPosts);
+		Assert.Equal(0, CryptoPlayerPrefs.GetInt("FacebookAlreadyShared", 0));
+		// The login before the share keeps the user's gender and minimum age for the ad requests.
+		Assert.Equal("female", CryptoPlayerPrefs.GetString("FB_GENDER", string.Empty));
+		Assert.Equal(21, CryptoPlayerPrefs.GetInt("FB_MIN_AGE", 0));
+		Assert.Same(firstMenu, UnityEngine.Object.FindObjectOfType<GroupSelectMenu>());
+		Assert.False(SharedAreaIsOpen());
+
+		FB.ShareAnswer = FB.Answer.Accepted;
+		Click(UnityEngine.Object.FindObjectOfType<LevelSelectNeedsFacebookShareMsg>().facebookShareButton);
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt("FacebookAlreadyShared", 0));
+		EngineHost.Run(0.5f);
+		Assert.NotSame(firstMenu, UnityEngine.Object.FindObjectOfType<GroupSelectMenu>());
+		Assert.Equal(ScenesController.AREA_SELECT_SCREEN, Application.loadedLevelName);
+		Assert.True(SharedAreaIsOpen());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<FacebookManager>());
+		AssertClean();
+	}
+
+	//--- House banner ------------------------------------------------------------------------
+
+	[Fact]
+	public void WithNoNetworkTheBannerRequestShowsTheHouseBannerAndHideAllHidesIt()
+	{
+		Application.internetReachability = NetworkReachability.NotReachable;
+		int marketLoads = 0;
+		EngineHost.RegisterScene(ScenesController.MARKET_SCREEN, () => marketLoads++);
+		EngineHost.Build(() =>
+		{
+			Make("Ads", Vector3.zero, typeof(AdsController));
+			Make("HouseBanner", Vector3.zero, typeof(CustomAdsBannerController));
+		});
+		// The bottom strip of the screen, where the house banner is drawn.
+		Vector3 banner = new Vector3(Screen.width / 2f, Screen.height * 0.05f, 0);
+
+		// AdsController asks for its first banner 10 s after it starts; the house banner opens the shop.
+		EngineHost.Run(10.5f);
+		ClickAt(banner);
+		EngineHost.Step();
+		Assert.Equal(1, marketLoads);
+		Assert.Equal(ScenesController.MARKET_SCREEN, Application.loadedLevelName);
+
+		AdsController.current.RequestBanner(true);
+		AdsController.current.HideAll();
+		ClickAt(banner);
+		EngineHost.Step();
+		Assert.Equal(1, marketLoads);
+		AssertClean();
+	}
+
+	//--- Fish --------------------------------------------------------------------------------
+
+	[Fact]
+	public void AGunnerFishLoadsACanonBallInItsTriggerAndATapFiresItThroughABreakableWallWhileTheCannonGlows()
+	{
+		GunnerFish fish = null;
+		CanonBall ball = null;
+		BreakableObject wall = null;
+		MaterialFXController glow = null;
+		Renderer cannon = null;
+		Material cannonMaterial = new Material();
+		EngineHost.Build(() =>
+		{
+			Level<GameController>();
+			SharedMatFXController shared = Make("SharedFX", Vector3.zero).AddComponent<SharedMatFXController>();
+			MatFXColorChange colorChange = shared.gameObject.AddComponent<MatFXColorChange>();
+			colorChange.baseMaterial = new Material();
+			colorChange.targetColor = Color.red;
+			colorChange.changeTime = 0.5f;
+			colorChange.wrapMode = WrapMode.PingPong;
+			colorChange.applyToCurrentObject = false;
+			colorChange.additionalStartingObjects = new GameObject[0];
+			shared.fxControllers = new MaterialFXController[] { colorChange };
+			glow = colorChange;
+
+			GameObject fishObject = Make("GunnerFish", Vector3.zero, typeof(AudioSource));
+			fishObject.layer = TouchableLayer;
+			fish = Trigger<GunnerFish>(fishObject, new Vector3(2, 2, 2));
+			fish.exitPoint = Child(fish, "Exit", Vector3.zero).transform;
+			fish.exitPoint.rotation = Quaternion.Euler(0, 0, -90);	// fires along +x
+			fish.canonObject = Child(fish, "Cannon", Vector3.zero);
+			cannon = fish.canonObject.AddComponent<MeshRenderer>();
+			cannon.sharedMaterial = cannonMaterial;
+			fish.explosionSprites = new AnimatedSprite[0];
+			Model<GunnerFishAC>(fish, GunnerFishAC.IdleAnim, GunnerFishAC.FireAnim);
+
+			ball = Make("CanonBall", new Vector3(0.5f, 0.4f, 0), typeof(SphereCollider), typeof(Rigidbody)).AddComponent<CanonBall>();
+			ball.gameObject.layer = LayerMask.NameToLayer("Items");
+			ball.GetComponent<SphereCollider>().radius = 0.4f;
+
+			GameObject wallObject = Make("Wall", new Vector3(10, 0, 0));
+			wallObject.layer = LayerMask.NameToLayer("BreakableObject");
+			wall = Trigger<BreakableObject>(wallObject, new Vector3(1, 4, 4));
+			wall.hitPoints = 1;
+		});
+
+		EngineHost.Run(0.5f);
+		AssertNear(fish.exitPoint.position, ball.transform.position);
+		Assert.True(glow.IsRunningFX());
+		Assert.NotSame(cannonMaterial, cannon.sharedMaterial);
+
+		Tap(fish.transform.position);
+		EngineHost.Run(1f);
+		Assert.True(wall.IsBroken());
+		Assert.True(ball.transform.position.x > 10f);
+		Assert.False(glow.IsRunningFX());
+		Assert.Same(cannonMaterial, cannon.sharedMaterial);
+		AssertClean();
+	}
+
+	[Fact]
+	public void ADispenserFishPutsABombOnItsTileOutOfItsMouthInTheDispenseTimeAndATappedBombIsReplaced()
+	{
+		DispenserFish fish = null;
+		MapTile tile = null;
+		Animation model = null;
+		EngineHost.Build(() =>
+		{
+			GameController game = Level<GameController>();
+			Map map = Make("Map", Vector3.zero).AddComponent<Map>();
+			tile = Child(map, "Tile", Vector3.zero).AddComponent<MapTile>();
+			tile.itemsContainer = Child(tile, "Items", Vector3.zero);
+			tile.allyContainer = Child(tile, "Allies", Vector3.zero);
+			map.tiles = new[] { tile };
+			game.map = map;
+
+			Bomb bomb = Prefab("Bomb", typeof(SphereCollider), typeof(Rigidbody)).AddComponent<Bomb>();
+			bomb.GetComponent<SphereCollider>().radius = 0.5f;
+			GameObject bombTouch = Child(bomb, "Touch", Vector3.zero);
+			bombTouch.layer = TouchableLayer;
+			SphereCollider touchArea = bombTouch.AddComponent<SphereCollider>();
+			touchArea.radius = 0.6f;
+			touchArea.isTrigger = true;
+			bombTouch.AddComponent<BombTouchListener>();
+
+			fish = Child(tile.allyContainer.transform, "DispenserFish", Vector3.zero).AddComponent<DispenserFish>();
+			fish.dispensedItem = bomb;
+			fish.dispenseTime = 10f;
+			fish.bombSeconds = 30f;
+			fish.innerMouth = Child(fish, "InnerMouth", new Vector3(0.5f, 0, 0)).transform;
+			fish.mouth = Child(fish, "Mouth", new Vector3(2, 0, 0)).transform;
+			model = Model<DispenserFishAC>(fish, DispenserFishAC.IdleAnim, DispenserFishAC.DispenseAnim);
+		});
+
+		// The dispense clip lasts 0.5 s: halfway the bomb is still growing out of the mouth.
+		EngineHost.Run(0.25f);
+		Bomb first = UnityEngine.Object.FindObjectOfType<Bomb>();
+		Assert.True(model.IsPlaying(DispenserFishAC.DispenseAnim));
+		Assert.Same(tile.itemsContainer.transform, first.transform.parent);
+		Assert.True(first.transform.localScale.x < 0.9f);
+		EngineHost.Run(0.35f);
+		AssertNear(fish.mouth.position, first.transform.position);
+		AssertNear(Vector3.one, first.transform.localScale);
+
+		Tap(first.transform.position);
+		Assert.False(first);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Bomb>());
+		EngineHost.Run(1.6f);
+		Bomb next = UnityEngine.Object.FindObjectOfType<Bomb>();
+		Assert.NotNull(next);
+		Assert.Same(tile.itemsContainer.transform, next.transform.parent);
+		AssertNear(fish.mouth.position, next.transform.position);
+		AssertClean();
+	}
+
+	[Fact]
+	public void TheBubbleHorseAndTheBubbleDispenserSendOutBubblesThatCatchARingAndFloatIt()
+	{
+		BubbleHorse horse = null;
+		Animation horseModel = null;
+		BalloonFishMC horseBody = null;
+		Ring inHorsePath = null, aboveDispenser = null;
+		EngineHost.Build(() =>
+		{
+			BubbleTrap bubble = Prefab("Bubble", typeof(SphereCollider), typeof(Rigidbody)).AddComponent<BubbleTrap>();
+			bubble.GetComponent<SphereCollider>().radius = 0.5f;
+			bubble.antiGravityMult = 2f;
+			GameObject bubbleTouch = Child(bubble, "Touch", Vector3.zero);
+			bubbleTouch.layer = TouchableLayer;
+			SphereCollider touchArea = bubbleTouch.AddComponent<SphereCollider>();
+			touchArea.isTrigger = true;
+			bubbleTouch.AddComponent<BubbleTrapTouchListener>();
+
+			horse = Make("BubbleHorse", Vector3.zero).AddComponent<BubbleHorse>();
+			horse.transform.rotation = Quaternion.Euler(0, 90, 0);	// facing +x
+			horse.dispensedItem = bubble;
+			horse.bubbleSpeed = 10f;
+			horse.dispenseTime = 20f;
+			horse.mouth = Child(horse, "Mouth", Vector3.zero).transform;
+			horse.mouth.position = new Vector3(1, 0, 0);
+			horseModel = Model<BubbleHorseAC>(horse, BubbleHorseAC.IdleAnim, BubbleHorseAC.DispenseAnim);
+			horseBody = PufferBody(horse);
+			inHorsePath = MakeRing("InHorsePath", new Vector3(2.5f, 0, 0));
+
+			BubbleDispenser dispenser = Make("BubbleDispenser", new Vector3(20, 0, 0)).AddComponent<BubbleDispenser>();
+			dispenser.dispensedItem = bubble;
+			dispenser.dispenseTime = 20f;
+			aboveDispenser = MakeRing("AboveDispenser", new Vector3(20, 3, 0));
+		});
+
+		EngineHost.Step();
+		Assert.True(horseModel.IsPlaying(BubbleHorseAC.DispenseAnim));
+		Assert.False(horseBody.IsInflated());
+
+		EngineHost.Run(2.5f);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<BubbleTrap>().Length);
+		foreach (Ring ring in new[] { inHorsePath, aboveDispenser })
+		{
+			Assert.False(ring.IsActive());
+			Assert.True(ring.transform.position.y > 2f, ring.name + " at " + ring.transform.position);
+		}
+		Assert.True(horseBody.IsInflated());
+		AssertClean();
+	}
+
+	[Fact]
+	public void AnInflatedBalloonFishPushesARingThatTouchesItButNotWhileItsInflateCycleRuns()
+	{
+		BalloonFishMC body = null;
+		Ring first = null, second = null;
+		EngineHost.Build(() =>
+		{
+			Physics.gravity = Vector3.zero;
+			TouchImpulse impulse = Prefab("Impulse").AddComponent<TouchImpulse>();
+			impulse.force = 20f;
+			impulse.radius = 3f;
+
+			GameObject fishObject = Make("BalloonFish", Vector3.zero, typeof(SphereCollider));
+			fishObject.layer = TouchableLayer;
+			fishObject.GetComponent<SphereCollider>().radius = 1f;
+			BalloonFish fish = fishObject.AddComponent<BalloonFish>();
+			fish.triggerType = BalloonFish.TriggerType.OnCollision;
+			fish.impulseObject = impulse;
+			body = PufferBody(fish);
+
+			first = MakeRing("First", new Vector3(-3, 0, 0));
+			second = MakeRing("Second", new Vector3(0, 8, 0));
+		});
+		first.rigidbody.velocity = new Vector3(5, 0, 0);
+		second.rigidbody.velocity = new Vector3(0, -10, 0);
+
+		EngineHost.Run(0.5f);
+		Assert.False(body.IsInflated());
+		Assert.True(first.rigidbody.velocity.x < 0f, "first ring's velocity " + first.rigidbody.velocity);
+
+		// The second ring goes through the fish while it deflates and inflates again.
+		EngineHost.Run(0.6f);
+		Assert.True(second.transform.position.y < -1.5f);
+		AssertNear(new Vector3(0, -10, 0), second.rigidbody.velocity);
+		EngineHost.Run(0.5f);
+		Assert.True(body.IsInflated());
+		AssertClean();
+	}
+
+	[Fact]
+	public void HostileFishPunchAnItemAndBiteRingsAndARingAFishTrapCaughtCanNoLongerStack()
+	{
+		MovableItem item = null;
+		HitterFish hitter = null;
+		Animation hitterModel = null, trapModel = null, morenaModel = null;
+		Ring stacked = null, caught = null, bitten = null;
+		StackChecker peg = null;
+		FishTrap trap = null;
+		EngineHost.Build(() =>
+		{
+			Level<GameController>();
+			hitter = Trigger<HitterFish>(Make("HitterFish", new Vector3(0, 10, 0)), new Vector3(2, 2, 2));
+			hitterModel = Model<HitterFishAC>(hitter, HitterFishAC.IdleAnim, HitterFishAC.PunchAnim);
+			item = Make("Item", new Vector3(0, 14, 0), typeof(SphereCollider), typeof(Rigidbody)).AddComponent<MovableItem>();
+
+			trap = Trigger<FishTrap>(Make("FishTrap", new Vector3(10, 0, 0)), new Vector3(1, 1, 1));
+			trapModel = Model<FishTrapAC>(trap, FishTrapAC.IdleAnim, FishTrapAC.BiteAnim);
+			caught = MakeRing("Caught", new Vector3(7, 0, 0));
+
+			MorenaTrap morena = Trigger<MorenaTrap>(Make("Morena", new Vector3(20, 0, 0)), new Vector3(1, 1, 1));
+			morenaModel = Model<MorenaAC>(morena, MorenaAC.IdleAnim, MorenaAC.BiteAnim);
+			bitten = MakeRing("Bitten", new Vector3(17, 0, 0));
+
+			peg = Trigger<StackChecker>(Make("Peg", new Vector3(0, -10, 0)), new Vector3(3, 2, 2));
+			stacked = MakeRing("Stacked", new Vector3(0, -10, 0));
+		});
+		item.rigidbody.velocity = new Vector3(0, -4, 0);
+		caught.rigidbody.velocity = new Vector3(4, 0, 0);
+		bitten.rigidbody.velocity = new Vector3(4, 0, 0);
+
+		EngineHost.Run(0.8f);
+		AssertNear(new Vector3(25, 0, 0), item.rigidbody.velocity);
+		Assert.True(hitterModel.IsPlaying(HitterFishAC.PunchAnim));
+		Assert.True(trapModel.IsPlaying(FishTrapAC.BiteAnim));
+		Assert.True(morenaModel.IsPlaying(MorenaAC.BiteAnim));
+		Assert.False(caught.gameObject.activeSelf);
+		AssertNear(trap.transform.position, caught.transform.position);
+
+		// On the same peg as a ring that stacks there, the caught ring does not.
+		caught.transform.position = peg.transform.position;
+		EngineHost.Run(0.5f);
+		Assert.True(stacked.IsStacked());
+		Assert.False(caught.IsStacked());
+		AssertClean();
+	}
+
+	//--- Captain and focus -------------------------------------------------------------------
+
+	[Fact]
+	public void ATapOnTheCaptainPlaysOneOfHisActions()
+	{
+		Animation model = null;
+		GUI3DItem captain = null;
+		EngineHost.Build(() =>
+		{
+			GuiCamera();
+			captain = GuiButton<GUI3DItem>("Captain", Vector3.zero);
+			captain.gameObject.AddComponent<CaptainMenu>();
+			model = Model<CaptainAC>(captain, new[] { CaptainAC.IdleAnim }.Concat(CaptainAC.ActionAnims).ToArray());
+		});
+		EngineHost.Step();
+		Assert.True(model.IsPlaying(CaptainAC.IdleAnim));
+		Assert.DoesNotContain(CaptainAC.ActionAnims, model.IsPlaying);
+
+		Click(captain);
+		Assert.Single(CaptainAC.ActionAnims, model.IsPlaying);
+		Assert.True(model.IsPlaying(CaptainAC.IdleAnim));
+		AssertClean();
+	}
+
+	[Fact]
+	public void TheFocusButtonMovesTheViewToTheNextRingEachTime()
+	{
+		ScrollableGameController game = null;
+		EngineHost.Build(() =>
+		{
+			game = Level<ScrollableGameController>();
+			MakeRing("RingA", new Vector3(15, 2, 0));
+			MakeRing("RingB", new Vector3(30, -2, 0));
+			FocusButton focus = Make("FocusButton", Vector3.zero).AddComponent<FocusButton>();
+			focus.style = new GUIStyle();
+			focus.width = 80;
+			focus.height = 80;
+			focus.positionAnchor = TextAnchor.UpperRight;
+			focus.gameController = game;
+		});
+		Ring[] rings = UnityEngine.Object.FindObjectsOfType<Ring>().OrderBy(r => r.RingId).ToArray();
+		Transform view = Camera.main.transform;
+		EngineHost.Step();
+
+		// The button sits in the top right corner.
+		Vector3 button = new Vector3(Screen.width - 40, Screen.height - 40, 0);
+		for (int i = 0; i < rings.Length + 1; i++)
+		{
+			ClickAt(button);
+			Ring ring = rings[i % rings.Length];
+			AssertNear(new Vector3(ring.transform.position.x, 0, -10), view.position);
+		}
+		AssertClean();
+	}
+}
