@@ -46,6 +46,15 @@ public class GunnerFishAC : AnimController
 		StartCoroutine(FireAtMoment());
 	}
 
+	/// <summary>
+	/// Turning the object off (its tile leaving the view) stops a pending shot's coroutine, so the
+	/// shot is dropped and the next tap may fire.
+	/// </summary>
+	void OnDisable()
+	{
+		firePending = false;
+	}
+
 	private IEnumerator FireAtMoment()
 	{
 		float wait = fireMoment;

@@ -325,15 +325,19 @@ public class ControllerTests : SceneTest
 
 	//--- Fish --------------------------------------------------------------------------------
 
-	[Fact]
-	public void AGunnerFishLoadsACanonBallInItsTriggerAndATapFiresItThroughABreakableWallWhileTheCannonGlows()
+	GunnerFish fish;
+	CanonBall ball;
+	BreakableObject wall;
+	MaterialFXController glow;
+	Renderer cannon;
+	readonly Material cannonMaterial = new Material();
+
+	/// <summary>
+	/// A level with the shared cannon glow, a gunner fish (under the given parent) firing along +x,
+	/// a canon ball in its trigger and a wall ahead that breaks at the first hit.
+	/// </summary>
+	void CannonLevel(Func<Transform> fishParent)
 	{
-		GunnerFish fish = null;
-		CanonBall ball = null;
-		BreakableObject wall = null;
-		MaterialFXController glow = null;
-		Renderer cannon = null;
-		Material cannonMaterial = new Material();
 		EngineHost.Build(() =>
 		{
 			Level<GameController>();
@@ -349,6 +353,7 @@ public class ControllerTests : SceneTest
 			glow = colorChange;
 
 			GameObject fishObject = Make("GunnerFish", Vector3.zero, typeof(AudioSource));
+			fishObject.transform.parent = fishParent();
 			fishObject.layer = TouchableLayer;
 			fish = Trigger<GunnerFish>(fishObject, new Vector3(2, 2, 2));
 			fish.exitPoint = Child(fish, "Exit", Vector3.zero).transform;
@@ -368,7 +373,12 @@ public class ControllerTests : SceneTest
 			wall = Trigger<BreakableObject>(wallObject, new Vector3(1, 4, 4));
 			wall.hitPoints = 1;
 		});
+	}
 
+	[Fact]
+	public void AGunnerFishLoadsACanonBallInItsTriggerAndATapFiresItThroughABreakableWallWhileTheCannonGlows()
+	{
+		CannonLevel(() => null);
 		EngineHost.Run(0.5f);
 		AssertNear(fish.exitPoint.position, ball.transform.position);
 		Assert.True(glow.IsRunningFX());
@@ -380,6 +390,32 @@ public class ControllerTests : SceneTest
 		Assert.True(ball.transform.position.x > 10f);
 		Assert.False(glow.IsRunningFX());
 		Assert.Same(cannonMaterial, cannon.sharedMaterial);
+		AssertClean();
+	}
+
+	[Fact]
+	public void AShotCutOffByItsTileTurningOffLeavesTheCannonReadyToFireWhenTheTileIsBack()
+	{
+		MapTile tile = null;
+		CannonLevel(() =>
+		{
+			tile = Make("Tile", Vector3.zero).AddComponent<MapTile>();
+			tile.itemsContainer = Child(tile, "Items", Vector3.zero);
+			return tile.transform;
+		});
+		EngineHost.Run(0.5f);
+
+		// The tile turns off (the view moved to another one) before the shot's firing moment.
+		Tap(fish.transform.position);
+		tile.Deactivate();
+		EngineHost.Run(0.5f);
+		tile.Activate();
+		EngineHost.Run(0.5f);
+		Assert.False(wall.IsBroken());
+
+		Tap(fish.transform.position);
+		EngineHost.Run(1f);
+		Assert.True(wall.IsBroken());
 		AssertClean();
 	}
 
