@@ -13,33 +13,6 @@ public class ControllerTests : SceneTest
 	static readonly int TouchableLayer = LayerMask.NameToLayer("Touchable");
 	static readonly int RingsLayer = LayerMask.NameToLayer("FullRings");
 
-	public ControllerTests()
-	{
-		FB.ResetForTest();
-		ResetGameFlags();
-	}
-
-	public override void Dispose()
-	{
-		ResetGameFlags();
-		base.Dispose();
-	}
-
-	/// <summary>
-	/// The store's item counts, the unlock-all flags and the shop's return flag are static: each
-	/// test starts and ends with them as a fresh install has them.
-	/// </summary>
-	static void ResetGameFlags()
-	{
-		foreach (MarketItemsType item in IAPManager.RingedItemsDB.Keys.ToList())
-		{
-			IAPManager.RingedItemsDB[item] = 0;
-		}
-		ScenesController.UnlockAllLevels = false;
-		SelectionMenu.unlockAll = false;
-		ScenesController.returnToLevelSelection = false;
-	}
-
 	//--- Builders ----------------------------------------------------------------------------
 
 	static GameObject Child(Component parent, string name, Vector3 localPosition)
