@@ -9,40 +9,9 @@ using Xunit;
 /// </summary>
 public class ControllerTests : SceneTest
 {
-	static readonly int GuiLayer = LayerMask.NameToLayer("GUI");
 	static readonly int TouchableLayer = LayerMask.NameToLayer("Touchable");
-	static readonly int RingsLayer = LayerMask.NameToLayer("FullRings");
 
 	//--- Builders ----------------------------------------------------------------------------
-
-	static GameObject Child(Component parent, string name, Vector3 localPosition)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = localPosition;
-		return go;
-	}
-
-	/// <summary>
-	/// A disabled holder for prefabs: what lies under it runs nothing and is found by nothing, and
-	/// Instantiate gives an active copy, as with a prefab asset.
-	/// </summary>
-	static GameObject Prefab(string name, params Type[] components)
-	{
-		GameObject holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		GameObject go = new GameObject(name, components);
-		go.transform.parent = holder.transform;
-		return go;
-	}
-
-	static T Trigger<T>(GameObject go, Vector3 size) where T : Component
-	{
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		return go.AddComponent<T>();
-	}
 
 	/// <summary>The model of an animated fish or captain: a child with the clips and its controller.</summary>
 	static Animation Model<T>(Component owner, params string[] clips) where T : AnimController
@@ -72,142 +41,6 @@ public class ControllerTests : SceneTest
 		return morpher;
 	}
 
-	/// <summary>A ring on the FullRings layer with its two stack checkers (small triggers at its sides).</summary>
-	static Ring MakeRing(string name, Vector3 position)
-	{
-		GameObject go = Make(name, position, typeof(SphereCollider), typeof(Rigidbody), typeof(AudioSource));
-		go.layer = RingsLayer;
-		go.GetComponent<SphereCollider>().radius = 0.5f;
-		Ring ring = go.AddComponent<Ring>();
-		ring.checkCollider1 = Checker(ring, new Vector3(-0.6f, 0, 0));
-		ring.checkCollider2 = Checker(ring, new Vector3(0.6f, 0, 0));
-		return ring;
-	}
-
-	static RingChecker Checker(Ring ring, Vector3 localPosition)
-	{
-		GameObject go = Child(ring, "Checker", localPosition);
-		go.layer = ring.gameObject.layer;
-		SphereCollider c = go.AddComponent<SphereCollider>();
-		c.radius = 0.2f;
-		c.isTrigger = true;
-		return go.AddComponent<RingChecker>();
-	}
-
-	static T Window<T>(string name) where T : EndLevelWindow
-	{
-		T window = Make(name, Vector3.zero).AddComponent<T>();
-		window.menuButton = Child(window, "Menu", Vector3.zero).AddComponent<GUI3DItem>();
-		window.restartButton = Child(window, "Restart", Vector3.zero).AddComponent<GUI3DItem>();
-		return window;
-	}
-
-	/// <summary>
-	/// The plainest level whose game controller (of type T) wakes and steps clean: the main camera
-	/// looking at the origin from z -10, the controller's object with its InputController, what
-	/// GameController.Awake looks up (windows, clock, music, loading courtain) and a ring left
-	/// off any peg far away, since a level whose rings are all stacked is over.
-	/// </summary>
-	static T Level<T>() where T : GameController
-	{
-		Physics.gravity = Vector3.zero;
-		Make("MainCamera", new Vector3(0, 0, -10), typeof(Camera));
-		T game = Make("GameController", Vector3.zero, typeof(T), typeof(InputController)).GetComponent<T>();
-
-		LoadingCourtain courtain = Make("LoadingCourtain", Vector3.zero).AddComponent<LoadingCourtain>();
-		courtain.children = Child(courtain, "Courtain", Vector3.zero);
-
-		VictoryWindow victory = Window<VictoryWindow>("VictoryWindow");
-		victory.nextButton = Child(victory, "Next", Vector3.zero).AddComponent<GUI3DItem>();
-		victory.facebookShareButton = Child(victory, "Share", Vector3.zero).AddComponent<GUI3DItem>();
-		TitleSelector titles = Make("TitleObject", Vector3.zero).AddComponent<TitleSelector>();
-		titles.T1S = titles.T2S = titles.T3S = new GameObject[0];
-		Make("FacebookManager", Vector3.zero, typeof(FacebookManager));
-		Window<TryAgainWindow>("TryAgainWindow");
-		ConfirmationWindow confirmation = Make("ConfirmationWindow", Vector3.zero).AddComponent<ConfirmationWindow>();
-		confirmation.acceptButton = Child(confirmation, "Accept", Vector3.zero).AddComponent<GUI3DItem>();
-		confirmation.cancelButton = Child(confirmation, "Cancel", Vector3.zero).AddComponent<GUI3DItem>();
-
-		PauseMenu pause = Make("PauseMenu", Vector3.zero).AddComponent<PauseMenu>();
-		pause.resumeButton = Child(pause, "Resume", Vector3.zero).AddComponent<GUI3DItem>();
-		pause.restartButton = Child(pause, "Restart", Vector3.zero).AddComponent<GUI3DItem>();
-		pause.quitButton = Child(pause, "Quit", Vector3.zero).AddComponent<GUI3DItem>();
-		VolumeControlButton volume = Make("Volume", Vector3.zero).AddComponent<VolumeControlButton>();
-		volume.soundOnRender = Child(volume, "On", Vector3.zero);
-		volume.soundOffRender = Child(volume, "Off", Vector3.zero);
-
-		TimeVisualControl clock = Make("Clock", Vector3.zero, typeof(GUI3DItem)).AddComponent<TimeVisualControl>();
-		clock.forwardDisplay = Child(clock, "Forward", Vector3.zero);
-		clock.forwardDisplay.AddComponent<TimeDisplayForward>();
-		clock.backwardDisplay = Child(clock, "Backward", Vector3.zero);
-		clock.backwardDisplay.AddComponent<TimeDisplayBackward>();
-		Make("Music", Vector3.zero, typeof(MainGameMusic));
-
-		MakeRing("IdleRing", new Vector3(-40, -40, 0));
-		return game;
-	}
-
-	/// <summary>The orthographic GUI camera and the GUIInputController that casts touches through it.</summary>
-	static void GuiCamera()
-	{
-		Camera cam = Make("GUICamera", new Vector3(0, 0, -10), typeof(Camera), typeof(GUI3DCamera)).GetComponent<Camera>();
-		cam.orthographic = true;
-		Make("GUIInput", Vector3.zero, typeof(GUIInputController));
-	}
-
-	/// <summary>A GUI3DItem of type T with a box collider on the GUI layer.</summary>
-	static T GuiButton<T>(string name, Vector3 position) where T : GUI3DItem
-	{
-		GameObject go = Make(name, position, typeof(BoxCollider));
-		go.layer = GuiLayer;
-		return go.AddComponent<T>();
-	}
-
-	static Vector3 ScreenPoint(Camera cam, Vector3 world)
-	{
-		Vector3 s = cam.WorldToScreenPoint(world);
-		return new Vector3(s.x, s.y, 0);
-	}
-
-	/// <summary>Press and release the mouse at a screen point (GUI buttons and the GUI input's stand-in finger).</summary>
-	static void ClickAt(Vector3 screen)
-	{
-		Input.mousePosition = screen;
-		Input.SetMouseButton(0, true);
-		EngineHost.Step();
-		Input.SetMouseButton(0, false);
-		EngineHost.Step();
-	}
-
-	static void Click(GUI3DItem item)
-	{
-		ClickAt(ScreenPoint(UnityEngine.Object.FindObjectOfType<GUI3DCamera>().GetCamera(), item.transform.position));
-	}
-
-	/// <summary>A finger tapping a world point seen by the main camera; frames run until InputController has used it.</summary>
-	static void Tap(Vector3 world)
-	{
-		Vector3 s = ScreenPoint(Camera.main, world);
-		Vector2 p = new Vector2(s.x, s.y);
-		Input.SetTouches(new Touch(1, p, TouchPhase.Began));
-		EngineHost.Step();
-		Input.SetTouches(new Touch(1, p, TouchPhase.Ended));
-		EngineHost.Step();
-		Input.SetTouches();
-		EngineHost.Step();
-		EngineHost.Step();
-	}
-
-	static void AssertClean()
-	{
-		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
-	}
-
-	static void AssertNear(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
-	{
-		Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + ", was " + actual);
-	}
-
 	//--- Sharing -----------------------------------------------------------------------------
 
 	/// <summary>
@@ -217,10 +50,9 @@ public class ControllerTests : SceneTest
 	/// </summary>
 	static void AreaSelection()
 	{
-		GuiCamera();
+		LevelScene.GuiCamera();
 		Make("FacebookManager", Vector3.zero, typeof(FacebookManager));
-		LoadingCourtain courtain = Make("LoadingCourtain", Vector3.zero).AddComponent<LoadingCourtain>();
-		courtain.children = Child(courtain, "Courtain", Vector3.zero);
+		LevelScene.Courtain();
 
 		GroupSelectMenu menu = Make("AreaMenu", Vector3.zero).AddComponent<GroupSelectMenu>();
 		menu.backButton = Child(menu, "Back", Vector3.zero).AddComponent<BackButton>();
@@ -239,7 +71,7 @@ public class ControllerTests : SceneTest
 		}
 
 		LevelSelectNeedsFacebookShareMsg message = Make("NeedsShareMsg", new Vector3(0, -2, 0)).AddComponent<LevelSelectNeedsFacebookShareMsg>();
-		message.facebookShareButton = GuiButton<GUI3DItem>("ShareButton", new Vector3(2, -2, 0));
+		message.facebookShareButton = LevelScene.GuiButton<GUI3DItem>(null, "ShareButton", new Vector3(2, -2, 0));
 		message.marketButton = Child(message, "MarketButton", Vector3.zero).AddComponent<GUI3DItem>();
 	}
 
@@ -266,7 +98,7 @@ public class ControllerTests : SceneTest
 
 		// The login goes through and the share dialog is cancelled.
 		FB.LoginAnswer = FB.Answer.Accepted;
-		Click(UnityEngine.Object.FindObjectOfType<LevelSelectNeedsFacebookShareMsg>().facebookShareButton);
+		LevelScene.Click(UnityEngine.Object.FindObjectOfType<LevelSelectNeedsFacebookShareMsg>().facebookShareButton);
 		EngineHost.Run(0.5f);
 		Assert.Single(FB.FeedPosts);
 		Assert.Equal(0, CryptoPlayerPrefs.GetInt("FacebookAlreadyShared", 0));
@@ -277,7 +109,7 @@ public class ControllerTests : SceneTest
 		Assert.False(SharedAreaIsOpen());
 
 		FB.ShareAnswer = FB.Answer.Accepted;
-		Click(UnityEngine.Object.FindObjectOfType<LevelSelectNeedsFacebookShareMsg>().facebookShareButton);
+		LevelScene.Click(UnityEngine.Object.FindObjectOfType<LevelSelectNeedsFacebookShareMsg>().facebookShareButton);
 		Assert.Equal(1, CryptoPlayerPrefs.GetInt("FacebookAlreadyShared", 0));
 		EngineHost.Run(0.5f);
 		Assert.NotSame(firstMenu, UnityEngine.Object.FindObjectOfType<GroupSelectMenu>());
@@ -305,14 +137,14 @@ public class ControllerTests : SceneTest
 
 		// AdsController asks for its first banner 10 s after it starts; the house banner opens the shop.
 		EngineHost.Run(10.5f);
-		ClickAt(banner);
+		LevelScene.Click(banner);
 		EngineHost.Step();
 		Assert.Equal(1, marketLoads);
 		Assert.Equal(ScenesController.MARKET_SCREEN, Application.loadedLevelName);
 
 		AdsController.current.RequestBanner(true);
 		AdsController.current.HideAll();
-		ClickAt(banner);
+		LevelScene.Click(banner);
 		EngineHost.Step();
 		Assert.Equal(1, marketLoads);
 		AssertClean();
@@ -335,7 +167,8 @@ public class ControllerTests : SceneTest
 	{
 		EngineHost.Build(() =>
 		{
-			Level<GameController>();
+			LevelScene.Create<GameController>();
+			LevelScene.IdleRing();
 			SharedMatFXController shared = Make("SharedFX", Vector3.zero).AddComponent<SharedMatFXController>();
 			MatFXColorChange colorChange = shared.gameObject.AddComponent<MatFXColorChange>();
 			colorChange.baseMaterial = new Material();
@@ -347,10 +180,10 @@ public class ControllerTests : SceneTest
 			shared.fxControllers = new MaterialFXController[] { colorChange };
 			glow = colorChange;
 
-			GameObject fishObject = Make("GunnerFish", Vector3.zero, typeof(AudioSource));
+			GameObject fishObject = Trigger("GunnerFish", Vector3.zero, new Vector3(2, 2, 2), typeof(AudioSource));
 			fishObject.transform.parent = fishParent();
 			fishObject.layer = TouchableLayer;
-			fish = Trigger<GunnerFish>(fishObject, new Vector3(2, 2, 2));
+			fish = fishObject.AddComponent<GunnerFish>();
 			fish.exitPoint = Child(fish, "Exit", Vector3.zero).transform;
 			fish.exitPoint.rotation = Quaternion.Euler(0, 0, -90);	// fires along +x
 			fish.canonObject = Child(fish, "Cannon", Vector3.zero);
@@ -363,9 +196,9 @@ public class ControllerTests : SceneTest
 			ball.gameObject.layer = LayerMask.NameToLayer("Items");
 			ball.GetComponent<SphereCollider>().radius = 0.4f;
 
-			GameObject wallObject = Make("Wall", new Vector3(10, 0, 0));
+			GameObject wallObject = Trigger("Wall", new Vector3(10, 0, 0), new Vector3(1, 4, 4));
 			wallObject.layer = LayerMask.NameToLayer("BreakableObject");
-			wall = Trigger<BreakableObject>(wallObject, new Vector3(1, 4, 4));
+			wall = wallObject.AddComponent<BreakableObject>();
 			wall.hitPoints = 1;
 		});
 	}
@@ -379,7 +212,7 @@ public class ControllerTests : SceneTest
 		Assert.True(glow.IsRunningFX());
 		Assert.NotSame(cannonMaterial, cannon.sharedMaterial);
 
-		Tap(fish.transform.position);
+		LevelScene.Tap(LevelScene.OnScreen(fish.transform.position));
 		EngineHost.Run(1f);
 		Assert.True(wall.IsBroken());
 		Assert.True(ball.transform.position.x > 10f);
@@ -394,21 +227,20 @@ public class ControllerTests : SceneTest
 		MapTile tile = null;
 		CannonLevel(() =>
 		{
-			tile = Make("Tile", Vector3.zero).AddComponent<MapTile>();
-			tile.itemsContainer = Child(tile, "Items", Vector3.zero);
+			tile = LevelScene.Tile("Tile", Vector3.zero);
 			return tile.transform;
 		});
 		EngineHost.Run(0.5f);
 
 		// The tile turns off (the view moved to another one) before the shot's firing moment.
-		Tap(fish.transform.position);
+		LevelScene.Tap(LevelScene.OnScreen(fish.transform.position));
 		tile.Deactivate();
 		EngineHost.Run(0.5f);
 		tile.Activate();
 		EngineHost.Run(0.5f);
 		Assert.False(wall.IsBroken());
 
-		Tap(fish.transform.position);
+		LevelScene.Tap(LevelScene.OnScreen(fish.transform.position));
 		EngineHost.Run(1f);
 		Assert.True(wall.IsBroken());
 		AssertClean();
@@ -422,11 +254,10 @@ public class ControllerTests : SceneTest
 		Animation model = null;
 		EngineHost.Build(() =>
 		{
-			GameController game = Level<GameController>();
+			GameController game = LevelScene.Create<GameController>().Game;
+			LevelScene.IdleRing();
 			Map map = Make("Map", Vector3.zero).AddComponent<Map>();
-			tile = Child(map, "Tile", Vector3.zero).AddComponent<MapTile>();
-			tile.itemsContainer = Child(tile, "Items", Vector3.zero);
-			tile.allyContainer = Child(tile, "Allies", Vector3.zero);
+			tile = LevelScene.Tile("Tile", Vector3.zero);
 			map.tiles = new[] { tile };
 			game.map = map;
 
@@ -458,7 +289,7 @@ public class ControllerTests : SceneTest
 		AssertNear(fish.mouth.position, first.transform.position);
 		AssertNear(Vector3.one, first.transform.localScale);
 
-		Tap(first.transform.position);
+		LevelScene.Tap(LevelScene.OnScreen(first.transform.position));
 		Assert.False(first);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Bomb>());
 		EngineHost.Run(1.6f);
@@ -496,12 +327,12 @@ public class ControllerTests : SceneTest
 			horse.mouth.position = new Vector3(1, 0, 0);
 			horseModel = Model<BubbleHorseAC>(horse, BubbleHorseAC.IdleAnim, BubbleHorseAC.DispenseAnim);
 			horseBody = PufferBody(horse);
-			inHorsePath = MakeRing("InHorsePath", new Vector3(2.5f, 0, 0));
+			inHorsePath = LevelScene.Ring(new Vector3(2.5f, 0, 0));
 
 			BubbleDispenser dispenser = Make("BubbleDispenser", new Vector3(20, 0, 0)).AddComponent<BubbleDispenser>();
 			dispenser.dispensedItem = bubble;
 			dispenser.dispenseTime = 20f;
-			aboveDispenser = MakeRing("AboveDispenser", new Vector3(20, 3, 0));
+			aboveDispenser = LevelScene.Ring(new Vector3(20, 3, 0));
 		});
 
 		EngineHost.Step();
@@ -539,8 +370,8 @@ public class ControllerTests : SceneTest
 			fish.impulseObject = impulse;
 			body = PufferBody(fish);
 
-			first = MakeRing("First", new Vector3(-3, 0, 0));
-			second = MakeRing("Second", new Vector3(0, 8, 0));
+			first = LevelScene.Ring(new Vector3(-3, 0, 0));
+			second = LevelScene.Ring(new Vector3(0, 8, 0));
 		});
 		first.rigidbody.velocity = new Vector3(5, 0, 0);
 		second.rigidbody.velocity = new Vector3(0, -10, 0);
@@ -569,21 +400,22 @@ public class ControllerTests : SceneTest
 		FishTrap trap = null;
 		EngineHost.Build(() =>
 		{
-			Level<GameController>();
-			hitter = Trigger<HitterFish>(Make("HitterFish", new Vector3(0, 10, 0)), new Vector3(2, 2, 2));
+			LevelScene.Create<GameController>();
+			LevelScene.IdleRing();
+			hitter = Trigger("HitterFish", new Vector3(0, 10, 0), new Vector3(2, 2, 2)).AddComponent<HitterFish>();
 			hitterModel = Model<HitterFishAC>(hitter, HitterFishAC.IdleAnim, HitterFishAC.PunchAnim);
 			item = Make("Item", new Vector3(0, 14, 0), typeof(SphereCollider), typeof(Rigidbody)).AddComponent<MovableItem>();
 
-			trap = Trigger<FishTrap>(Make("FishTrap", new Vector3(10, 0, 0)), new Vector3(1, 1, 1));
+			trap = Trigger("FishTrap", new Vector3(10, 0, 0), new Vector3(1, 1, 1)).AddComponent<FishTrap>();
 			trapModel = Model<FishTrapAC>(trap, FishTrapAC.IdleAnim, FishTrapAC.BiteAnim);
-			caught = MakeRing("Caught", new Vector3(7, 0, 0));
+			caught = LevelScene.Ring(new Vector3(7, 0, 0));
 
-			MorenaTrap morena = Trigger<MorenaTrap>(Make("Morena", new Vector3(20, 0, 0)), new Vector3(1, 1, 1));
+			MorenaTrap morena = Trigger("Morena", new Vector3(20, 0, 0), new Vector3(1, 1, 1)).AddComponent<MorenaTrap>();
 			morenaModel = Model<MorenaAC>(morena, MorenaAC.IdleAnim, MorenaAC.BiteAnim);
-			bitten = MakeRing("Bitten", new Vector3(17, 0, 0));
+			bitten = LevelScene.Ring(new Vector3(17, 0, 0));
 
-			peg = Trigger<StackChecker>(Make("Peg", new Vector3(0, -10, 0)), new Vector3(3, 2, 2));
-			stacked = MakeRing("Stacked", new Vector3(0, -10, 0));
+			peg = LevelScene.Peg(new Vector3(0, -10, 0));
+			stacked = LevelScene.Ring(new Vector3(0, -10, 0));
 		});
 		item.rigidbody.velocity = new Vector3(0, -4, 0);
 		caught.rigidbody.velocity = new Vector3(4, 0, 0);
@@ -614,8 +446,8 @@ public class ControllerTests : SceneTest
 		GUI3DItem captain = null;
 		EngineHost.Build(() =>
 		{
-			GuiCamera();
-			captain = GuiButton<GUI3DItem>("Captain", Vector3.zero);
+			LevelScene.GuiCamera();
+			captain = LevelScene.GuiButton<GUI3DItem>(null, "Captain", Vector3.zero);
 			captain.gameObject.AddComponent<CaptainMenu>();
 			model = Model<CaptainAC>(captain, new[] { CaptainAC.IdleAnim }.Concat(CaptainAC.ActionAnims).ToArray());
 		});
@@ -623,7 +455,7 @@ public class ControllerTests : SceneTest
 		Assert.True(model.IsPlaying(CaptainAC.IdleAnim));
 		Assert.DoesNotContain(CaptainAC.ActionAnims, model.IsPlaying);
 
-		Click(captain);
+		LevelScene.Click(captain);
 		Assert.Single(CaptainAC.ActionAnims, model.IsPlaying);
 		Assert.True(model.IsPlaying(CaptainAC.IdleAnim));
 		AssertClean();
@@ -635,9 +467,10 @@ public class ControllerTests : SceneTest
 		ScrollableGameController game = null;
 		EngineHost.Build(() =>
 		{
-			game = Level<ScrollableGameController>();
-			MakeRing("RingA", new Vector3(15, 2, 0));
-			MakeRing("RingB", new Vector3(30, -2, 0));
+			game = (ScrollableGameController)LevelScene.Create<ScrollableGameController>().Game;
+			LevelScene.IdleRing();
+			LevelScene.Ring(new Vector3(15, 2, 0));
+			LevelScene.Ring(new Vector3(30, -2, 0));
 			FocusButton focus = Make("FocusButton", Vector3.zero).AddComponent<FocusButton>();
 			focus.style = new GUIStyle();
 			focus.width = 80;
@@ -653,9 +486,9 @@ public class ControllerTests : SceneTest
 		Vector3 button = new Vector3(Screen.width - 40, Screen.height - 40, 0);
 		for (int i = 0; i < rings.Length + 1; i++)
 		{
-			ClickAt(button);
+			LevelScene.Click(button);
 			Ring ring = rings[i % rings.Length];
-			AssertNear(new Vector3(ring.transform.position.x, 0, -10), view.position);
+			AssertNear(new Vector3(ring.transform.position.x, 0, -20), view.position);
 		}
 		AssertClean();
 	}

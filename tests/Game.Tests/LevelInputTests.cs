@@ -7,7 +7,6 @@ public class LevelInputTests : SceneTest
 	[Fact]
 	public void EachPropellerButtonFiresItsPropellerWhichPushesRingsInItsRadiusAndTurnsAMill()
 	{
-		Physics.gravity = Vector3.zero;
 		LevelScene.Level level = null;
 		Ring leftRing = null, rightRing = null;
 		Transform millPart = null;
@@ -47,7 +46,6 @@ public class LevelInputTests : SceneTest
 	[Fact]
 	public void ATapOnTheWaterCreatesATouchImpulseThatPushesTheRingsNearIt()
 	{
-		Physics.gravity = Vector3.zero;
 		Ring near = null, far = null;
 		EngineHost.Build(() =>
 		{
@@ -67,7 +65,6 @@ public class LevelInputTests : SceneTest
 	[Fact]
 	public void ADragWithFreeStreamDrawsAWatercourseWhoseNodesPushItemsAndEachNodeCostsOneResource()
 	{
-		Physics.gravity = Vector3.zero;
 		LevelScene.Level level = null;
 		Ring onCourse = null, offCourse = null;
 		EngineHost.Build(() =>
@@ -124,7 +121,7 @@ public class LevelInputTests : SceneTest
 		Assert.False(level.PauseMenu.gameObject.activeSelf);
 		Assert.True(level.LeftButton.gameObject.activeSelf);
 
-		ClassicGameController first = level.Game;
+		GameController first = level.Game;
 		LevelScene.Tap(level.PauseButton);
 		LevelScene.Tap(level.PauseMenu.restartButton);
 		Assert.Equal("Level_1", Application.loadedLevelName);

@@ -1,13 +1,13 @@
-using System;
 using UnityEngine;
+using static SceneTest;
 
-/// <summary>The plainest level scene (made inside EngineHost.Build, so the level's own scripts run) and touches on it.</summary>
+/// <summary>The plainest level scene (made inside EngineHost.Build, so the level's own scripts run), menu scene pieces, and touches and clicks on them.</summary>
 public static class LevelScene
 {
 	/// <summary>The objects of one built level that tests reach for.</summary>
 	public class Level
 	{
-		public ClassicGameController Game;
+		public GameController Game;
 		public InputController InputControl;
 		public ClassicPropeller LeftPropeller, RightPropeller;
 		public GUI3DItem LeftButton, RightButton;
@@ -22,14 +22,20 @@ public static class LevelScene
 
 	/// <summary>Where the GUI camera looks, away from the play field.</summary>
 	public static readonly Vector3 GuiOrigin = new Vector3(0f, 500f, 0f);
-	/// <summary>The next free place for a GUI button; the holder of the prefabs.</summary>
+	/// <summary>The next free place for a GUI button.</summary>
 	static int slot;
-	static GameObject prefabs;
 
-	/// <summary>Cameras, water (CameraRayCast, front face at z 0), the controller object, windows, HUD, propellers and their buttons; add a Ring, or a ringless level fails at once.</summary>
+	/// <summary>Create, with a ClassicGameController.</summary>
 	public static Level Create(InputController.TouchFreedom freedom = InputController.TouchFreedom.Fixed)
 	{
+		return Create<ClassicGameController>(freedom);
+	}
+
+	/// <summary>Gravity off; cameras (main at z -20), water (CameraRayCast, front face at z 0), the controller object (a T), windows, HUD, and for a ClassicGameController its propellers and their buttons; add a Ring, or a ringless level fails at once.</summary>
+	public static Level Create<T>(InputController.TouchFreedom freedom = InputController.TouchFreedom.Fixed) where T : GameController
+	{
 		slot = 0;
+		Physics.gravity = Vector3.zero;
 		Level level = new Level();
 		GameObject main = new GameObject("MainCamera", typeof(Camera));
 		main.tag = "MainCamera";
@@ -44,8 +50,8 @@ public static class LevelScene
 		water.GetComponent<BoxCollider>().size = new Vector3(200f, 200f, 2f);
 		new GameObject("FacebookManager", typeof(FacebookManager));
 
-		GameObject control = new GameObject("GameController", typeof(ClassicGameController), typeof(InputController), typeof(GUIInputController));
-		level.Game = control.GetComponent<ClassicGameController>();
+		GameObject control = new GameObject("GameController", typeof(T), typeof(InputController), typeof(GUIInputController));
+		level.Game = control.GetComponent<T>();
 		level.InputControl = control.GetComponent<InputController>();
 		level.InputControl.guiController = control.GetComponent<GUIInputController>();
 		level.InputControl.touchFreedom = freedom;
@@ -54,23 +60,25 @@ public static class LevelScene
 		GameObject node = Prefab("Node", typeof(SphereCollider), typeof(WatercourseNode));
 		node.GetComponent<SphereCollider>().isTrigger = true;
 		level.Game.courseNode = node.GetComponent<WatercourseNode>();
-		level.LeftPropeller = Propeller("LeftPropeller", new Vector3(-8f, -5f, 0f));
-		level.RightPropeller = Propeller("RightPropeller", new Vector3(8f, -5f, 0f));
-		level.Game.leftPropeller = level.LeftPropeller;
-		level.Game.rightPropeller = level.RightPropeller;
-		level.LeftButton = Button<GUI3DItem>("ClasicButtonLeft");
-		level.RightButton = Button<GUI3DItem>("ClasicButtonRight");
+		ClassicGameController classic = level.Game as ClassicGameController;
+		if (classic)
+		{
+			classic.leftPropeller = level.LeftPropeller = Propeller("LeftPropeller", new Vector3(-8f, -5f, 0f));
+			classic.rightPropeller = level.RightPropeller = Propeller("RightPropeller", new Vector3(8f, -5f, 0f));
+			level.LeftButton = Button<GUI3DItem>("ClasicButtonLeft");
+			level.RightButton = Button<GUI3DItem>("ClasicButtonRight");
+		}
 
 		level.Victory = EndWindow<VictoryWindow>("VictoryWindow");
 		Transform v = level.Victory.transform;
 		level.Victory.gameObject.AddComponent<AudioSource>();
-		level.Victory.starOff1 = Child("StarOff1", v);
-		level.Victory.starOff2 = Child("StarOff2", v);
-		level.Victory.starOff3 = Child("StarOff3", v);
+		level.Victory.starOff1 = Child(v, "StarOff1");
+		level.Victory.starOff2 = Child(v, "StarOff2");
+		level.Victory.starOff3 = Child(v, "StarOff3");
 		level.Victory.facebookShareButton = Button<GUI3DItem>("ShareButton", v);
 		level.Victory.nextButton = Button<GUI3DItem>("NextButton", v);
 		TitleSelector titles = new GameObject("TitleObject").AddComponent<TitleSelector>();
-		titles.T1S = titles.T2S = titles.T3S = new[] { Child("Title", titles.transform), Child("Title1", titles.transform), Child("Title2", titles.transform), Child("Title3", titles.transform) };
+		titles.T1S = titles.T2S = titles.T3S = new[] { Child(titles.transform, "Title"), Child(titles.transform, "Title1"), Child(titles.transform, "Title2"), Child(titles.transform, "Title3") };
 		level.TryAgain = EndWindow<TryAgainWindow>("TryAgainWindow");
 
 		level.Confirmation = new GameObject("ConfirmationWindow").AddComponent<ConfirmationWindow>();
@@ -78,9 +86,8 @@ public static class LevelScene
 		level.Confirmation.acceptButton = Button<GUI3DItem>("AcceptButton", c);
 		level.Confirmation.cancelButton = Button<GUI3DItem>("CancelButton", c);
 		level.Confirmation.itemsLeftText = Text("ItemsLeft", c);
-		level.Confirmation.itemRenderer = Child("ItemImage", c).AddComponent<MeshRenderer>();
-		LoadingCourtain courtain = new GameObject("LoadingCourtain").AddComponent<LoadingCourtain>();
-		courtain.children = Child("Loading", courtain.transform);
+		level.Confirmation.itemRenderer = Child(c, "ItemImage").AddComponent<MeshRenderer>();
+		Courtain();
 
 		level.PauseMenu = new GameObject("PauseMenu").AddComponent<PauseMenu>();
 		Transform p = level.PauseMenu.transform;
@@ -95,8 +102,8 @@ public static class LevelScene
 		level.PauseMenu.restartButton = Button<GUI3DItem>("RestartButton", p);
 		level.PauseMenu.quitButton = Button<GUI3DItem>("QuitButton", p);
 		VolumeControlButton volume = Button<VolumeControlButton>("VolumeButton");
-		volume.soundOnRender = Child("SoundOn", volume.transform);
-		volume.soundOffRender = Child("SoundOff", volume.transform);
+		volume.soundOnRender = Child(volume.transform, "SoundOn");
+		volume.soundOffRender = Child(volume.transform, "SoundOff");
 		level.PauseButton = Button<PauseButton>("PauseButton");
 
 		level.Timer = new GameObject("Timer", typeof(GUI3DItem), typeof(TimeVisualControl)).GetComponent<TimeVisualControl>();
@@ -105,13 +112,13 @@ public static class LevelScene
 		level.Timer.forwardDisplay.AddComponent<TimeDisplayForward>();
 		level.Timer.backwardDisplay = Text("Backward", t).gameObject;
 		level.Timer.backwardDisplay.AddComponent<TimeDisplayBackward>();
-		level.Timer.normalClockObject = Child("Clock", t);
-		level.Timer.freezedClockObject = Child("FrozenClock", t);
+		level.Timer.normalClockObject = Child(t, "Clock");
+		level.Timer.freezedClockObject = Child(t, "FrozenClock");
 		TimerStars stars = new GameObject("TimerStars").AddComponent<TimerStars>();
 		stars.timeControl = level.Timer;
-		stars.star1 = Child("Star1", stars.transform);
-		stars.star2 = Child("Star2", stars.transform);
-		stars.star3 = Child("Star3", stars.transform);
+		stars.star1 = Child(stars.transform, "Star1");
+		stars.star2 = Child(stars.transform, "Star2");
+		stars.star3 = Child(stars.transform, "Star3");
 		LevelVisualControl number = new GameObject("LevelNumber", typeof(GUI3DItem), typeof(LevelVisualControl)).GetComponent<LevelVisualControl>();
 		number.numberText = Text("Number", number.transform);
 		new GameObject("Music", typeof(AudioSource), typeof(MainGameMusic));
@@ -142,52 +149,75 @@ public static class LevelScene
 		return ring;
 	}
 
+	/// <summary>A ring off any peg, far away, that keeps a level going (a ringless level fails at once; one whose rings are all stacked is won).</summary>
+	public static Ring IdleRing()
+	{
+		return Ring(new Vector3(-40f, -40f, 0f));
+	}
+
 	/// <summary>A peg: a thin trigger column with its StackChecker, centred at position.</summary>
 	public static StackChecker Peg(Vector3 position, float height = 4f)
 	{
-		GameObject go = new GameObject("Peg", typeof(BoxCollider), typeof(StackChecker));
-		go.transform.position = position;
-		go.GetComponent<BoxCollider>().size = new Vector3(0.8f, height, 1f);
-		go.GetComponent<BoxCollider>().isTrigger = true;
-		return go.GetComponent<StackChecker>();
+		return Trigger("Peg", position, new Vector3(0.8f, height, 1f)).AddComponent<StackChecker>();
 	}
 
-	/// <summary>An object kept out of the scene (under an inactive holder) for the game to Instantiate, as a prefab.</summary>
-	public static GameObject Prefab(string name, params Type[] components)
+	/// <summary>A map tile at a position, with its items and allies containers.</summary>
+	public static MapTile Tile(string name, Vector3 position)
 	{
-		if (!prefabs)
-		{
-			prefabs = new GameObject("Prefabs");
-			prefabs.SetActive(false);
-		}
-		GameObject go = new GameObject(name, components);
-		go.transform.parent = prefabs.transform;
-		return go;
+		MapTile tile = Make(name, position).AddComponent<MapTile>();
+		tile.itemsContainer = Child(tile, "Items");
+		tile.allyContainer = Child(tile, "Allies");
+		return tile;
 	}
 
-	/// <summary>A GUI item of type T with a 2x2 collider on the GUI layer, at the next free place before the GUI camera.</summary>
+	/// <summary>The loading courtain with its children.</summary>
+	public static LoadingCourtain Courtain()
+	{
+		LoadingCourtain courtain = new GameObject("LoadingCourtain").AddComponent<LoadingCourtain>();
+		courtain.children = Child(courtain, "Loading");
+		return courtain;
+	}
+
+	/// <summary>A menu scene's GUI camera (orthographic, size 5, at z -10 looking at the origin) and a GUIInputController as main input.</summary>
+	public static Camera GuiCamera()
+	{
+		Camera cam = Make("GUICamera", new Vector3(0f, 0f, -10f), typeof(Camera), typeof(GUI3DCamera)).GetComponent<Camera>();
+		cam.orthographic = true;
+		Make("GUIInput", Vector3.zero, typeof(GUIInputController));
+		return cam;
+	}
+
+	/// <summary>A GUI item of type T with a box collider (unit size unless given) on the GUI layer, at a local position under a parent (or none).</summary>
+	public static T GuiButton<T>(GameObject parent, string name, Vector3 localPosition, Vector3? size = null) where T : GUI3DItem
+	{
+		GameObject go = new GameObject(name, typeof(BoxCollider), typeof(T));
+		go.layer = LayerMask.NameToLayer("GUI");
+		go.GetComponent<BoxCollider>().size = size ?? Vector3.one;
+		go.transform.parent = parent ? parent.transform : null;
+		go.transform.localPosition = localPosition;
+		return go.GetComponent<T>();
+	}
+
+	/// <summary>A level's GUI item of type T with a 2x2 collider on the GUI layer, at the next free place before the GUI camera.</summary>
 	public static T Button<T>(string name, Transform parent = null) where T : GUI3DItem
 	{
-		GameObject go = new GameObject(name, typeof(BoxCollider));
-		go.layer = LayerMask.NameToLayer("GUI");
-		go.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
-		go.transform.parent = parent;
-		go.transform.position = GuiOrigin + new Vector3(-12f + (slot % 9) * 3f, -9f + (slot / 9) * 3f, 0f);
+		T button = GuiButton<T>(null, name, Vector3.zero, new Vector3(2f, 2f, 1f));
+		button.transform.parent = parent;
+		button.transform.position = GuiOrigin + new Vector3(-12f + (slot % 9) * 3f, -9f + (slot / 9) * 3f, 0f);
 		slot++;
-		return go.AddComponent<T>();
+		return button;
 	}
 
-	/// <summary>The screen point of a GUI item, through the GUI camera.</summary>
-	public static Vector2 OnScreen(GUI3DItem item)
+	/// <summary>The screen point of an object, through the GUI camera.</summary>
+	public static Vector2 OnScreen(Component item)
 	{
-		GUI3DCamera gui = (GUI3DCamera)UnityEngine.Object.FindObjectOfType(typeof(GUI3DCamera));
-		return gui.GetCamera().WorldToScreenPoint(item.transform.position);
+		return OnScreen(item.transform.position, UnityEngine.Object.FindObjectOfType<GUI3DCamera>().GetCamera());
 	}
 
-	/// <summary>The screen point of a world point, through the main camera.</summary>
-	public static Vector2 OnScreen(Vector3 world)
+	/// <summary>The screen point of a world point, through a camera (the main one if none).</summary>
+	public static Vector2 OnScreen(Vector3 world, Camera cam = null)
 	{
-		return Camera.main.WorldToScreenPoint(world);
+		return (cam ? cam : Camera.main).WorldToScreenPoint(world);
 	}
 
 	/// <summary>One frame with finger 0 at a screen point in the given phase.</summary>
@@ -207,9 +237,25 @@ public static class LevelScene
 	}
 
 	/// <summary>A tap on a GUI item.</summary>
-	public static void Tap(GUI3DItem item)
+	public static void Tap(Component item)
 	{
 		Tap(OnScreen(item));
+	}
+
+	/// <summary>A mouse press and release (one frame each) at a screen point: OnGUI buttons, and the GUI's stand-in finger.</summary>
+	public static void Click(Vector2 screen)
+	{
+		Input.mousePosition = screen;
+		Input.SetMouseButton(0, true);
+		EngineHost.Step();
+		Input.SetMouseButton(0, false);
+		EngineHost.Step();
+	}
+
+	/// <summary>A mouse click on a GUI item.</summary>
+	public static void Click(Component item)
+	{
+		Click(OnScreen(item));
 	}
 
 	/// <summary>A finger put down at one screen point, moved in steps (one a frame) to another and lifted there.</summary>
@@ -239,9 +285,9 @@ public static class LevelScene
 		w.bonusTime2b = Text("Bonus2b", t);
 		w.bonusTime3a = Text("Bonus3a", t);
 		w.bonusTime3b = Text("Bonus3b", t);
-		w.starOn1 = Child("StarOn1", t);
-		w.starOn2 = Child("StarOn2", t);
-		w.starOn3 = Child("StarOn3", t);
+		w.starOn1 = Child(t, "StarOn1");
+		w.starOn2 = Child(t, "StarOn2");
+		w.starOn3 = Child(t, "StarOn3");
 		return w;
 	}
 
@@ -257,8 +303,7 @@ public static class LevelScene
 	/// <summary>A small trigger RingChecker on a ring, x to its side.</summary>
 	static RingChecker Checker(Transform ring, float x)
 	{
-		GameObject go = Child("Checker", ring);
-		go.transform.localPosition = new Vector3(x, 0f, 0f);
+		GameObject go = Child(ring, "Checker", new Vector3(x, 0f, 0f));
 		go.AddComponent<SphereCollider>().radius = 0.15f;
 		go.GetComponent<SphereCollider>().isTrigger = true;
 		return go.AddComponent<RingChecker>();
@@ -267,16 +312,8 @@ public static class LevelScene
 	/// <summary>A GUI3DText with its TextMesh.</summary>
 	static GUI3DText Text(string name, Transform parent)
 	{
-		GameObject go = Child(name, parent);
+		GameObject go = Child(parent, name);
 		go.AddComponent<TextMesh>();
 		return go.AddComponent<GUI3DText>();
-	}
-
-	/// <summary>A plain object under a parent.</summary>
-	static GameObject Child(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return go;
 	}
 }

@@ -12,15 +12,6 @@ public class MechanismTests : SceneTest
 		return go.GetComponent<MovableItem>();
 	}
 
-	static GameObject Trigger(string name, Vector3 position, Vector3 size)
-	{
-		GameObject go = Make(name, position, typeof(BoxCollider));
-		BoxCollider box = go.GetComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		return go;
-	}
-
 	static TeleporterTrap Portal(string name, Vector3 position, Vector3 exit)
 	{
 		GameObject go = Trigger(name, position, Vector3.one * 2f);

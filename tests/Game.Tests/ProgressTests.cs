@@ -8,21 +8,7 @@ using Xunit;
 /// </summary>
 public class ProgressTests : SceneTest
 {
-	public ProgressTests()
-	{
-		Unibiller.ResetForTest();
-	}
-
-	/// <summary>The store's item counts and the shop's return flag are static: left as a fresh install has them.</summary>
 	// ---- scene pieces ----
-
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name, components);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = localPosition;
-		return go;
-	}
 
 	static T Part<T>(GameObject parent, string name) where T : Component
 	{
@@ -32,41 +18,6 @@ public class ProgressTests : SceneTest
 	static Transform Mark(GameObject parent, string name)
 	{
 		return Child(parent, name, Vector3.zero).transform;
-	}
-
-	/// <summary>A tappable GUI item: a unit box collider on the GUI layer.</summary>
-	static T Button<T>(GameObject parent, string name, Vector3 localPosition) where T : GUI3DItem
-	{
-		GameObject go = Child(parent, name, localPosition, typeof(BoxCollider), typeof(T));
-		go.layer = LayerMask.NameToLayer("GUI");
-		return go.GetComponent<T>();
-	}
-
-	/// <summary>The GUI camera (orthographic, looking down +z) and the GUI input poller of a menu scene.</summary>
-	static void GUIBase()
-	{
-		GameObject cam = Make("GUICamera", Vector3.zero, typeof(Camera), typeof(GUI3DCamera));
-		cam.GetComponent<Camera>().orthographic = true;
-		Make("GUIInput", Vector3.zero, typeof(GUIInputController));
-	}
-
-	static LoadingCourtain Courtain()
-	{
-		LoadingCourtain courtain = Make("Courtain", Vector3.zero, typeof(LoadingCourtain)).GetComponent<LoadingCourtain>();
-		courtain.children = Child(courtain.gameObject, "Loading", Vector3.zero);
-		return courtain;
-	}
-
-	/// <summary>A finger pressing and lifting on the item, one frame each.</summary>
-	static void Tap(Component item)
-	{
-		Camera cam = Object.FindObjectOfType<GUI3DCamera>().GetCamera();
-		Vector3 p = cam.WorldToScreenPoint(item.transform.position);
-		Input.SetTouches(new Touch(1, new Vector2(p.x, p.y), TouchPhase.Began));
-		EngineHost.Step();
-		Input.SetTouches(new Touch(1, new Vector2(p.x, p.y), TouchPhase.Ended));
-		EngineHost.Step();
-		Input.SetTouches();
 	}
 
 	/// <summary>Saves a completed level the way a win does: merged into the record, then saved.</summary>
@@ -114,17 +65,15 @@ public class ProgressTests : SceneTest
 	static AreaSelection BuildAreaSelection()
 	{
 		AreaSelection scene = new AreaSelection();
-		GUIBase();
-		Courtain();
+		LevelScene.GuiCamera();
+		LevelScene.Courtain();
 		Make("Facebook", Vector3.zero, typeof(FacebookManager));
-		GameObject prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
 
 		GameObject areaMap = Make("Areas", new Vector3(0, 0, 10));
 		GroupSelectMenuLocal areaMenu = areaMap.AddComponent<GroupSelectMenuLocal>();
-		areaMenu.backButton = Button<BackButton>(areaMap, "Back", new Vector3(-6, -4.5f, 0));
-		areaMenu.volumeButton = Button<GUI3DItem>(areaMap, "Volume", new Vector3(-5, -4.5f, 0));
-		areaMenu.areaDataPrefab = Child(prefabs, "AreaData", Vector3.zero, typeof(AreaDataController)).GetComponent<AreaDataController>();
+		areaMenu.backButton = LevelScene.GuiButton<BackButton>(areaMap, "Back", new Vector3(-6, -4.5f, 0));
+		areaMenu.volumeButton = LevelScene.GuiButton<GUI3DItem>(areaMap, "Volume", new Vector3(-5, -4.5f, 0));
+		areaMenu.areaDataPrefab = Prefab("AreaData", typeof(AreaDataController)).GetComponent<AreaDataController>();
 		MapProgress map = Part<MapProgress>(areaMap, "Map");
 		map.progressPaths = new GameObject[0];
 		map.disablePaths = new GameObject[0];
@@ -132,7 +81,7 @@ public class ProgressTests : SceneTest
 		scene.areas = new GroupSelectButtonLocal[13];
 		for (int i = 0; i < scene.areas.Length; i++)
 		{
-			GroupSelectButtonLocal b = Button<GroupSelectButtonLocal>(areaPage, "Area" + i.ToString("00"), new Vector3(-6 + i, 2, 0));
+			GroupSelectButtonLocal b = LevelScene.GuiButton<GroupSelectButtonLocal>(areaPage, "Area" + i.ToString("00"), new Vector3(-6 + i, 2, 0));
 			GameObject go = b.gameObject;
 			b.buttonName = Part<GUI3DText>(go, "Name");
 			b.unlockedVisual = Mark(go, "Unlocked");
@@ -149,14 +98,14 @@ public class ProgressTests : SceneTest
 
 		GameObject levelList = Make("Levels", new Vector3(0, 0, 5));
 		LevelSelectMenuLocal levelMenu = levelList.AddComponent<LevelSelectMenuLocal>();
-		levelMenu.backButton = Button<BackButton>(levelList, "Back", new Vector3(6, -4.5f, 0));
-		levelMenu.volumeButton = Button<GUI3DItem>(levelList, "Volume", new Vector3(5, -4.5f, 0));
-		levelMenu.levelDataPrefab = Child(prefabs, "LevelData", Vector3.zero, typeof(LevelDataController)).GetComponent<LevelDataController>();
+		levelMenu.backButton = LevelScene.GuiButton<BackButton>(levelList, "Back", new Vector3(6, -4.5f, 0));
+		levelMenu.volumeButton = LevelScene.GuiButton<GUI3DItem>(levelList, "Volume", new Vector3(5, -4.5f, 0));
+		levelMenu.levelDataPrefab = Prefab("LevelData", typeof(LevelDataController)).GetComponent<LevelDataController>();
 		GameObject levelPage = Child(levelList, "Page0", Vector3.zero, typeof(SelectionPage));
 		scene.levels = new LevelSelectButton[10];
 		for (int i = 0; i < scene.levels.Length; i++)
 		{
-			LevelSelectButton b = Button<LevelSelectButton>(levelPage, "Level" + i.ToString("00"), new Vector3(-4.5f + i, -3, 0));
+			LevelSelectButton b = LevelScene.GuiButton<LevelSelectButton>(levelPage, "Level" + i.ToString("00"), new Vector3(-4.5f + i, -3, 0));
 			GameObject go = b.gameObject;
 			b.buttonName = Part<GUI3DText>(go, "Name");
 			b.unlockedVisual = Mark(go, "Unlocked");
@@ -174,10 +123,10 @@ public class ProgressTests : SceneTest
 		scene.soonMessage = Part<LevelSelectSoonMsg>(levelList, "SoonMsg");
 		LevelSelectNeedsKeyMsg keyMessage = Message<LevelSelectNeedsKeyMsg>(levelMenu, "KeyMsg");
 		keyMessage.objectiveKey = Objective(keyMessage.gameObject, "KeyObjective");
-		keyMessage.gotoMarketButton = Button<GUI3DItem>(keyMessage.gameObject, "Market", new Vector3(0, 1, 0));
+		keyMessage.gotoMarketButton = LevelScene.GuiButton<GUI3DItem>(keyMessage.gameObject, "Market", new Vector3(0, 1, 0));
 		LevelSelectNeedsFacebookShareMsg shareMessage = Part<LevelSelectNeedsFacebookShareMsg>(levelList, "ShareMsg");
-		shareMessage.facebookShareButton = Button<GUI3DItem>(shareMessage.gameObject, "Share", new Vector3(-1, 1, 0));
-		shareMessage.marketButton = Button<GUI3DItem>(shareMessage.gameObject, "Market", new Vector3(1, 1, 0));
+		shareMessage.facebookShareButton = LevelScene.GuiButton<GUI3DItem>(shareMessage.gameObject, "Share", new Vector3(-1, 1, 0));
+		shareMessage.marketButton = LevelScene.GuiButton<GUI3DItem>(shareMessage.gameObject, "Market", new Vector3(1, 1, 0));
 		LevelSelectMask mask = Part<LevelSelectMask>(levelList, "Mask");
 		mask.lupa = Part<MeshRenderer>(mask.gameObject, "Lupa");
 		mask.lupa.sharedMaterial = new Material();
@@ -198,7 +147,7 @@ public class ProgressTests : SceneTest
 	/// <summary>Taps an area on the map and waits for the level list's mask to open.</summary>
 	static void ChooseArea(AreaSelection scene, int area)
 	{
-		Tap(scene.areas[area]);
+		LevelScene.Tap(scene.areas[area]);
 		EngineHost.Run(1.5f);
 	}
 
@@ -257,12 +206,12 @@ public class ProgressTests : SceneTest
 		AreaSelection scene = LoadAreaSelection();
 		ChooseArea(scene, 0);
 
-		Tap(scene.levels[2]);
+		LevelScene.Tap(scene.levels[2]);
 		EngineHost.Run(0.5f);
 		Assert.Equal(ScenesController.AREA_SELECT_SCREEN, Application.loadedLevelName);
 		Assert.Null(Object.FindObjectOfType<LevelDataController>());
 
-		Tap(scene.levels[1]);
+		LevelScene.Tap(scene.levels[1]);
 		EngineHost.Run(0.5f);
 		Assert.True(introShown);
 		Assert.Equal("Level_2", Application.loadedLevelName);
@@ -325,7 +274,6 @@ public class ProgressTests : SceneTest
 	[Fact]
 	public void AWonLevelIsSavedWithItsStarsAndNextGoesToTheNextLevelTheAreasPresentationOrAfterTheLastTheCredits()
 	{
-		Physics.gravity = Vector3.zero;
 		LevelScene.Level level = null;
 		EngineHost.RegisterScene("Level_10", () => level = RingLevel());
 		EngineHost.Build(() =>
@@ -369,7 +317,6 @@ public class ProgressTests : SceneTest
 	[Fact]
 	public void WhenTheTimeRunsOutTheTryAgainWindowShowsAndRestartReloadsTheLevel()
 	{
-		Physics.gravity = Vector3.zero;
 		LevelScene.Level level = null;
 		EngineHost.RegisterScene("Level_1", () => level = RingLevel(false));
 		EngineHost.Build(() => LevelScene.LevelData(0));
@@ -445,7 +392,6 @@ public class ProgressTests : SceneTest
 	[Fact]
 	public void WithNoFreezerTheInGameShopOpensAndAFreezerUsedRestartsTheLevelFrozenAndItsWinIsSavedFrozen()
 	{
-		Physics.gravity = Vector3.zero;
 		FreezerLevel scene = null;
 		bool ringOnPeg = false;
 		EngineHost.RegisterScene("Level_1", () => scene = BuildFreezerLevel(ringOnPeg));
@@ -504,7 +450,7 @@ public class ProgressTests : SceneTest
 
 	static T ShopItem<T>(GameObject list, string name, MarketItemsType type, Vector3 position) where T : MarketItem
 	{
-		GameObject go = Button<GUI3DItem>(list, name, position).gameObject;
+		GameObject go = LevelScene.GuiButton<GUI3DItem>(list, name, position).gameObject;
 		T item = go.AddComponent<T>();
 		item.itemEnumType = type;
 		item.nameGUIText = Part<GUI3DText>(go, "Name");
@@ -517,9 +463,9 @@ public class ProgressTests : SceneTest
 	static Shop BuildShop()
 	{
 		Shop shop = new Shop();
-		GUIBase();
+		LevelScene.GuiCamera();
 		GameObject window = Make("MarketWindow", new Vector3(0, 0, 10), typeof(MarketScreenManager));
-		shop.exit = Button<GUI3DItem>(window, "Exit", new Vector3(5, 4, 0));
+		shop.exit = LevelScene.GuiButton<GUI3DItem>(window, "Exit", new Vector3(5, 4, 0));
 		window.GetComponent<MarketScreenManager>().exitButton = shop.exit;
 
 		GameObject list = Child(window, "List", Vector3.zero, typeof(MarketManager));
@@ -534,7 +480,7 @@ public class ProgressTests : SceneTest
 
 		shop.outcome = Child(window, "Outcome", new Vector3(0, 0, -5), typeof(PurchaseOutcomeWindow)).GetComponent<PurchaseOutcomeWindow>();
 		GameObject o = shop.outcome.gameObject;
-		shop.outcome.okButton = Button<GUI3DItem>(o, "Ok", new Vector3(3, -3, 0));
+		shop.outcome.okButton = LevelScene.GuiButton<GUI3DItem>(o, "Ok", new Vector3(3, -3, 0));
 		shop.outcome.titleText = Part<GUI3DText>(o, "Title");
 		shop.outcome.titleShadowText = Part<GUI3DText>(o, "TitleShadow");
 		shop.outcome.bodyText = Part<GUI3DText>(o, "Body");
@@ -556,29 +502,29 @@ public class ProgressTests : SceneTest
 		EngineHost.Step();
 		Assert.Equal("USD\n0.99", shop.freezers.priceGUIText.text);
 
-		Tap(shop.freezers);
+		LevelScene.Tap(shop.freezers);
 		Assert.True(shop.outcome.gameObject.activeSelf);
 		Assert.Equal("Failed purchase", shop.outcome.titleText.text);
 		Assert.Equal("You have not been charged", shop.outcome.bodyText.text);
 		Assert.Equal(0, IAPManager.NumberOfRemainingItem(MarketItemsType.FREEZE_COMBO1));
-		Tap(shop.outcome.okButton);
+		LevelScene.Tap(shop.outcome.okButton);
 		Assert.False(shop.outcome.gameObject.activeSelf);
 
-		Tap(shop.trial);
-		Tap(shop.trial);
+		LevelScene.Tap(shop.trial);
+		LevelScene.Tap(shop.trial);
 		Assert.Equal(1, IAPManager.NumberOfRemainingItem(MarketItemsType.FREEZE_COMBO1));
 		Assert.Equal("SOLD", shop.trial.priceGUIText.text);
 
 		// Restore answers, and closing its answer reloads the shop.
 		Shop before = shop;
-		Tap(shop.restore);
+		LevelScene.Tap(shop.restore);
 		Assert.True(shop.outcome.gameObject.activeSelf);
 		Assert.Equal("Transactions\ncould not be restored", shop.outcome.titleText.text);
-		Tap(shop.outcome.okButton);
+		LevelScene.Tap(shop.outcome.okButton);
 		Assert.NotSame(before, shop);
 		EngineHost.Step();
 
-		Tap(shop.exit);
+		LevelScene.Tap(shop.exit);
 		Assert.Equal(ScenesController.AREA_SELECT_SCREEN, Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -590,8 +536,8 @@ public class ProgressTests : SceneTest
 		T button = null;
 		EngineHost.Build(() =>
 		{
-			GUIBase();
-			button = Button<T>(Make("Menu", new Vector3(0, 0, 10)), typeof(T).Name, Vector3.zero);
+			LevelScene.GuiCamera();
+			button = LevelScene.GuiButton<T>(Make("Menu", new Vector3(0, 0, 10)), typeof(T).Name, Vector3.zero);
 		});
 		return button;
 	}
@@ -611,7 +557,7 @@ public class ProgressTests : SceneTest
 		string prefs = PlayerPrefs.Folder;
 		VolumeControlButton button = VolumeButton();
 		Assert.True(button.soundOnRender.activeSelf);
-		Tap(button);
+		LevelScene.Tap(button);
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.True(button.soundOffRender.activeSelf);
 
@@ -621,7 +567,7 @@ public class ProgressTests : SceneTest
 		Assert.Equal(0f, AudioListener.volume);
 		button = VolumeButton();
 		Assert.True(button.soundOffRender.activeSelf);
-		Tap(button);
+		LevelScene.Tap(button);
 		Assert.Equal(1f, AudioListener.volume);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -636,7 +582,7 @@ public class ProgressTests : SceneTest
 		SaveLoadController.LoadGameData();
 		Assert.Equal(5, ScenesController.GetTotalEarnedStars());
 
-		Tap(MenuButton<ResetDataButton>());
+		LevelScene.Tap(MenuButton<ResetDataButton>());
 		Assert.DoesNotContain(SaveLoadController.levels, l => l.complete);
 		Assert.Equal(0, SaveLoadController.last_level);
 

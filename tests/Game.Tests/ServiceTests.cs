@@ -44,16 +44,6 @@ public class ServiceTests : SceneTest
 			ads.RequestInterstitial();
 	}
 
-	/// <summary>A click: the button held for a frame at a screen point, then released (OnGUI buttons answer on release).</summary>
-	static void Click(float x, float y)
-	{
-		Input.mousePosition = new Vector3(x, y, 0);
-		Input.SetMouseButton(0, true);
-		EngineHost.Step();
-		Input.SetMouseButton(0, false);
-		EngineHost.Step();
-	}
-
 	/// <summary>Frames at about real speed, for answers that come over the network.</summary>
 	static bool RunUntilInRealTime(Func<bool> condition, double maxSeconds)
 	{
@@ -106,7 +96,7 @@ public class ServiceTests : SceneTest
 			Assert.False(online.isHidden());
 			Assert.True(CustomAdsInterstitialController.current.isHidden());
 
-			Click(Screen.width / 2f, Screen.height / 2f);
+			LevelScene.Click(new Vector2(Screen.width / 2f, Screen.height / 2f));
 			Assert.Equal(new[] { server.Url + "promo" }, EngineHost.OpenedURLs);
 			Assert.True(online.isHidden());
 			Assert.Empty(EngineHost.Exceptions);
@@ -127,7 +117,7 @@ public class ServiceTests : SceneTest
 		Assert.True(CustomAdsOnlineInterstitial.current.isHidden());
 
 		// The shipped house ad's url is STORE: its click opens the market.
-		Click(Screen.width / 2f, Screen.height / 2f);
+		LevelScene.Click(new Vector2(Screen.width / 2f, Screen.height / 2f));
 		Assert.Equal(ScenesController.MARKET_SCREEN, EngineHost.SceneName);
 		Assert.True(offline.isHidden());
 		Assert.Empty(EngineHost.Exceptions);
@@ -146,8 +136,8 @@ public class ServiceTests : SceneTest
 		Assert.True(CustomAdsInterstitialController.current.isHidden());
 
 		// Nothing on screen to click: not the interstitial in the middle, nor the banner at the bottom.
-		Click(Screen.width / 2f, Screen.height / 2f);
-		Click(Screen.width / 2f, 5f);
+		LevelScene.Click(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		LevelScene.Click(new Vector2(Screen.width / 2f, 5f));
 		Assert.Equal("", EngineHost.SceneName);
 		Assert.Empty(EngineHost.OpenedURLs);
 		Assert.Empty(EngineHost.Exceptions);
