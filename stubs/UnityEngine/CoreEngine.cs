@@ -167,7 +167,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Report(e.InnerException ?? e); return null; }
 			catch (ArgumentException e) { Report(e); return null; }
 			IEnumerator routine = result as IEnumerator;
-			if (routine != null && startRoutine && target is MonoBehaviour && method != "StartCoroutineTarget")
+			if (routine != null && startRoutine && target is MonoBehaviour)
 			{
 				StartCoroutine((MonoBehaviour)target, routine, method);
 				return null;
@@ -497,7 +497,7 @@ namespace UnityEngine
 				if (position.HasValue) clone.transform.position = position.Value;
 				if (rotation.HasValue) clone.transform.rotation = rotation.Value;
 				foreach (KeyValuePair<Component, Component> p in pairs) CopyFields(p.Key, p.Value, map);
-				foreach (KeyValuePair<Component, Component> p in pairs) if (!(p.Value is Behaviour) || !(p.Value is MonoBehaviour)) p.Value.OnCloned();
+				foreach (KeyValuePair<Component, Component> p in pairs) if (!(p.Value is MonoBehaviour)) p.Value.OnCloned();
 			}
 			finally { deferDepth--; }
 			if (deferDepth == 0 && clone.activeInHierarchy)

@@ -41,7 +41,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			IEnumerator routine = Engine.Call(this, methodName, value, value != null) as IEnumerator;
+			IEnumerator routine = Engine.Call(this, methodName, value, value != null, false) as IEnumerator;
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
 
