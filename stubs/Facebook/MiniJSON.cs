@@ -1,9 +1,5 @@
-// Stand-in for the Facebook SDK's Facebook.MiniJSON.Json (parses and writes with System.Text.Json; objects are Dictionary<string,object>, arrays List<object>, numbers long or double).
-using System.Collections;
+// Stand-in for the Facebook SDK's Facebook.MiniJSON.Json (parses with System.Text.Json; objects are Dictionary<string,object>, arrays List<object>, numbers long or double).
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Text;
 using System.Text.Json;
 
 namespace Facebook.MiniJSON
@@ -23,16 +19,6 @@ namespace Facebook.MiniJSON
 			catch (JsonException)
 			{
 				return null;
-			}
-		}
-
-		public static string Serialize(object obj)
-		{
-			using (MemoryStream stream = new MemoryStream())
-			{
-				using (Utf8JsonWriter writer = new Utf8JsonWriter(stream))
-					Write(writer, obj);
-				return Encoding.UTF8.GetString(stream.ToArray());
 			}
 		}
 
@@ -64,56 +50,6 @@ namespace Facebook.MiniJSON
 				default:
 					return null;
 			}
-		}
-
-		private static void Write(Utf8JsonWriter w, object obj)
-		{
-			if (obj == null)
-				w.WriteNullValue();
-			else if (obj is string)
-				w.WriteStringValue((string)obj);
-			else if (obj is bool)
-				w.WriteBooleanValue((bool)obj);
-			else if (obj is char)
-				w.WriteStringValue(obj.ToString());
-			else if (obj is IDictionary)
-			{
-				w.WriteStartObject();
-				foreach (DictionaryEntry entry in (IDictionary)obj)
-				{
-					w.WritePropertyName(entry.Key.ToString());
-					Write(w, entry.Value);
-				}
-				w.WriteEndObject();
-			}
-			else if (obj is IEnumerable)
-			{
-				w.WriteStartArray();
-				foreach (object item in (IEnumerable)obj)
-					Write(w, item);
-				w.WriteEndArray();
-			}
-			else if (obj is float)
-				WriteReal(w, (float)obj, true);
-			else if (obj is double || obj is decimal)
-				WriteReal(w, System.Convert.ToDouble(obj, CultureInfo.InvariantCulture), false);
-			else if (obj is ulong)
-				w.WriteNumberValue((ulong)obj);
-			else if (obj is sbyte || obj is byte || obj is short || obj is ushort || obj is int || obj is uint || obj is long)
-				w.WriteNumberValue(System.Convert.ToInt64(obj, CultureInfo.InvariantCulture));
-			else
-				w.WriteStringValue(obj.ToString());
-		}
-
-		// Not-a-number and the infinities have no JSON form; they are written as null.
-		private static void WriteReal(Utf8JsonWriter w, double value, bool single)
-		{
-			if (double.IsNaN(value) || double.IsInfinity(value))
-				w.WriteNullValue();
-			else if (single)
-				w.WriteNumberValue((float)value);
-			else
-				w.WriteNumberValue(value);
 		}
 	}
 }

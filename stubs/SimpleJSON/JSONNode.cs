@@ -95,24 +95,6 @@ namespace SimpleJSON
 			}
 		}
 
-		public int Count
-		{
-			get
-			{
-				if (kind == Kind.Array)
-					return items.Count;
-				if (kind == Kind.Object)
-					return members.Count;
-				return 0;
-			}
-		}
-
-		/// <summary>The plain unquoted value; null for missing, null, array and object nodes.</summary>
-		public string Value
-		{
-			get { return value; }
-		}
-
 		public int AsInt
 		{
 			get
@@ -121,28 +103,6 @@ namespace SimpleJSON
 				if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
 					return (int)d;
 				return 0;
-			}
-		}
-
-		public float AsFloat
-		{
-			get
-			{
-				float f;
-				if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
-					return f;
-				return 0f;
-			}
-		}
-
-		public bool AsBool
-		{
-			get
-			{
-				bool b;
-				if (bool.TryParse(value, out b))
-					return b;
-				return !string.IsNullOrEmpty(value);
 			}
 		}
 

@@ -29,8 +29,6 @@ namespace UnityEngine
 	{
 		float _length;
 
-		public AnimationClip() { }
-
 		/// <summary>Host and test form: a clip with a name and a length in seconds.</summary>
 		public AnimationClip(string name, float length)
 		{
@@ -81,15 +79,7 @@ namespace UnityEngine
 			return s;
 		}
 
-		public AnimationClip clip { get { return _clip; } }
-
 		public float length { get { return _clip != null ? _clip.length : 0f; } }
-
-		public float normalizedTime
-		{
-			get { float l = length; return l > 0f ? time / l : 0f; }
-			set { time = value * length; }
-		}
 
 		public WrapMode wrapMode { get { return _wrapMode; } set { _wrapMode = value; } }
 
@@ -169,16 +159,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				for (int i = 0; i < states.Count; i++)
-					if (states[i].enabled) return true;
-				return false;
-			}
-		}
-
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			if (clip == null) { Debug.LogWarning("Animation.AddClip: clip is null"); return; }
@@ -196,12 +176,6 @@ namespace UnityEngine
 			AnimationClip c = new AnimationClip(name, length);
 			AddClip(c, name);
 			return c;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s != null ? s.clip : null;
 		}
 
 		AnimationState Find(string name, string what)
@@ -250,11 +224,6 @@ namespace UnityEngine
 			CrossFade(animation, 0.3f, PlayMode.StopSameLayer);
 		}
 
-		public void CrossFade(string animation, float fadeLength)
-		{
-			CrossFade(animation, fadeLength, PlayMode.StopSameLayer);
-		}
-
 		/// <summary>Fades the state in and the others on its layer (or all) out, stopping them when faded.</summary>
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
@@ -274,11 +243,6 @@ namespace UnityEngine
 			Blend(animation, 1f, 0.3f);
 		}
 
-		public void Blend(string animation, float targetWeight)
-		{
-			Blend(animation, targetWeight, 0.3f);
-		}
-
 		/// <summary>Fades the state's weight towards targetWeight; other states are not touched.</summary>
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
@@ -294,27 +258,10 @@ namespace UnityEngine
 			for (int i = 0; i < states.Count; i++) states[i].StopNow();
 		}
 
-		public void Stop(string name)
-		{
-			AnimationState s = Find(name, "stopped");
-			if (s != null) s.StopNow();
-		}
-
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = this[name];
 			return s != null && s.enabled;
-		}
-
-		public void Rewind()
-		{
-			for (int i = 0; i < states.Count; i++) states[i].time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = Find(name, "rewound");
-			if (s != null) s.time = 0f;
 		}
 
 		// Called by the core's lifecycle when the component is enabled on an active object.
@@ -368,19 +315,12 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public float speed = 1f;
-
 		/// <summary>Stand-in: the state name given to the last Play call (null before any).</summary>
 		public string lastPlayedState { get; private set; }
 
 		public void Play(string stateName)
 		{
 			Play(stateName, -1, float.NegativeInfinity);
-		}
-
-		public void Play(string stateName, int layer)
-		{
-			Play(stateName, layer, float.NegativeInfinity);
 		}
 
 		public void Play(string stateName, int layer, float normalizedTime)

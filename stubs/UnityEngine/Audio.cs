@@ -5,15 +5,6 @@ namespace UnityEngine
 	{
 		float _length;
 
-		public AudioClip() { }
-
-		/// <summary>Host and test form: a clip with a name and a length in seconds.</summary>
-		public AudioClip(string name, float length)
-		{
-			this.name = name;
-			_length = length;
-		}
-
 		/// <summary>Seconds; settable by the host (an asset property in the engine). 0 means unknown: plays until stopped.</summary>
 		public float length { get { return _length; } set { _length = value; } }
 	}
@@ -35,9 +26,7 @@ namespace UnityEngine
 
 		public AudioClip clip;
 		public float pitch = 1f;
-		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 
 		/// <summary>Playback position in seconds.</summary>

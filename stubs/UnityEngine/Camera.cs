@@ -71,19 +71,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				if (orthographic)
-				{
-					float hw = orthographicSize * aspect;
-					return Matrix4x4.Ortho(-hw, hw, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
-				}
-				return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-			}
-		}
-
 		// ---- Camera space: x right, y up, z along the camera's forward, in world units.
 
 		Vector3 WorldToCamera(Vector3 p)
@@ -147,11 +134,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			return ViewportToScreenPoint(WorldToViewportPoint(position));
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewportPoint(position));
 		}
 
 		/// <summary>A ray from the near plane through the viewport point (its z is ignored).</summary>

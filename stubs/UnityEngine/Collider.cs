@@ -299,21 +299,19 @@ namespace UnityEngine
 		}
 
 		/// <summary>Ray (unit direction) against the shape; no hit when the origin is inside, as in the engine.</summary>
-		public bool Raycast(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
+		public bool Raycast(Vector3 origin, Vector3 dir, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			if (Contains(origin))
 				return false;
 			if (isBox)
-				return RaycastBox(origin, dir, out distance, out normal);
-			return RaycastCapsule(origin, dir, out distance, out normal);
+				return RaycastBox(origin, dir, out distance);
+			return RaycastCapsule(origin, dir, out distance);
 		}
 
-		bool RaycastBox(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
+		bool RaycastBox(Vector3 origin, Vector3 dir, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
 			Vector3 d = origin - center;
 			for (int i = 0; i < 3; i++)
@@ -329,9 +327,8 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (-h - o) / v, t2 = (h - o) / v;
-				Vector3 n = v > 0 ? -a : a;
 				if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
-				if (t1 > tMin) { tMin = t1; normal = n; }
+				if (t1 > tMin) tMin = t1;
 				if (t2 < tMax) tMax = t2;
 				if (tMin > tMax)
 					return false;
@@ -342,10 +339,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		bool RaycastCapsule(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
+		bool RaycastCapsule(Vector3 origin, Vector3 dir, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			float best = float.PositiveInfinity;
 			float t;
 			if (RaySphere(origin, dir, p0, radius, out t) && t < best) best = t;
@@ -376,9 +372,6 @@ namespace UnityEngine
 			if (float.IsPositiveInfinity(best))
 				return false;
 			distance = best;
-			Vector3 hit = origin + dir * best;
-			Vector3 nrm = hit - ClosestOnSegment(p0, p1, hit);
-			normal = nrm.sqrMagnitude > 1e-12f ? nrm.normalized : -dir;
 			return true;
 		}
 

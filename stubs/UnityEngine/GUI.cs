@@ -17,7 +17,6 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text;
-		public Texture image;
 		public string tooltip;
 
 		public GUIContent(string text)

@@ -23,12 +23,6 @@ namespace UnityEngine
 
 		int mask;
 
-		public int value
-		{
-			get { return mask; }
-			set { mask = value; }
-		}
-
 		public static implicit operator int(LayerMask mask)
 		{
 			return mask.mask;
@@ -49,13 +43,6 @@ namespace UnityEngine
 				if (names[i] == layerName)
 					return i;
 			return -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= names.Length)
-				return "";
-			return names[layer] ?? "";
 		}
 	}
 }

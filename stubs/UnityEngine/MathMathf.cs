@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Mathf (float maths with Unity's own rules: clamped Lerp, banker's rounding, Sign(0) == 1).
+// Stand-in for UnityEngine's Mathf (float maths with Unity's own rules: clamped Lerp, banker's rounding).
 using System;
 
 namespace UnityEngine
@@ -8,61 +8,13 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI * 2f / 360f;
 		public const float Rad2Deg = 1f / Deg2Rad;
-		public const float Infinity = float.PositiveInfinity;
 		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-
-		/// <summary>0 for an empty list, like Unity.</summary>
-		public static float Min(params float[] values)
-		{
-			if (values.Length == 0)
-				return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++)
-				if (values[i] < m)
-					m = values[i];
-			return m;
-		}
-
-		public static int Min(params int[] values)
-		{
-			if (values.Length == 0)
-				return 0;
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++)
-				if (values[i] < m)
-					m = values[i];
-			return m;
-		}
-
-		public static float Max(params float[] values)
-		{
-			if (values.Length == 0)
-				return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++)
-				if (values[i] > m)
-					m = values[i];
-			return m;
-		}
-
-		public static int Max(params int[] values)
-		{
-			if (values.Length == 0)
-				return 0;
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++)
-				if (values[i] > m)
-					m = values[i];
-			return m;
-		}
 
 		public static float Clamp(float value, float min, float max)
 		{
@@ -94,40 +46,9 @@ namespace UnityEngine
 		/// <summary>t is clamped to [0, 1].</summary>
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-		public static float InverseLerp(float a, float b, float value)
-		{
-			if (a != b)
-				return Clamp01((value - a) / (b - a));
-			return 0f;
-		}
-
-		/// <summary>Lerp between angles in degrees, the short way round.</summary>
-		public static float LerpAngle(float a, float b, float t)
-		{
-			float delta = Repeat(b - a, 360f);
-			if (delta > 180f)
-				delta -= 360f;
-			return a + delta * Clamp01(t);
-		}
-
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
-		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)Math.Exp(power); }
-		public static float Log(float f) { return (float)Math.Log(f); }
 
-		/// <summary>1 for zero and positives, -1 for negatives.</summary>
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-
-		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-		/// <summary>Halves go to the even neighbour.</summary>
-		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		/// <summary>Halves go to the even neighbour.</summary>
@@ -149,29 +70,6 @@ namespace UnityEngine
 		{
 			t = Repeat(t, length * 2f);
 			return length - Math.Abs(t - length);
-		}
-
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			if (Math.Abs(target - current) <= maxDelta)
-				return target;
-			return current + Sign(target - current) * maxDelta;
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
-		}
-
-		/// <summary>Shortest signed difference between two angles in degrees, in (-180, 180].</summary>
-		public static float DeltaAngle(float current, float target)
-		{
-			float delta = Repeat(target - current, 360f);
-			if (delta > 180f)
-				delta -= 360f;
-			return delta;
 		}
 	}
 }

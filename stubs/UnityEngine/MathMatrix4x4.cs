@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Matrix4x4 (column vectors, [row, col] indexing, OpenGL-style projections like Unity).
+// Stand-in for UnityEngine's Matrix4x4 (column vectors, [row, col] indexing, like Unity).
 using System;
 using System.Globalization;
 
@@ -10,19 +10,6 @@ namespace UnityEngine
 		public float m10, m11, m12, m13;
 		public float m20, m21, m22, m23;
 		public float m30, m31, m32, m33;
-
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = 1f;
-				m.m11 = 1f;
-				m.m22 = 1f;
-				m.m33 = 1f;
-				return m;
-			}
-		}
 
 		public float this[int row, int column]
 		{
@@ -98,44 +85,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		/// <summary>Projection like Unity's (camera looks down -z, clip z in [-1, 1]); fov is vertical, in degrees.</summary>
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float cot = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			float depth = zNear - zFar;
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = cot / aspect;
-			m.m11 = cot;
-			m.m22 = (zFar + zNear) / depth;
-			m.m23 = 2f * zFar * zNear / depth;
-			m.m32 = -1f;
-			return m;
-		}
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++)
-					for (int j = 0; j < 4; j++)
-						r[i, j] = this[j, i];
-				return r;
-			}
-		}
-
 		/// <summary>The general inverse; the zero matrix when this one is singular.</summary>
 		public Matrix4x4 inverse
 		{
@@ -183,21 +132,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Transforms a point with the full matrix, including the perspective divide.</summary>
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			Vector3 r;
-			r.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-			r.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-			r.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			w = 1f / w;
-			r.x *= w;
-			r.y *= w;
-			r.z *= w;
-			return r;
-		}
-
 		/// <summary>Transforms a point by the affine part only (no projective divide).</summary>
 		public Vector3 MultiplyPoint3x4(Vector3 v)
 		{
@@ -205,16 +139,6 @@ namespace UnityEngine
 			r.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
 			r.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
 			r.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-			return r;
-		}
-
-		/// <summary>Transforms a direction (no translation).</summary>
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			Vector3 r;
-			r.x = m00 * v.x + m01 * v.y + m02 * v.z;
-			r.y = m10 * v.x + m11 * v.y + m12 * v.z;
-			r.z = m20 * v.x + m21 * v.y + m22 * v.z;
 			return r;
 		}
 

@@ -204,19 +204,6 @@ namespace UnityEngine
 			return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
 		}
 
-		/// <summary>Normalised linear interpolation along the shortest path, t clamped to [0, 1].</summary>
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float sign = Dot(a, b) < 0f ? -1f : 1f;
-			Quaternion q = new Quaternion(
-				a.x + (sign * b.x - a.x) * t,
-				a.y + (sign * b.y - a.y) * t,
-				a.z + (sign * b.z - a.z) * t,
-				a.w + (sign * b.w - a.w) * t);
-			return Normalized(q);
-		}
-
 		/// <summary>Spherical interpolation along the shortest path, t clamped to [0, 1].</summary>
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Random (backed by System.Random; set seed for a repeatable sequence).
+// Stand-in for UnityEngine's Random (backed by System.Random).
 using System;
 
 namespace UnityEngine
@@ -7,17 +7,6 @@ namespace UnityEngine
 	{
 		static int s_Seed = Environment.TickCount;
 		static System.Random s_Rng = new System.Random(s_Seed);
-
-		/// <summary>Setting the seed restarts the sequence.</summary>
-		public static int seed
-		{
-			get { return s_Seed; }
-			set
-			{
-				s_Seed = value;
-				s_Rng = new System.Random(value);
-			}
-		}
 
 		/// <summary>A float in [0, 1].</summary>
 		public static float value { get { return (float)s_Rng.NextDouble(); } }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		// Game time (Time.time) at which each live particle dies.
 		List<float> deaths = new List<float>();
 
-		public bool enabled = true;
 		public bool emit = true;
 		public float minEmission = 50f;
 		public float maxEmission = 50f;
@@ -21,11 +20,6 @@ namespace UnityEngine
 
 		/// <summary>Stand-in: how many particles Emit()/Emit(n) have made in all.</summary>
 		public int totalEmitted;
-
-		public int particleCount
-		{
-			get { Prune(); return deaths.Count; }
-		}
 
 		/// <summary>Emits a random number of particles between minEmission and maxEmission.</summary>
 		public void Emit()
@@ -39,11 +33,6 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++)
 				deaths.Add(Time.time + Random.Range(minEnergy, maxEnergy));
 			if (count > 0) totalEmitted += count;
-		}
-
-		public void ClearParticles()
-		{
-			deaths.Clear();
 		}
 
 		void Prune()
@@ -98,38 +87,19 @@ namespace UnityEngine
 
 		List<Particle> particles = new List<Particle>();
 		float lastSimTime = float.NaN;
-		bool _playing;
 
 		public float startSize = 1f;
 		public float startSpeed = 5f;
 		public float startLifetime = 5f;
 		public Color startColor = Color.white;
 		public float playbackSpeed = 1f;
-		public bool loop = true;
 
 		/// <summary>Stand-in: how many particles Emit(n) has made in all.</summary>
 		public int totalEmitted;
 
-		public bool isPlaying { get { return _playing; } }
-
 		public int particleCount
 		{
 			get { Simulate(); return particles.Count; }
-		}
-
-		public void Play()
-		{
-			_playing = true;
-		}
-
-		public void Stop()
-		{
-			_playing = false;
-		}
-
-		public void Clear()
-		{
-			particles.Clear();
 		}
 
 		/// <summary>Emits count particles at the system's position, moving along its forward axis at startSpeed.</summary>

@@ -6,24 +6,18 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		Vector3 m_Point;
-		Vector3 m_Normal;
-		float m_Distance;
 		Collider m_Collider;
 
 		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 		public Collider collider { get { return m_Collider; } }
 		/// <summary>The hit body's transform, else the collider's, as in the engine.</summary>
 		public Transform transform { get { return rigidbody != null ? rigidbody.transform : (m_Collider != null ? m_Collider.transform : null); } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 
-		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+		internal RaycastHit(Collider collider, Vector3 point)
 		{
 			m_Collider = collider;
 			m_Point = point;
-			m_Normal = normal;
-			m_Distance = distance;
 		}
 	}
 
@@ -32,13 +26,8 @@ namespace UnityEngine
 	{
 		internal Collider m_Collider;
 		internal Rigidbody m_Rigidbody;
-		internal Vector3 m_RelativeVelocity;
 
-		public Collider collider { get { return m_Collider; } }
-		public Rigidbody rigidbody { get { return m_Rigidbody; } }
 		public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : (m_Collider != null ? m_Collider.gameObject : null); } }
-		public Transform transform { get { return m_Rigidbody != null ? m_Rigidbody.transform : (m_Collider != null ? m_Collider.transform : null); } }
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 	}
 
 	public static class Physics
@@ -63,23 +52,6 @@ namespace UnityEngine
 			return RaycastNearest(ray.origin, ray.direction, distance, layerMask, out hitInfo);
 		}
 
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return RaycastNearest(ray.origin, ray.direction, distance, layerMask, out hit);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return RaycastNearest(origin, direction, distance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return RaycastNearest(origin, direction, distance, layerMask, out hit);
-		}
-
 		static bool RaycastNearest(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
@@ -93,11 +65,10 @@ namespace UnityEngine
 				if ((layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
 				float d;
-				Vector3 n;
-				if (c.GetWorldShape().Raycast(origin, dir, out d, out n) && d <= best)
+				if (c.GetWorldShape().Raycast(origin, dir, out d) && d <= best)
 				{
 					best = d;
-					hitInfo = new RaycastHit(c, origin + dir * d, n, d);
+					hitInfo = new RaycastHit(c, origin + dir * d);
 					found = true;
 				}
 			}
@@ -248,18 +219,15 @@ namespace UnityEngine
 
 		static void SendCollisionEnter(Contact c)
 		{
-			SendTo(c.goA, c.bodyGoA, "OnCollisionEnter", MakeCollision(c.b, c.rbB, c.rbA));
-			SendTo(c.goB, c.bodyGoB, "OnCollisionEnter", MakeCollision(c.a, c.rbA, c.rbB));
+			SendTo(c.goA, c.bodyGoA, "OnCollisionEnter", MakeCollision(c.b, c.rbB));
+			SendTo(c.goB, c.bodyGoB, "OnCollisionEnter", MakeCollision(c.a, c.rbA));
 		}
 
-		static Collision MakeCollision(Collider other, Rigidbody otherBody, Rigidbody selfBody)
+		static Collision MakeCollision(Collider other, Rigidbody otherBody)
 		{
 			Collision col = new Collision();
 			col.m_Collider = other;
 			col.m_Rigidbody = otherBody;
-			Vector3 vo = otherBody != null ? otherBody.velocity : Vector3.zero;
-			Vector3 vs = selfBody != null ? selfBody.velocity : Vector3.zero;
-			col.m_RelativeVelocity = vo - vs;
 			return col;
 		}
 

@@ -104,12 +104,6 @@ namespace UnityEngine
 			set { transform.position = value; }
 		}
 
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
-		}
-
 		public bool IsSleeping()
 		{
 			return m_Sleeping;

@@ -52,11 +52,6 @@ namespace UnityEngine
 			return value is int ? (int)value : defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			object value = Get(key);

@@ -8,7 +8,6 @@ namespace UnityEngine
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
 		/// <summary>Host and test form: an empty material (white _Color, no _MainTex).</summary>
 		public Material() { }
@@ -25,7 +24,6 @@ namespace UnityEngine
 			colors = new Dictionary<string, Color>(source.colors);
 			textures = new Dictionary<string, Texture>(source.textures);
 			offsets = new Dictionary<string, Vector2>(source.offsets);
-			scales = new Dictionary<string, Vector2>(source.scales);
 		}
 
 		public Color color
@@ -40,24 +38,12 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureScale
-		{
-			get { return GetTextureScale("_MainTex"); }
-			set { SetTextureScale("_MainTex", value); }
-		}
-
 		/// <summary>True for "_Color", "_MainTex" and any property that was set.</summary>
 		public bool HasProperty(string propertyName)
 		{
 			return propertyName == "_Color" || propertyName == "_MainTex"
 				|| colors.ContainsKey(propertyName) || textures.ContainsKey(propertyName)
-				|| offsets.ContainsKey(propertyName) || scales.ContainsKey(propertyName);
+				|| offsets.ContainsKey(propertyName);
 		}
 
 		public Color GetColor(string propertyName)
@@ -94,17 +80,6 @@ namespace UnityEngine
 			offsets[propertyName] = offset;
 		}
 
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			return scales.TryGetValue(propertyName, out v) ? v : new Vector2(1f, 1f);
-		}
-
-		public void SetTextureScale(string propertyName, Vector2 scale)
-		{
-			scales[propertyName] = scale;
-		}
-
 		internal override Object CloneStandalone()
 		{
 			Material m = (Material)base.CloneStandalone();
@@ -131,12 +106,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])_materials.Clone(); }
-			set { _materials = value != null ? (Material[])value.Clone() : new Material[0]; }
-		}
-
 		/// <summary>
 		/// Like the engine, the first read copies the shared material into an instance owned by this
 		/// renderer (named "X (Instance)") and uses it from then on. Setting assigns without copying.
@@ -145,16 +114,6 @@ namespace UnityEngine
 		{
 			get { return Instanced(0); }
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				for (int i = 0; i < _materials.Length; i++) Instanced(i);
-				return (Material[])_materials.Clone();
-			}
-			set { sharedMaterials = value; }
 		}
 
 		Material Instanced(int index)
@@ -191,7 +150,6 @@ namespace UnityEngine
 	{
 		Vector3[] _vertices = new Vector3[0];
 		Vector3[] _normals = new Vector3[0];
-		Vector2[] _uv = new Vector2[0];
 		int[] _triangles = new int[0];
 
 		public Bounds bounds;
@@ -205,39 +163,7 @@ namespace UnityEngine
 			set { _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])_normals.Clone(); }
-			set { _normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
-		}
-
-		public Vector2[] uv
-		{
-			get { return (Vector2[])_uv.Clone(); }
-			set { _uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
-		}
-
-		/// <summary>Setting the triangles recalculates the bounds, as in the engine.</summary>
-		public int[] triangles
-		{
-			get { return (int[])_triangles.Clone(); }
-			set
-			{
-				_triangles = value != null ? (int[])value.Clone() : new int[0];
-				RecalculateBounds();
-			}
-		}
-
 		public int vertexCount { get { return _vertices.Length; } }
-
-		public void Clear()
-		{
-			_vertices = new Vector3[0];
-			_normals = new Vector3[0];
-			_uv = new Vector2[0];
-			_triangles = new int[0];
-			bounds = new Bounds(Vector3.zero, Vector3.zero);
-		}
 
 		public void RecalculateBounds()
 		{
@@ -275,7 +201,6 @@ namespace UnityEngine
 			Mesh m = (Mesh)base.CloneStandalone();
 			m._vertices = (Vector3[])_vertices.Clone();
 			m._normals = (Vector3[])_normals.Clone();
-			m._uv = (Vector2[])_uv.Clone();
 			m._triangles = (int[])_triangles.Clone();
 			return m;
 		}
@@ -317,7 +242,5 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize;
-		public TextAnchor anchor = TextAnchor.UpperLeft;
 	}
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
 		{
 			get { return ImageHeader.DecodeText(data); }
 		}
-
-		public byte[] bytes
-		{
-			get { return (byte[])data.Clone(); }
-		}
 	}
 
 	public class Texture : Object

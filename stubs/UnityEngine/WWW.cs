@@ -70,11 +70,6 @@ namespace UnityEngine
 			get { return done ? errorText : null; }
 		}
 
-		public byte[] bytes
-		{
-			get { return done ? data : null; }
-		}
-
 		public string text
 		{
 			get { return done ? ImageHeader.DecodeText(data) : null; }
