@@ -544,18 +544,20 @@ namespace UnityEngine
 
 		static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+			if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
 			return SerializableType(f.FieldType);
 		}
+
+		static bool Marked(Type t) { return t.IsDefined(typeof(SerializableAttribute), false); }
 
 		static bool SerializableType(Type t)
 		{
 			if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-			if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
-			return t.IsSerializable && !t.IsAbstract && !t.IsGenericType;
+			if (t.IsValueType) return t.Namespace == "UnityEngine" || Marked(t);
+			return Marked(t) && !t.IsAbstract && !t.IsGenericType;
 		}
 
 		/// <summary>As the engine's serializer does, a script's serialized fields are never null: strings are
@@ -605,7 +607,7 @@ namespace UnityEngine
 				foreach (object o in (IList)value) copy.Add(Remap(o, map, true));
 				return copy;
 			}
-			if (t.IsClass && t.IsSerializable && t != typeof(string))
+			if (t.IsClass && Marked(t) && t != typeof(string))
 			{
 				object copy = RuntimeHelpers.GetUninitializedObject(t);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))

@@ -37,7 +37,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -51,9 +50,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, at = Time.time + time }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == (object)this); }
-		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == (object)this && i.method == methodName); }
 	}
 
 	public static class Time
@@ -68,7 +64,6 @@ namespace UnityEngine
 		public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
 		public static float unscaledTime { get { return unscaled; } }
 		public static float unscaledDeltaTime { get { return unscaledDelta; } }
-		public static float realtimeSinceStartup { get { return unscaled; } }
 		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; internal set; }
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
@@ -90,9 +85,6 @@ namespace UnityEngine
 
 		public static int loadedLevel { get { return level; } }
 		public static string loadedLevelName { get { return levelName; } }
-		public static bool isLoadingLevel { get { return Engine.pendingLevel != null; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		/// <summary>Set by the host; the game checks it before going online.</summary>
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 

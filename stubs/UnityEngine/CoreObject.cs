@@ -114,7 +114,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return transformValue; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return activeSelfValue; } }
 
 		public bool activeInHierarchy
@@ -158,11 +157,6 @@ namespace UnityEngine
 			return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-		}
-
 		public Component GetComponentInChildren(Type type)
 		{
 			foreach (GameObject go in Engine.Tree(this, false))
@@ -182,26 +176,8 @@ namespace UnityEngine
 			return Engine.Tree(this, includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return Engine.Tree(this, includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		/// <summary>Finds an active GameObject by name, or by a path such as "Parent/Child".</summary>
 		public static GameObject Find(string name)
@@ -245,13 +221,10 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -261,7 +234,6 @@ namespace UnityEngine
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Behaviour : Component
@@ -279,7 +251,5 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return enabledValue && owner.activeInHierarchy; } }
 	}
 }

@@ -21,8 +21,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
 
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if ((object)newParent == (object)parentTransform) return;
@@ -46,8 +44,6 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
 		public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Matrix4x4 localToWorldMatrix
 		{
@@ -72,8 +68,6 @@ namespace UnityEngine
 			set { localRotationValue = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
 		public Vector3 lossyScale
 		{
 			get { return parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue); }
@@ -84,21 +78,10 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(Vector3 eulerAngles, Space relativeTo) { ApplyRotation(Quaternion.Euler(eulerAngles), relativeTo); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo) { ApplyRotation(Quaternion.AngleAxis(angle, axis), relativeTo); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 
 		void ApplyRotation(Quaternion q, Space relativeTo)
 		{
@@ -106,18 +89,10 @@ namespace UnityEngine
 			else rotation = q * rotation;
 		}
 
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
 		/// <summary>The Unity 4 form: rotates by an angle in radians about a world axis through the transform's own position.</summary>
 		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation; }
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -138,16 +113,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public Transform FindChild(string name) { return Find(name); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true;
-			return false;
-		}
-
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 	}
