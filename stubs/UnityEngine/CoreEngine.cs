@@ -89,9 +89,6 @@ namespace UnityEngine
 
 		/// <summary>The message the engine sends when the application is paused or resumed.</summary>
 		public static void SendApplicationPause(bool paused) { Engine.Broadcast("OnApplicationPause", paused, true); }
-
-		/// <summary>The current scene's name, the one Application.loadedLevelName reports.</summary>
-		public static string SceneName { get { return Application.loadedLevelName; } }
 	}
 
 	internal static class Engine

@@ -121,6 +121,11 @@ public class LevelInputTests : SceneTest
 		Assert.False(level.PauseMenu.gameObject.activeSelf);
 		Assert.True(level.LeftButton.gameObject.activeSelf);
 
+		// Going to the background pauses too.
+		EngineHost.SendApplicationPause(true);
+		Assert.True(level.PauseMenu.gameObject.activeSelf);
+		LevelScene.Tap(level.PauseMenu.resumeButton);
+
 		GameController first = level.Game;
 		LevelScene.Tap(level.PauseButton);
 		LevelScene.Tap(level.PauseMenu.restartButton);

@@ -118,7 +118,7 @@ public class ServiceTests : SceneTest
 
 		// The shipped house ad's url is STORE: its click opens the market.
 		LevelScene.Click(new Vector2(Screen.width / 2f, Screen.height / 2f));
-		Assert.Equal(ScenesController.MARKET_SCREEN, EngineHost.SceneName);
+		Assert.Equal(ScenesController.MARKET_SCREEN, Application.loadedLevelName);
 		Assert.True(offline.isHidden());
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -138,7 +138,7 @@ public class ServiceTests : SceneTest
 		// Nothing on screen to click: not the interstitial in the middle, nor the banner at the bottom.
 		LevelScene.Click(new Vector2(Screen.width / 2f, Screen.height / 2f));
 		LevelScene.Click(new Vector2(Screen.width / 2f, 5f));
-		Assert.Equal("", EngineHost.SceneName);
+		Assert.Equal("", Application.loadedLevelName);
 		Assert.Empty(EngineHost.OpenedURLs);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -161,9 +161,9 @@ public class ServiceTests : SceneTest
 	{
 		IntroVideo(2f);
 		EngineHost.Run(1.9f);
-		Assert.Equal("", EngineHost.SceneName);
+		Assert.Equal("", Application.loadedLevelName);
 		EngineHost.Run(0.2f);
-		Assert.Equal("IntroScreen", EngineHost.SceneName);
+		Assert.Equal("IntroScreen", Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -174,7 +174,7 @@ public class ServiceTests : SceneTest
 		EngineHost.Run(0.5f);
 		Input.SetMouseButton(0, true);
 		EngineHost.Step();
-		Assert.Equal("IntroScreen", EngineHost.SceneName);
+		Assert.Equal("IntroScreen", Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -200,10 +200,10 @@ public class ServiceTests : SceneTest
 			{
 				if (movie && movie.mTex != null && (shown.Count == 0 || shown[shown.Count - 1] != movie.mTex.name))
 					shown.Add(movie.mTex.name);
-				return EngineHost.SceneName == "Menu";
+				return Application.loadedLevelName == "Menu";
 			}, 2f);
 			Assert.Equal(new[] { folder + "00000", folder + "00001", folder + "00002" }, shown);
-			Assert.Equal("Menu", EngineHost.SceneName);
+			Assert.Equal("Menu", Application.loadedLevelName);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 		finally
