@@ -28,7 +28,9 @@ public abstract class SceneTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		string prefs = PlayerPrefs.Folder;
 		EngineHost.Reset();
+		if (System.IO.Directory.Exists(prefs)) System.IO.Directory.Delete(prefs, true);
 	}
 
 	/// <summary>A GameObject with the given components, made active, at a position.</summary>
