@@ -121,8 +121,13 @@ public class LevelInputTests : SceneTest
 		Assert.False(level.PauseMenu.gameObject.activeSelf);
 		Assert.True(level.LeftButton.gameObject.activeSelf);
 
-		// Going to the background pauses too.
+		// Going to the background, or the Escape key, pauses too.
 		EngineHost.SendApplicationPause(true);
+		Assert.True(level.PauseMenu.gameObject.activeSelf);
+		LevelScene.Tap(level.PauseMenu.resumeButton);
+		Input.SetKey(KeyCode.Escape, true);
+		EngineHost.Step();
+		Input.SetKey(KeyCode.Escape, false);
 		Assert.True(level.PauseMenu.gameObject.activeSelf);
 		LevelScene.Tap(level.PauseMenu.resumeButton);
 
