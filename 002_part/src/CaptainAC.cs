@@ -14,9 +14,13 @@ public class CaptainAC : AnimController
 	{
 		base.Start();
 
+		SetWrapModeAndLayer(IdleAnim, WrapMode.Loop, 1);
+		// Actions play once on the layer above, so the idle loop shows again when one ends.
 		for(int i = 0; i < ActionAnims.Length; i++){
-			PlayIdleWithAction(IdleAnim, ActionAnims[i]);
+			SetWrapModeAndLayer(ActionAnims[i], WrapMode.Once, 2);
 		}
+
+		PlayAnim(IdleAnim);
 	}
 
 	/// <summary>

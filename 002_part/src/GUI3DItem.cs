@@ -151,11 +151,13 @@ public class GUI3DItem : MonoBehaviour
 		switch (touch.phase)
 		{
 		case TouchPhase.Began:
-			// The same id beginning again means its end was never seen (emulated touches share one id).
+			// The same id beginning again means its end was never seen (emulated touches share one id):
+			// the old press ends with Up, so what it started (a propeller) stops.
 			if (tracked != null)
 			{
 				trackedInputs.Remove(tracked);
 				UpdateScaleFeedback();
+				Fire(inputUpListener, touch, touch3D);
 			}
 			if (over)
 			{
