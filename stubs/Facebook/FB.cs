@@ -41,21 +41,12 @@ public static class FB
 
 	public static void Login(string scope = "", FacebookDelegate callback = null)
 	{
-		FBResult result;
-		switch (LoginAnswer)
+		if (LoginAnswer == Answer.Accepted)
 		{
-			case Answer.Accepted:
-				IsLoggedIn = true;
-				UserId = LoginUserId;
-				result = new FBResult("{\"is_logged_in\":true,\"user_id\":\"" + UserId + "\"}");
-				break;
-			case Answer.Error:
-				result = new FBResult(null, ErrorText);
-				break;
-			default:
-				result = new FBResult(CancelledText);
-				break;
+			IsLoggedIn = true;
+			UserId = LoginUserId;
 		}
+		FBResult result = Answered(LoginAnswer, "{\"is_logged_in\":true,\"user_id\":\"" + LoginUserId + "\"}");
 		Debug.Log("Facebook stand-in: login (" + scope + ") answered " + LoginAnswer);
 		if (callback != null)
 			callback(result);
@@ -71,22 +62,17 @@ public static class FB
 	{
 		string post = linkName + " | " + linkCaption + " | " + linkDescription;
 		FeedPosts.Add(post);
-		FBResult result;
-		switch (ShareAnswer)
-		{
-			case Answer.Accepted:
-				result = new FBResult("{\"id\":\"" + (IsLoggedIn ? UserId : LoginUserId) + "_" + FeedPosts.Count + "\"}");
-				break;
-			case Answer.Error:
-				result = new FBResult(null, ErrorText);
-				break;
-			default:
-				result = new FBResult(CancelledText);
-				break;
-		}
+		FBResult result = Answered(ShareAnswer, "{\"id\":\"" + (IsLoggedIn ? UserId : LoginUserId) + "_" + FeedPosts.Count + "\"}");
 		Debug.Log("Facebook stand-in: feed \"" + post + "\" answered " + ShareAnswer);
 		if (callback != null)
 			callback(result);
+	}
+
+	/// <summary>The result of a login or a share answered as set: its text when accepted, an error, or cancelled.</summary>
+	static FBResult Answered(Answer answer, string acceptedText)
+	{
+		if (answer == Answer.Accepted) return new FBResult(acceptedText);
+		return answer == Answer.Error ? new FBResult(null, ErrorText) : new FBResult(CancelledText);
 	}
 
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null)
