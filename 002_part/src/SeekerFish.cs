@@ -54,7 +54,7 @@ public class SeekerFish : MovingObject {
         switch (state)
         {
             case SeekState.Idle:
-                RotateTowards(lastIdleFace);
+                RotateTowards(transform.position + lastIdleFace);
                 break;
             case SeekState.Chase:
                 if (targetItem)

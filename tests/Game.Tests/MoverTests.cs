@@ -133,4 +133,58 @@ public class MoverTests : SceneTest
 		Assert.False(model.IsPlaying("golpe01"));
 		AssertClean();
 	}
+
+	[Fact]
+	public void ASeekerChasesAnItemItSeesToItsLeashThenSwimsHomeSlowedByATap()
+	{
+		Vector3 home = new Vector3(5f, 0f, 0f);
+		SeekerFish seeker = null;
+		TouchableFishTrap trap = null;
+		GameObject wall = null;
+		MovableItem item = null;
+		EngineHost.Build(() =>
+		{
+			LevelScene.Create();
+			LevelScene.IdleRing();
+			seeker = Mover<SeekerFish>("Seeker", home, 3f);
+			seeker.gameObject.layer = LayerMask.NameToLayer("Touchable");
+			seeker.transform.rotation = Quaternion.LookRotation(Vector3.right);
+			seeker.rotationSpeed = 100f;
+			trap = seeker.gameObject.AddComponent<TouchableFishTrap>();
+			trap.slowSeconds = 1f;
+			wall = Make("Wall", new Vector3(6f, 0f, 0f), typeof(BoxCollider));
+			wall.GetComponent<BoxCollider>().size = new Vector3(0.2f, 2f, 2f);
+			item = Make("Item", new Vector3(7f, 0f, 0f), typeof(SphereCollider), typeof(Rigidbody), typeof(MovableItem)).GetComponent<MovableItem>();
+			item.gameObject.layer = LayerMask.NameToLayer("Items");
+		});
+		// Behind a wall the item is out of sight: the seeker idles at home, facing its way.
+		EngineHost.Run(0.5f);
+		AssertNear(home, seeker.transform.position);
+		AssertNear(Vector3.right, seeker.transform.forward);
+
+		Object.Destroy(wall);
+		EngineHost.Run(1.5f);
+		AssertNear(item.transform.position, seeker.transform.position);
+
+		// The item is taken away: the seeker follows it to its leash (3 from home) and turns back.
+		item.transform.position = new Vector3(20f, 0f, 0f);
+		float farthest = 0f;
+		for (int i = 0; i < 50; i++)
+		{
+			EngineHost.Step(0.02f);
+			farthest = Mathf.Max(farthest, seeker.transform.position.x);
+		}
+		Assert.InRange(farthest, 8f, 8.1f);
+
+		// A tap slows its way home to a third for a second.
+		LevelScene.Tap(LevelScene.OnScreen(seeker.transform.position));
+		Vector3 before = seeker.transform.position;
+		EngineHost.Run(0.6f, 0.02f);
+		Assert.Equal(0.2f, Vector3.Distance(before, seeker.transform.position), 1);
+		EngineHost.Run(4f);
+		Assert.Equal(1f, seeker.speed);
+		AssertNear(home, seeker.transform.position);
+		AssertNear(Vector3.right, seeker.transform.forward);
+		AssertClean();
+	}
 }
