@@ -187,4 +187,81 @@ public class MoverTests : SceneTest
 		AssertNear(Vector3.right, seeker.transform.forward);
 		AssertClean();
 	}
+
+	/// <summary>A walkable grid of 2x2 cells of 4 units centred at the origin, with the cell size and first centre the editor stores with it.</summary>
+	static MapGrid Grid()
+	{
+		MapGrid grid = Make("Grid", Vector3.zero).AddComponent<MapGrid>();
+		grid.rows = grid.columns = 2;
+		grid.width = grid.height = 8f;
+		grid.cells = new[] { true, true, true, true };
+		System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(MapGrid).GetField("cellSize", own).SetValue(grid, new Vector3(4f, 4f, 1f));
+		typeof(MapGrid).GetField("initPos", own).SetValue(grid, new Vector3(2f, 2f, 0f));
+		return grid;
+	}
+
+	[Fact]
+	public void AWandererWalksItsGridFromCellToNeighbourCellSwallowsARingAndSpitsItOutAfterEnoughTaps()
+	{
+		WandererFish fish = null;
+		WandererFishMC body = null;
+		EngineHost.Build(() =>
+		{
+			LevelScene.Create();
+			LevelScene.IdleRing();
+			fish = Mover<WandererFish>("Wanderer", Vector3.zero, 0.8f);
+			fish.gameObject.layer = LayerMask.NameToLayer("Touchable");
+			fish.gameObject.AddComponent<WandererFishTouch>();
+			fish.navGrid = Grid();
+			fish.speed = 2f;
+			fish.escapeSpeed = 4f;
+			fish.rotationSpeed = fish.escapeRotSpeed = 100f;
+			fish.touchesToFree = 3;
+			fish.mouth = Child(fish, "Mouth", new Vector3(0f, 0f, 1f)).transform;
+			GameObject model = Child(fish, "Body");
+			model.AddComponent<SkinnedMeshRenderer>();
+			body = model.AddComponent<WandererFishMC>();
+			Mesh inflated = new Mesh(), deflated = new Mesh();
+			inflated.vertices = new[] { -Vector3.right, Vector3.right, Vector3.up };
+			deflated.vertices = new[] { Vector3.right * -0.5f, Vector3.right * 0.5f, Vector3.up * 0.5f };
+			body.meshes = new[] { inflated, deflated };
+		});
+		// Each cell centre it reaches is a neighbour of the one before (4 units away, never across).
+		System.Collections.Generic.List<Vector3> reached = new System.Collections.Generic.List<Vector3>();
+		for (int i = 0; i < 500; i++)
+		{
+			EngineHost.Step(0.02f);
+			Vector3 p = fish.transform.position;
+			Vector3 centre = new Vector3(p.x < 0f ? -2f : 2f, p.y < 0f ? -2f : 2f, 0f);
+			if (Vector3.Distance(p, centre) < 0.1f && (reached.Count == 0 || reached[reached.Count - 1] != centre))
+			{
+				reached.Add(centre);
+			}
+		}
+		Assert.True(reached.Count >= 3, "cells reached: " + string.Join(" ", reached));
+		for (int i = 1; i < reached.Count; i++)
+		{
+			Assert.Equal(4f, Vector3.Distance(reached[i - 1], reached[i]), 2);
+		}
+
+		Ring ring = LevelScene.Ring(fish.transform.position);
+		EngineHost.Run(0.5f);
+		Assert.False(ring.gameObject.activeSelf);
+		Assert.True(body.IsInflated());
+		// Carried in the fish (a physics step behind it).
+		Assert.True(Vector3.Distance(fish.transform.position, ring.transform.position) < 0.1f, "ring at " + ring.transform.position);
+
+		LevelScene.Tap(LevelScene.OnScreen(fish.transform.position));
+		LevelScene.Tap(LevelScene.OnScreen(fish.transform.position));
+		Assert.False(ring.gameObject.activeSelf);
+		LevelScene.Tap(LevelScene.OnScreen(fish.transform.position));
+		Assert.True(ring.gameObject.activeSelf);
+		Assert.False(body.IsInflated());
+		Vector3 still = fish.transform.position;
+		EngineHost.Run(1f);
+		AssertNear(still, fish.transform.position);
+		Assert.True(Vector3.Distance(still, ring.transform.position) > 3f, "ring at " + ring.transform.position);
+		AssertClean();
+	}
 }
