@@ -472,7 +472,6 @@ public class ControllerTests : SceneTest
 			LevelScene.Ring(new Vector3(15, 2, 0));
 			LevelScene.Ring(new Vector3(30, -2, 0));
 			FocusButton focus = Make("FocusButton", Vector3.zero).AddComponent<FocusButton>();
-			focus.style = new GUIStyle();
 			focus.width = 80;
 			focus.height = 80;
 			focus.positionAnchor = TextAnchor.UpperRight;

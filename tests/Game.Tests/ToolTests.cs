@@ -17,7 +17,6 @@ public class ToolTests : SceneTest
 	static T OnGuiButton<T>(string name, Vector2 topLeft) where T : BGButton
 	{
 		T button = new GameObject(name).AddComponent<T>();
-		button.style = new GUIStyle();
 		button.width = 60;
 		button.height = 60;
 		button.positionAnchor = TextAnchor.UpperLeft;
@@ -108,12 +107,10 @@ public class ToolTests : SceneTest
 			labels = new[] { LevelScene.Ring(new Vector3(-2, 0, 0)), LevelScene.Ring(new Vector3(2, 0, 0)) }
 				.Select(r => Child(r, "Label", Vector3.zero, typeof(ObjectTextureLabel))).ToArray();
 			HelpButton help = new GameObject("HelpButton").AddComponent<HelpButton>();
-			help.style = new GUIStyle();
 			help.style.normal.background = new Texture2D(64, 32);
 			help.positionAnchor = TextAnchor.UpperRight;
 			help.gameController = level.Game;
 			help.tooltip = tip = new GameObject("HelpTip").AddComponent<BGLabel>();
-			tip.style = new GUIStyle();
 			tip.text = "Help";
 		});
 		EngineHost.Step();
@@ -142,7 +139,6 @@ public class ToolTests : SceneTest
 			ring = LevelScene.Ring(at + new Vector3(1.5f, 0, 0));
 			ImpulseButton button = new GameObject("ImpulseButton").AddComponent<ImpulseButton>();
 			button.transform.position = at;
-			button.style = new GUIStyle();
 			button.width = 60;
 			button.height = 60;
 			button.positionAnchor = TextAnchor.MiddleCenter;
