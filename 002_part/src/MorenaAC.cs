@@ -1,22 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// Moray animations: an idle loop and the bite played when a ring touches MorenaTrap.
+/// Moray animations: the trap fish's idle loop and bite, the bite played when a ring touches
+/// MorenaTrap.
 /// </summary>
-public class MorenaAC : AnimController
+public class MorenaAC : FishTrapAC
 {
-	public static string IdleAnim = "idle";
-	public static string BiteAnim = "bite";
-
-	public override void Start()
-	{
-		base.Start();
-
-		PlayIdleWithAction(IdleAnim, BiteAnim);
-	}
-
-	public void DoBiteAnim()
-	{
-		PlayAnim(BiteAnim);
-	}
 }
