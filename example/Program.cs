@@ -151,7 +151,7 @@ static class Program
 
 	static int Main()
 	{
-		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ringed-example-" + System.Guid.NewGuid().ToString("N"));
+		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "example-prefs-" + System.Guid.NewGuid().ToString("N"));
 		EngineHost.Reset(prefs);
 		Screen.width = 1024;
 		Screen.height = 768;

@@ -73,6 +73,7 @@ public class AdsController : MonoBehaviour
 			return;
 		// check for recall of banner
 		if (Time.unscaledTime - timeSinceLastRequest > 30 || forced) {
+			timeSinceLastRequest = Time.unscaledTime;
 
 			// The banner odds are written here rather than read from the chance fields. 5% of
 			// requests go straight to custom banners, and half of those try online first: 0.05 ×

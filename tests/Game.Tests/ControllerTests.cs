@@ -122,7 +122,7 @@ public class ControllerTests : SceneTest
 	//--- House banner ------------------------------------------------------------------------
 
 	[Fact]
-	public void WithNoNetworkTheBannerRequestShowsTheHouseBannerAndHideAllHidesIt()
+	public void WithNoNetworkTheBannerRequestShowsTheHouseBannerAtMostEvery30sAndHideAllHidesIt()
 	{
 		Application.internetReachability = NetworkReachability.NotReachable;
 		int marketLoads = 0;
@@ -141,6 +141,12 @@ public class ControllerTests : SceneTest
 		EngineHost.Step();
 		Assert.Equal(1, marketLoads);
 		Assert.Equal(ScenesController.MARKET_SCREEN, Application.loadedLevelName);
+
+		// Within 30 s of that request a new one keeps the banner as it is: the clicked banner stays closed.
+		AdsController.current.RequestBanner();
+		LevelScene.Click(banner);
+		EngineHost.Step();
+		Assert.Equal(1, marketLoads);
 
 		AdsController.current.RequestBanner(true);
 		AdsController.current.HideAll();
