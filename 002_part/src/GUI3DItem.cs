@@ -240,6 +240,8 @@ public class GUI3DItem : MonoBehaviour
 			}
 			break;
 		}
+		// A scale set from outside (SetFeedbackScale) lasts only until the next input with no finger on the item.
+		UpdateScaleFeedback();
 	}
 
 	protected TrackedInput GetTrackedInput(int fingerId)
@@ -287,7 +289,7 @@ public class GUI3DItem : MonoBehaviour
 	//--- Scale feedback ------------------------------------------------------------------------
 
 	// Shrinks the item while a finger is over it, and restores it once none is (also after an
-	// explicit SetFeedbackScale, so a press always ends at the rest scale).
+	// explicit SetFeedbackScale, at the next input, so a press always ends at the rest scale).
 	protected void UpdateScaleFeedback()
 	{
 		bool fingerInside = false;

@@ -28,9 +28,13 @@ public class LevelInputTests : SceneTest
 			mill.activableObjects = new[] { gate };
 		});
 		EngineHost.Run(0.1f);
+		Vector3 restScale = level.RightButton.transform.localScale;
 
 		LevelScene.Tap(level.LeftButton);
 		Assert.True(leftRing.rigidbody.velocity.magnitude > 1f);
+		// The first press sets both buttons' pressed scale (ending the tutorial pulse); the one not pressed is back at rest.
+		Assert.Equal(restScale, level.RightButton.transform.localScale);
+		Assert.Equal(restScale, level.LeftButton.transform.localScale);
 		Assert.Equal(Vector3.zero, rightRing.rigidbody.velocity);
 		Assert.True(gate.transform.position.y < 7.95f, "gate at " + gate.transform.position);
 		Assert.Equal(1f, Quaternion.Angle(Quaternion.identity, millPart.rotation), 2);
