@@ -181,35 +181,23 @@ public class ServiceTests : SceneTest
 	[Fact]
 	public void TheFrameMoviePlaysTheFramesItFindsThenLoadsItsNextScene()
 	{
-		const string folder = "servicetests_movie_";
-		string dir = Path.Combine(AppContext.BaseDirectory, "Resources", folder);
-		Directory.CreateDirectory(dir);
-		try
+		Movie movie = null;
+		EngineHost.Build(() =>
 		{
-			for (int i = 0; i < 3; i++)
-				File.WriteAllBytes(Path.Combine(dir, folder + i.ToString("00000") + ".png"), Png);
-			Movie movie = null;
-			EngineHost.Build(() =>
-			{
-				movie = new GameObject("Movie").AddComponent<Movie>();
-				movie.folder = folder;
-				movie.nextScene = "Menu";
-			});
-			List<string> shown = new List<string>();
-			EngineHost.RunUntil(() =>
-			{
-				if (movie && movie.mTex != null && (shown.Count == 0 || shown[shown.Count - 1] != movie.mTex.name))
-					shown.Add(movie.mTex.name);
-				return Application.loadedLevelName == "Menu";
-			}, 2f);
-			Assert.Equal(new[] { folder + "00000", folder + "00001", folder + "00002" }, shown);
-			Assert.Equal("Menu", Application.loadedLevelName);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-		finally
+			movie = new GameObject("Movie").AddComponent<Movie>();
+			movie.nextScene = "Menu";
+		});
+		List<string> shown = new List<string>();
+		EngineHost.RunUntil(() =>
 		{
-			Directory.Delete(dir, true);
-		}
+			if (movie && movie.mTex != null && (shown.Count == 0 || shown[shown.Count - 1] != movie.mTex.name))
+				shown.Add(movie.mTex.name);
+			return Application.loadedLevelName == "Menu";
+		}, 2f);
+		// The shipped blank frames of the default folder, in order.
+		Assert.Equal(new[] { "intro_00000", "intro_00001", "intro_00002" }, shown);
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
