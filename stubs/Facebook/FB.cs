@@ -17,15 +17,16 @@ public static class FB
 	public static Answer LoginAnswer = Answer.Cancelled;
 	/// <summary>Host/test setting: the answer to FB.Feed (default Cancelled).</summary>
 	public static Answer ShareAnswer = Answer.Cancelled;
-	/// <summary>Host/test setting: the user id an accepted login gives.</summary>
+	/// <summary>Host/test setting: the user id an accepted login gives (default empty).</summary>
 	public static string LoginUserId = DefaultUserId;
-	/// <summary>Host/test setting: the answer text to FB.API queries on "/me" while logged in.</summary>
+	/// <summary>Host/test setting: the answer text to FB.API queries on "/me" while logged in (default "{}", no fields).</summary>
 	public static string UserInfoJson = DefaultUserInfoJson;
 	/// <summary>Every feed post asked for, in order, as "linkName | linkCaption | linkDescription" (for tests).</summary>
 	public static readonly List<string> FeedPosts = new List<string>();
 
-	private const string DefaultUserId = "1000000000000001";
-	private const string DefaultUserInfoJson = "{\"id\":\"1000000000000001\",\"name\":\"Test User\",\"gender\":\"female\",\"age_range\":{\"min\":21}}";
+	// No made-up profile: an empty user id and no profile fields unless the host or a test sets them.
+	private const string DefaultUserId = "";
+	private const string DefaultUserInfoJson = "{}";
 	private const string CancelledText = "{\"cancelled\":true}";
 	private const string ErrorText = "Facebook stand-in: the request failed";
 

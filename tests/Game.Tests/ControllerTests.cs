@@ -98,6 +98,7 @@ public class ControllerTests : SceneTest
 
 		// The login goes through and the share dialog is cancelled.
 		FB.LoginAnswer = FB.Answer.Accepted;
+		FB.UserInfoJson = "{\"gender\":\"female\",\"age_range\":{\"min\":21}}";
 		LevelScene.Click(UnityEngine.Object.FindObjectOfType<LevelSelectNeedsFacebookShareMsg>().facebookShareButton);
 		EngineHost.Run(0.5f);
 		Assert.Single(FB.FeedPosts);
