@@ -6,19 +6,18 @@ using UnityEngine;
 
 /// <summary>
 /// Billing with no store behind it. Initialise reads the inventory and reports ready; a purchase
-/// is answered failed (or cancelled, see PurchasesCancelled) and a restore restores nothing.
+/// is answered failed and a restore restores nothing.
 /// Only CompletePurchaseForTest, called by a test, completes a purchase.
 /// </summary>
 public static class Unibiller
 {
 	public static event Action<UnibillState> onBillerReady;
+#pragma warning disable 414 // no user cancels a purchase here
 	public static event Action<PurchasableItem> onPurchaseCancelled;
+#pragma warning restore 414
 	public static event Action<PurchasableItem> onPurchaseFailed;
 	public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
 	public static event Action<bool> onTransactionsRestored;
-
-	/// <summary>Host/test setting: when true an unpaid purchase is answered cancelled instead of failed.</summary>
-	public static bool PurchasesCancelled;
 
 	private static PurchasableItem[] items;
 	private static readonly Dictionary<string, int> purchaseCounts = new Dictionary<string, int>();
@@ -61,18 +60,9 @@ public static class Unibiller
 			Debug.LogError("Unibill stand-in: unknown item \"" + id + "\"");
 			return;
 		}
-		if (PurchasesCancelled)
-		{
-			Debug.Log("Unibill stand-in: purchase of " + id + " cancelled (nothing bought)");
-			if (onPurchaseCancelled != null)
-				onPurchaseCancelled(item);
-		}
-		else
-		{
-			Debug.Log("Unibill stand-in: purchase of " + id + " failed (nothing bought)");
-			if (onPurchaseFailed != null)
-				onPurchaseFailed(item);
-		}
+		Debug.Log("Unibill stand-in: purchase of " + id + " failed (nothing bought)");
+		if (onPurchaseFailed != null)
+			onPurchaseFailed(item);
 	}
 
 	public static void restoreTransactions()
@@ -94,7 +84,7 @@ public static class Unibiller
 			onPurchaseCompleteEvent(new PurchaseEvent(item));
 	}
 
-	/// <summary>Test-only: forgets handlers, completed purchases, settings and the loaded inventory.</summary>
+	/// <summary>Test-only: forgets handlers, completed purchases and the loaded inventory.</summary>
 	public static void ResetForTest()
 	{
 		onBillerReady = null;
@@ -102,7 +92,6 @@ public static class Unibiller
 		onPurchaseFailed = null;
 		onPurchaseCompleteEvent = null;
 		onTransactionsRestored = null;
-		PurchasesCancelled = false;
 		Initialised = false;
 		items = null;
 		purchaseCounts.Clear();

@@ -48,11 +48,10 @@ namespace UnityEngine
 		AnimationClip _clip;
 		WrapMode _wrapMode;
 
-		// Weight fading (CrossFade/Blend).
+		// Weight fading (Blend).
 		internal bool fading;
 		internal float fadeTarget;
 		internal float fadeSpeed;
-		internal bool stopWhenFaded;
 		internal List<Transform> mixingTransforms = new List<Transform>();
 
 		public string name;
@@ -112,20 +111,18 @@ namespace UnityEngine
 			fading = false;
 		}
 
-		internal void FadeTo(float target, float fadeLength, bool stopAtZero)
+		internal void FadeTo(float target, float fadeLength)
 		{
 			if (fadeLength <= 0f)
 			{
 				weight = target;
 				fading = false;
-				if (stopAtZero && target <= 0f) StopNow();
 				return;
 			}
 			fading = true;
 			fadeTarget = target;
 			fadeSpeed = Mathf.Abs(target - weight) / fadeLength;
-			stopWhenFaded = stopAtZero;
-			if (fadeSpeed == 0f) { fading = false; if (stopAtZero && target <= 0f) StopNow(); }
+			if (fadeSpeed == 0f) fading = false;
 		}
 	}
 
@@ -219,25 +216,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation)
-		{
-			CrossFade(animation, 0.3f, PlayMode.StopSameLayer);
-		}
-
-		/// <summary>Fades the state in and the others on its layer (or all) out, stopping them when faded.</summary>
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
-		{
-			AnimationState s = Find(animation, "cross-faded");
-			if (s == null) return;
-			for (int i = 0; i < states.Count; i++)
-			{
-				AnimationState o = states[i];
-				if (o != s && o.enabled && (mode == PlayMode.StopAll || o.layer == s.layer)) o.FadeTo(0f, fadeLength, true);
-			}
-			if (!s.enabled) { s.enabled = true; s.weight = 0f; }
-			s.FadeTo(1f, fadeLength, false);
-		}
-
 		public void Blend(string animation)
 		{
 			Blend(animation, 1f, 0.3f);
@@ -249,7 +227,7 @@ namespace UnityEngine
 			AnimationState s = Find(animation, "blended");
 			if (s == null) return;
 			if (!s.enabled) { s.enabled = true; s.weight = 0f; }
-			s.FadeTo(targetWeight, fadeLength, false);
+			s.FadeTo(targetWeight, fadeLength);
 		}
 
 		/// <summary>Stops every state and rewinds it.</summary>
@@ -286,7 +264,6 @@ namespace UnityEngine
 					{
 						s.weight = s.fadeTarget;
 						s.fading = false;
-						if (s.stopWhenFaded && s.weight <= 0f) { s.StopNow(); continue; }
 					}
 					else
 						s.weight += s.fadeTarget > s.weight ? step : -step;

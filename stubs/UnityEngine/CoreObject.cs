@@ -43,7 +43,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -232,7 +231,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 	}
 

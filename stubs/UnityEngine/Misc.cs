@@ -55,7 +55,7 @@ namespace UnityEngine
 
 	// The JNI bridge. With no Android device every object is empty: object-typed answers are empty
 	// objects, numbers are zero, strings null. So a package walk finds none.
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args)
 		{
@@ -77,10 +77,6 @@ namespace UnityEngine
 		public ReturnType Call<ReturnType>(string methodName, params object[] args)
 		{
 			return Empty<ReturnType>();
-		}
-
-		public void Dispose()
-		{
 		}
 
 		private static T Empty<T>()

@@ -96,16 +96,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DeleteAll()
-		{
-			lock (sync)
-			{
-				EnsureLoaded();
-				values.Clear();
-				Write();
-			}
-		}
-
 		public static void Save()
 		{
 			lock (sync)

@@ -57,7 +57,7 @@ public class ServiceTests : SceneTest
 	}
 
 	[Fact]
-	public void IAPManagerStartsBillingReadsWhatIsOwnedAndAnUnpaidPurchaseGrantsNothing()
+	public void IAPManagerStartsBillingReadsWhatIsOwnedAndAPaidMasterKeyGrantsItsFreezers()
 	{
 		ScenesController.UnlockAllLevels = false;
 		CryptoPlayerPrefs.SetInt("NUMBER_OF_FREEZERS", 5);
@@ -72,13 +72,14 @@ public class ServiceTests : SceneTest
 		Assert.True(ScenesController.UnlockAllLevels);
 		Assert.False(IAPManager.HasBoughtItem(MarketItemsType.KEY_UNLOCKALL));
 
+		// The master key bought through the game's purchase call, the store completing it: +3 freezers.
 		IAPManager.InitiatePurchase(MarketItemsType.KEY_UNLOCKALL);
-		EngineHost.Run(1f);
-		Assert.False(iap.iapPurchasedFinished);
-		Assert.False(IAPManager.HasBoughtItem(MarketItemsType.KEY_UNLOCKALL));
-		Assert.Equal(5, IAPManager.NumberOfRemainingItem(MarketItemsType.FREEZE_COMBO1));
-		Assert.False(IAPManager.CheckIfAnythingWasBought());
-		Assert.Equal(0, CryptoPlayerPrefs.GetInt("HAS_KEYUNLOCKALL", 0));
+		Unibiller.CompletePurchaseForTest(IAPManager.MarketItemsID[MarketItemsType.KEY_UNLOCKALL]);
+		Assert.True(iap.iapPurchasedFinished);
+		Assert.True(IAPManager.HasBoughtItem(MarketItemsType.KEY_UNLOCKALL));
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt("HAS_KEYUNLOCKALL", 0));
+		Assert.Equal(8, IAPManager.NumberOfRemainingItem(MarketItemsType.FREEZE_COMBO1));
+		Assert.True(IAPManager.CheckIfAnythingWasBought());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -126,7 +127,10 @@ public class ServiceTests : SceneTest
 	[Fact]
 	public void AfterAPurchaseNoAdIsRequested()
 	{
-		PlayerPrefs.SetInt(IAPManager.HasBoughtAnyItemPlayerPref, 1);
+		EngineHost.Build(() => new GameObject("IAPManager").AddComponent<IAPManager>());
+		EngineHost.Step();
+		IAPManager.InitiatePurchase(MarketItemsType.FREEZE_COMBO1);
+		Unibiller.CompletePurchaseForTest(IAPManager.MarketItemsID[MarketItemsType.FREEZE_COMBO1]);
 		Application.internetReachability = NetworkReachability.NotReachable;
 		AdsController ads = Ads("http://127.0.0.1:1/unused");
 		RequestInterstitials(ads, 4);
