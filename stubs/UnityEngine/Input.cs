@@ -19,17 +19,13 @@ namespace UnityEngine
 			this.fingerId = fingerId;
 			this.position = position;
 			this.phase = phase;
-			this.deltaPosition = Vector2.zero;
 			this.deltaTime = 0f;
-			this.tapCount = 1;
 		}
 
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	// Unity's key codes for the keys the game reads, plus a few common ones.

@@ -8,20 +8,14 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName)
 		{
-			this.componentMenu = menuName;
 		}
-
-		public string componentMenu { get; private set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-
 		public RequireComponent(Type requiredComponent)
 		{
-			this.m_Type0 = requiredComponent;
 		}
 	}
 
