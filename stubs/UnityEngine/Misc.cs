@@ -14,8 +14,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
+		public Type m_Type0;
+
 		public RequireComponent(Type requiredComponent)
 		{
+			this.m_Type0 = requiredComponent;
 		}
 	}
 
