@@ -48,10 +48,16 @@ public class ADCAdManager : MonoBehaviour {
 
     /// <summary>
     /// Zones must be registered before AdColony.Configure, because Configure is given the zone ids
-    /// collected from the dictionary. DontDestroyOnLoad keeps the zones across scene loads.
+    /// collected from the dictionary. DontDestroyOnLoad keeps the zones across scene loads, and a
+    /// manager that awakes while another is kept goes at once, so the callbacks are registered once.
     /// </summary>
     void Awake()
     {
+        if (_instance != null && _instance != this)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
         ConfigureADCPlugin();
         
         AddOnVideoStartedMethod(OnVideoStarted);

@@ -141,9 +141,9 @@ public class AdMobBannerController : MonoBehaviour
 		
 		int minage = CryptoPlayerPrefs.GetInt ("FB_MIN_AGE", 0);
 		
-		// A stored minimum age of 13 or more tags the request as child-directed. A missing value
-		// reads as 0, which leaves the tag off.
-		ischildrendirected = minage >= 13;
+		// A stored minimum age under 13 tags the request as child-directed. A missing value reads
+		// as 0, which sets the tag too.
+		ischildrendirected = minage < 13;
 		
 		// The integer Random.Range excludes its upper bound, so the month is 1 to 11 and the day
 		// is 1 to 27. Every month has such a day. A minimum age of 18 gives a year 18 before the

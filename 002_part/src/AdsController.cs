@@ -62,6 +62,13 @@ public class AdsController : MonoBehaviour
 		}
 	}
 
+	// A copy destroyed by the check above registered its video callbacks too; they go with it.
+	void OnDestroy ()
+	{
+		ADCAdManager.RemoveOnAdAvailabilityChangeMethod(new AdColony.AdAvailabilityChangeDelegate(OnAvailabilityChange));
+		ADCAdManager.RemoveOnVideoFinishedMethod(new AdColony.VideoFinishedDelegate(OnVideoFinished));
+	}
+
 	// Invoke calls only parameterless methods, so the timed first banner comes through here.
 	private void RequestTimedBanner() { RequestBanner(); }
 

@@ -50,7 +50,7 @@ public class Chimney : MonoBehaviour
 						emitter.transform.rotation = transform.rotation;
 						int times = Mathf.RoundToInt(emitterTimeCount / emitterTimeCycle);
 						emitter.Emit(times);
-						emitterTimeCount = 0;
+						emitterTimeCount = Time.deltaTime; // this frame's time starts the next count
 					}
 					else{
 						emitterTimeCount += Time.deltaTime;

@@ -49,10 +49,11 @@ public class ComplexParticleEmitter : MonoBehaviour {
 				}
 			}
 
-			// Time accrues once per frame for all queued spots, and resets only after a burst.
+			// Time accrues once per frame for all queued spots; after a burst the count restarts
+			// from this frame's time.
 			for(int j = 0; j < simpleEmitters.Length; j++){
 				if(emissionTimes[j] >= emissionCycles[j]){
-					emissionTimes[j] = 0.0f;
+					emissionTimes[j] = Time.deltaTime;
 				}else{
 					emissionTimes[j] += Time.deltaTime;
 				}

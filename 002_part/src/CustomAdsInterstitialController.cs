@@ -150,6 +150,12 @@ public class CustomAdsInterstitialController : MonoBehaviour
 		return this.goingtomarket;
 	}
 
+	// The store tap's scene change is done once a scene has loaded, so the flag does not outlive it.
+	private void OnLevelWasLoaded()
+	{
+		this.goingtomarket = false;
+	}
+
 	private void OnGUI()
 	{
 		if (this.currentBanner >= this.InternalTextureAd.Length || this.currentBanner < 0)

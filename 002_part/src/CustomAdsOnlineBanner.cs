@@ -83,10 +83,12 @@ public class CustomAdsOnlineBanner : MonoBehaviour
 			string config = www.text;
 			if (config == null || config.Length == 0)
 			{
+				this.isinitiating = false;
 				yield break;
 			}
 			if (config[0] != '{')
 			{
+				this.isinitiating = false;
 				yield break;
 			}
 			JSONNode N = JSON.Parse(config);

@@ -68,10 +68,12 @@ public class CustomAdsOnlineInterstitial : MonoBehaviour
 			string config = www.text;
 			if (config == null || config.Length == 0)
 			{
+				this.isinitiating = false;
 				yield break;
 			}
 			if (config[0] != '{')
 			{
+				this.isinitiating = false;
 				yield break;
 			}
 			JSONNode N = JSON.Parse(config);
@@ -197,6 +199,12 @@ public class CustomAdsOnlineInterstitial : MonoBehaviour
 	public bool isGoingToMarket()
 	{
 		return this.goingtomarket;
+	}
+
+	// The store tap's scene change is done once a scene has loaded, so the flag does not outlive it.
+	private void OnLevelWasLoaded()
+	{
+		this.goingtomarket = false;
 	}
 
 	private void OnGUI()

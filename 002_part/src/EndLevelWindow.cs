@@ -166,6 +166,15 @@ public class EndLevelWindow : MonoBehaviour {
 		if (bonusTime3a != null) {
 			bonusTime3a.gameObject.SetActive (newStatus);
 		}
+		if (bonusTime1b != null) {
+			bonusTime1b.gameObject.SetActive (newStatus);
+		}
+		if (bonusTime2b != null) {
+			bonusTime2b.gameObject.SetActive (newStatus);
+		}
+		if (bonusTime3b != null) {
+			bonusTime3b.gameObject.SetActive (newStatus);
+		}
 		if (timeScore != null) {
 			timeScore.gameObject.SetActive (newStatus);
 		}

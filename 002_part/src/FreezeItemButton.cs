@@ -48,11 +48,11 @@ public class FreezeItemButton : Singleton<FreezeItemButton>
 			}
 			
 			float timer = 0;
-			// Counts fixedDeltaTime per frame, so the real interval depends on frame rate, not
-			// wall time.
+			// Counts each frame's unscaled time, so the interval is wall time, even while the
+			// game is paused.
 			while(timer < frequency){
 				yield return 0;
-				timer += Time.fixedDeltaTime;
+				timer += Time.unscaledDeltaTime;
 			}
 		}
 	}		

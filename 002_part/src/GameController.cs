@@ -129,12 +129,18 @@ public class GameController : MonoBehaviour
 		//Find elements on scene
 		levelData = FindObjectOfType(typeof(LevelDataController)) as LevelDataController;
 		victoryMessage = FindObjectOfType(typeof(VictoryWindow)) as VictoryWindow;
-		victoryMessage.SetGameController(this);
+		if(victoryMessage)
+		{
+			victoryMessage.SetGameController(this);
+		}
 		loadingCourtain = FindObjectOfType(typeof(LoadingCourtain)) as LoadingCourtain;
 		loadingCourtain.Hide();
 
 		tryAgainMessage = FindObjectOfType(typeof(TryAgainWindow)) as TryAgainWindow;
-		tryAgainMessage.SetGameController(this);
+		if(tryAgainMessage)
+		{
+			tryAgainMessage.SetGameController(this);
+		}
 
 		pauseMenu = FindObjectOfType(typeof(PauseMenu)) as PauseMenu;
 		pauseMenu.SetGameController(this);
@@ -300,7 +306,7 @@ public class GameController : MonoBehaviour
 	public bool TimeFreeze
 	{
 		get{ return levelData.levelIsFreezed; }
-		set{ levelData.levelIsFreezed = value; }
+		set{ if(levelData) levelData.levelIsFreezed = value; }
 	}
 
 	public List<MovableItem> GetItemsList()
@@ -736,7 +742,7 @@ public class GameController : MonoBehaviour
 
 		// Completion is read before this win is saved, so analytics can tell a first win from a
 		// replay.
-		bool prevWin = SaveLoadController.levels[levelData.data.number].complete;
+		bool prevWin = levelData && SaveLoadController.levels[levelData.data.number].complete;
 
 		if(levelData)
 		{
@@ -748,7 +754,10 @@ public class GameController : MonoBehaviour
 
 		//Analytics
 		int stars = CalculateStars();
-		AnalyticsManager.RegisterWin(levelData.data.number, prevWin, stars, elapsed);
+		if(levelData)
+		{
+			AnalyticsManager.RegisterWin(levelData.data.number, prevWin, stars, elapsed);
+		}
 
 		if(victoryMessage && levelData)
 		{
@@ -781,7 +790,10 @@ public class GameController : MonoBehaviour
 		float elapsed = timeDisplay ? timeDisplay.GetElapsedTime() : Time.timeSinceLevelLoad;
 
 		//Analytics: RegisterFail sends the one fail event ("POST" on a level already beaten, "PRE" one not yet beaten).
-		AnalyticsManager.RegisterFail(levelData.data.number, SaveLoadController.levels[levelData.data.number].complete, -1);
+		if(levelData)
+		{
+			AnalyticsManager.RegisterFail(levelData.data.number, SaveLoadController.levels[levelData.data.number].complete, -1);
+		}
 		
 		if(tryAgainMessage && levelData)
 		{

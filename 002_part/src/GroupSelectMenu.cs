@@ -86,7 +86,7 @@ public class GroupSelectMenu : SelectionMenu
 							mapNumber = j;
 							if (j > 0)
 							{
-								prevMapAccProgress += maps[j-1].GetMaximunProgress();
+								prevMapAccProgress = accumulatedPages - maps[j].GetMaximunProgress();
 							}
 							
 							break;

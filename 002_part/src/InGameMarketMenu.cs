@@ -129,7 +129,7 @@ public class InGameMarketMenu : GUI3DItem
 			}
 			else
 			{
-				itemDescription.GetComponent<TextMesh>().color = new Color(81,53,0);
+				itemDescription.GetComponent<TextMesh>().color = new Color(81/255f,53/255f,0);
 			}
 			
 			currentItem.SetComboPrice();

@@ -14,6 +14,7 @@ public class Map : MonoBehaviour {
 	private float camSpeed = 0.01f;
 	
 	private Task moveCameraTask;
+	private int moveEndTile;		//end tile of the running camera move
 	
 	/// <summary>
 	/// All later camera targets are offset from the tile by the camera's gap to tile 0. With no
@@ -97,12 +98,15 @@ public class Map : MonoBehaviour {
 	
 	//coroutine camera for lerping between tiles
 	private void StartTileChangeRoutine(int startTile, int endTile){
-		// A running move is stopped before a new one starts. currentTile only changes when a move
-		// finishes, so an interrupted move leaves the old index in place.
+		// A running move is stopped before a new one starts, and the end tile it activated goes off
+		// unless a tile stays in use. currentTile only changes when a move finishes, so an
+		// interrupted move leaves the old index in place.
 		if(moveCameraTask != null && moveCameraTask.Running){
 			moveCameraTask.Stop();
+			if(moveEndTile != startTile && moveEndTile != endTile) DeactivateTile(moveEndTile);
 		}
 		
+		moveEndTile = endTile;
 		moveCameraTask = new Task(MoveCameraBetweenTiles(startTile, endTile), true);
 	}
 	
@@ -112,7 +116,9 @@ public class Map : MonoBehaviour {
 		//pre-activate end tile
 		ActivateTile(endTile);
 		
-		Vector3 startPos = tiles[startTile].transform.position - camOffset;
+		// The glide starts where the camera is, which is short of the start tile after an
+		// interrupted move.
+		Vector3 startPos = mainCamera.transform.position;
 		Vector3 endPos = tiles[endTile].transform.position - camOffset;
 		float lerpNumber = 0;
 		

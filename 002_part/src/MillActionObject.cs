@@ -33,7 +33,7 @@ public class MillActionObject : ActionObject
 			MoveTowards(transform.position + transOpenVector * speed);
 		}
 		if(doRotation){
-			transform.Rotate(transform.TransformDirection(rotOpenVector), rotationSpeed * Mathf.Deg2Rad, Space.World);
+			transform.Rotate(transform.TransformDirection(rotOpenVector), rotationSpeed, Space.World);
 		}
 	}
 }

@@ -24,8 +24,8 @@ public class Mine : ExplosionItem
 		
 		extraParticlesType = ParticleController.ComplexEmitterType.MineExplosion;
 		
-		// Only a mine placed in the scene creates its own respawn control. Respawned mines are
-		// handed the existing one, so the controls never multiply.
+		// A mine makes its own respawn control here. Respawned mines are handed the existing one,
+		// and SetRespawnControlInstance removes the one made here, so the controls never multiply.
 		if (respawn && !respawnControlInstance && respawnControl)
 		{
 			respawnControlInstance = Instantiate (respawnControl) as MineRespawnControl;
@@ -36,6 +36,11 @@ public class Mine : ExplosionItem
 	
 	public void SetRespawnControlInstance (MineRespawnControl instance)
 	{
+		// A respawned mine awakes before it is handed the control, so the one its Awake made goes.
+		if (respawnControlInstance && respawnControlInstance != instance)
+		{
+			Destroy (respawnControlInstance.gameObject);
+		}
 		this.respawnControlInstance = instance;
 		respawn = true;
 	}

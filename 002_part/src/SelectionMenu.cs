@@ -93,7 +93,7 @@ public class SelectionMenu : GUI3DItem
 	
 	void Update()
 	{
-		if (Input.GetKey(KeyCode.Escape) && backButton) 
+		if (Input.GetKeyDown(KeyCode.Escape) && backButton) 
         {
             ActivateBack();
 		}

@@ -26,11 +26,11 @@ public class TimerStars : MonoBehaviour {
 	void Update () {
 		int stars = CalculateStars();
 		
-		if(stars == 2 && !lostStar3){
+		if(stars >= 0 && stars <= 2 && !lostStar3){
 			StartCoroutine(AnimateFallingStar(star3));
 			lostStar3 = true;
 		}
-		else if(stars == 1 && !lostStar2){
+		else if(stars >= 0 && stars <= 1 && !lostStar2){
 			StartCoroutine(AnimateFallingStar(star2));
 			lostStar2 = true;
 		}

@@ -42,8 +42,10 @@ public class TouchableFishTrap : Touchable {
     }
 
     public override void HandleCompleteTouch(TouchData swipe) {
+        // Only the finger the base class waits on counts; it forgets that finger when handling.
+        bool waitedFinger = fingerId == swipe.FingerId;
         base.HandleCompleteTouch(swipe);
-        if (!movingObject)
+        if (!movingObject || !waitedFinger)
         {
             return;
         }

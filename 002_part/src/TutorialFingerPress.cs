@@ -16,6 +16,7 @@ public class TutorialFingerPress : MonoBehaviour
 	private GUI3DItem button;
 	private Task pressTask;
 	private Vector3 originalScale;
+	private Vector3 bubblesScale;
 	private Color originalColor;
 	private bool firstAnim = true;
 	
@@ -31,10 +32,11 @@ public class TutorialFingerPress : MonoBehaviour
 	}
 
 	public void StartPulsing(){
-		// The rest scale is captured only once, so restarting partway through a press does not
-		// store the shrunken scale as the rest scale.
+		// The rest scales are captured only once, so restarting partway through a press does not
+		// store the pressed scales as the rest scales.
 		if (firstAnim){
 			originalScale = finger.transform.localScale;
+			bubblesScale = bubbles.transform.localScale;
 			firstAnim = false;
 		}
 		if (pressTask != null && pressTask.Running){
@@ -50,14 +52,15 @@ public class TutorialFingerPress : MonoBehaviour
 	
 		finger.SetActive(false);
 		bubbles.gameObject.SetActive(false);
+		bubbles.transform.localScale = bubblesScale;
 		button.SetOriginalScale();
 	}
 
 	IEnumerator PressTask () {
 	
-		// Taken from the current scale when the task starts, so with the default multiplier 0.5 a
-		// unit-scale finger presses down to 0.5.
-		Vector3 pressScale = finger.transform.localScale * pressSizeMultiplier;
+		// Taken from the rest scale, so with the default multiplier 0.5 a unit-scale finger presses
+		// down to 0.5.
+		Vector3 pressScale = originalScale * pressSizeMultiplier;
 		yield return new WaitForSeconds(1f);
 		do{
 			float growTime = 0;
@@ -93,9 +96,8 @@ public class TutorialFingerPress : MonoBehaviour
 				yield return null;
 			}
 			
-			Vector3 bubblesScale = bubbles.transform.localScale;
 			// Bubbles grow by the amount the button shrinks: a feedbackScale of 0.9 scales them by
-			// 1.1. The old scale is restored below.
+			// 1.1. Their rest scale is restored below, or by StopPulsing.
 			bubbles.transform.localScale *= 1f + (1f - button.feedbackScale);
 			bubbles.PlayAnimations();
 			button.SetFeedbackScale();

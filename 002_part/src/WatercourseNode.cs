@@ -71,7 +71,7 @@ public class WatercourseNode : MonoBehaviour
 				// last emission, so slow frames still emit at roughly maxEmission per second.
 				int amountToEmit = Mathf.RoundToInt (emitterTimeCount / emitterTimeCycle);
 				emitter.Emit (amountToEmit);
-				emitterTimeCount = 0;
+				emitterTimeCount = Time.deltaTime; // this frame's time starts the next count
 			}
 			else
 			{

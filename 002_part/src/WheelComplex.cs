@@ -42,7 +42,7 @@ public class WheelComplex : Wheel {
 			
 		}
 		//The reset must to be after the wheel rotation performed
-		weightChain.ResetControl();
+		if(weightChain) weightChain.ResetControl();
 		prevAngle=angle;
 	}
 }
