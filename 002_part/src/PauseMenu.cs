@@ -134,7 +134,10 @@ public class PauseMenu : MonoBehaviour
 	/// <param name="touch3D">Same as above but with 3d data.</param>
 	private void RestartLevel(GUI3DItem item, ScreenInput touch, Vector3 touch3D)
 	{
-		AnalyticsManager.RegisterRepeat(gameController.LevelData.data.number, SaveLoadController.levels[gameController.LevelData.data.number].complete, gameController.LevelData.data.score);
+		if(gameController.LevelData)
+		{
+			AnalyticsManager.RegisterRepeat(gameController.LevelData.data.number, SaveLoadController.levels[gameController.LevelData.data.number].complete, gameController.LevelData.data.score);
+		}
 		gameController.RestartLevel();
 	}
 	
@@ -148,7 +151,10 @@ public class PauseMenu : MonoBehaviour
 	{	
 		// Destroys the level data object before loading, since it would otherwise survive into the
 		// selection scene.
-		Destroy(gameController.LevelData.gameObject);
+		if(gameController.LevelData)
+		{
+			Destroy(gameController.LevelData.gameObject);
+		}
 		GlobalSoundsController.PlayButtonSound();
 		Application.LoadLevel("LevelGroupSelection");
 		ShowLoadingCourtain();		

@@ -40,8 +40,7 @@ public class ItemTests : SceneTest
 		{
 			Explosion explosion = ExplosionPrefab();
 			MineRespawnControl control = Prefab("MineRespawn", typeof(MineRespawnControl)).GetComponent<MineRespawnControl>();
-			// The respawned mine is handed the scene mine's control (its own would make another).
-			control.minePrefab = Mine(Prefab("Mine"), explosion, null);
+			control.minePrefab = Mine(Prefab("Mine"), explosion, control);
 			Mine(Make("Mine", new Vector3(0, 2, 0)), explosion, control);
 			barrel = Barrel(new Vector3(-3, 2, 0));
 		});
@@ -58,11 +57,15 @@ public class ItemTests : SceneTest
 		Assert.True(back.transform.localScale.x < 1f);
 		EngineHost.Run(0.6f);
 		AssertNear(Vector3.one, back.transform.localScale);
+		// The respawned mine keeps the one control: the one its own Awake made goes.
+		Assert.Single(Object.FindObjectsOfType<MineRespawnControl>());
 
 		Barrel(new Vector3(0, -1, 0)).rigidbody.velocity = new Vector3(0, 4, 0);
 		Assert.True(EngineHost.RunUntil(() => !back, 1f));
 		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<Mine>() != null, 1.5f));
 		AssertNear(new Vector3(0, 2, 0), Object.FindObjectOfType<Mine>().transform.position);
+		EngineHost.Step();
+		Assert.Single(Object.FindObjectsOfType<MineRespawnControl>());
 		AssertClean();
 	}
 

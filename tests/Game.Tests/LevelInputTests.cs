@@ -25,6 +25,8 @@ public class LevelInputTests : SceneTest
 			gate.rigidbody.isKinematic = true;
 			gate.transOpenVector = Vector3.up;
 			gate.speed = 5f;
+			gate.doRotation = true;
+			gate.rotationSpeed = 5f;
 			mill.activableObjects = new[] { gate };
 		});
 		EngineHost.Run(0.1f);
@@ -37,6 +39,7 @@ public class LevelInputTests : SceneTest
 		Assert.Equal(restScale, level.LeftButton.transform.localScale);
 		Assert.Equal(Vector3.zero, rightRing.rigidbody.velocity);
 		Assert.True(gate.transform.position.y < 7.95f, "gate at " + gate.transform.position);
+		Assert.Equal(5f, Quaternion.Angle(Quaternion.identity, gate.transform.rotation), 1);
 		Assert.Equal(1f, Quaternion.Angle(Quaternion.identity, millPart.rotation), 2);
 
 		float gateY = gate.transform.position.y;

@@ -317,6 +317,44 @@ public class MenuAndTouchTests : SceneTest
 		AssertClean();
 	}
 
+	[Fact]
+	public void ACartographerTappedWhileTheCameraMovesSendsItOnFromWhereItIsAndTheTileItWasGoingToGoesOff()
+	{
+		Camera cam = null;
+		MapTile[] tiles = new MapTile[3];
+		CartographerFish fish = null, middleFish = null;
+		EngineHost.Build(() =>
+		{
+			LevelScene.Create<GameController>();
+			LevelScene.IdleRing();
+			cam = Camera.main;
+			cam.transform.position = new Vector3(0, 2, -20);
+			for (int i = 0; i < tiles.Length; i++)
+				tiles[i] = LevelScene.Tile("Tile" + i, new Vector3(10 * i, 0, 0));
+			fish = Cartographer(tiles[0]);
+			middleFish = Cartographer(tiles[1]);
+			fish.nextFish = middleFish;
+			fish.nextTile = tiles[1];
+			middleFish.nextFish = fish;
+			middleFish.nextTile = tiles[2];
+			Make("Map", Vector3.zero).AddComponent<Map>().tiles = tiles;
+		});
+		EngineHost.Run(0.5f);
+		LevelScene.Tap(LevelScene.OnScreen(fish.transform.position));
+		EngineHost.Run(0.3f);
+		float partWay = cam.transform.position.x;
+		Assert.True(partWay > 1f && partWay < 9f, "camera at " + partWay);
+
+		LevelScene.Tap(LevelScene.OnScreen(middleFish.transform.position));
+		Assert.True(cam.transform.position.x >= partWay, "camera went back to " + cam.transform.position.x);
+		EngineHost.Run(2.5f);
+		AssertNear(new Vector3(20, 2, -20), cam.transform.position);
+		Assert.False(tiles[0].gameObject.activeSelf);
+		Assert.False(tiles[1].gameObject.activeSelf);
+		Assert.True(tiles[2].gameObject.activeSelf);
+		AssertClean();
+	}
+
 	//--- Sliders and pages --------------------------------------------------------------------
 
 	[Fact]

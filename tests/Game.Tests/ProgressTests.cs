@@ -193,6 +193,37 @@ public class ProgressTests : SceneTest
 	}
 
 	[Fact]
+	public void ANewlyOpenedAreaInTheThirdMapWaitsBeforeItsPathOnThatMapIsDrawn()
+	{
+		for (int i = 0; i < 20; i++) SaveWin(i, 0f);
+		CryptoPlayerPrefs.SetInt("FacebookAlreadyShared", 1);
+		SaveLoadController.LoadGameData();
+		MapProgress[] maps = new MapProgress[3];
+		EngineHost.RegisterScene(ScenesController.AREA_SELECT_SCREEN, () =>
+		{
+			BuildAreaSelection();
+			GameObject areaMap = GameObject.Find("Areas");
+			maps[0] = areaMap.GetComponentInChildren<MapProgress>();
+			maps[1] = Part<MapProgress>(areaMap, "Map1");
+			maps[2] = Part<MapProgress>(areaMap, "Map2");
+			foreach (MapProgress map in maps)
+			{
+				map.progressPaths = new[] { Child(map.gameObject, "Path", Vector3.zero) };
+				map.disablePaths = new[] { Child(map.gameObject, "PathDone", Vector3.zero) };
+			}
+		});
+		EngineHost.LoadScene(ScenesController.AREA_SELECT_SCREEN);
+		EngineHost.Run(0.1f);
+
+		// Areas 0 to 2 are open, one a map; area 2, with no stars yet, is the new one.
+		Assert.True(maps[1].progressPaths[0].activeSelf);
+		Assert.False(maps[2].progressPaths[0].activeSelf);
+		EngineHost.Run(0.25f);
+		Assert.True(maps[2].progressPaths[0].activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void ALockedLevelDoesNotLoadAndAnUnlockedOneGoesThroughTheIntroScreenToItsScene()
 	{
 		SaveWin(0, 20f);
@@ -340,6 +371,36 @@ public class ProgressTests : SceneTest
 		EngineHost.Run(1f);
 		Assert.False(level.Game.GameOver);
 		Assert.False(level.TryAgain.gameObject.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ALevelWithoutLevelDataShowsItsVictoryOrTryAgainWindowAndItsPauseMenuRestartsIt()
+	{
+		LevelScene.Level level = null;
+		EngineHost.RegisterScene("Level_1", () => level = RingLevel());
+		EngineHost.RegisterScene("Level_2", () => level = LevelScene.Create());
+		EngineHost.RegisterScene("Level_3", () =>
+		{
+			level = LevelScene.Create();
+			LevelScene.IdleRing();
+		});
+		EngineHost.LoadScene("Level_1");
+		Win(level);
+
+		// A ringless level fails at once.
+		EngineHost.LoadScene("Level_2");
+		EngineHost.Step();
+		Assert.True(EngineHost.RunUntil(() => level.TryAgain.gameObject.activeSelf, 1f), "the level did not fail");
+		Assert.False(level.Victory.gameObject.activeSelf);
+
+		EngineHost.LoadScene("Level_3");
+		EngineHost.Run(0.2f);
+		GameController first = level.Game;
+		LevelScene.Tap(level.PauseButton);
+		LevelScene.Tap(level.PauseMenu.restartButton);
+		Assert.True(first == null, "the level was not restarted");
+		Assert.Equal("Level_3", Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

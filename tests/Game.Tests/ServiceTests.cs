@@ -125,6 +125,102 @@ public class ServiceTests : SceneTest
 	}
 
 	[Fact]
+	public void AHouseAdServerAnsweringAnEmptyBodyIsAskedAgainAtTheNextRequest()
+	{
+		using (HouseAdServer server = new HouseAdServer())
+		{
+			CustomAdsOnlineBanner banner = null;
+			CustomAdsOnlineInterstitial online = null;
+			EngineHost.Build(() =>
+			{
+				banner = new GameObject("CustomAdsOnlineBanner").AddComponent<CustomAdsOnlineBanner>();
+				banner.OnlineURL = server.Url + "empty";
+				banner.OnlineUrls = new string[0];
+				banner.OnlineTextureAd = new Texture[0];
+				online = new GameObject("CustomAdsOnlineInterstitial").AddComponent<CustomAdsOnlineInterstitial>();
+				online.OnlineURL = server.Url + "empty";
+				online.OnlineUrls = new string[0];
+				online.OnlineTextureAd = new Texture[0];
+			});
+			Func<int> asked = () => { lock (server.Requests) return server.Requests.Count; };
+			Assert.True(RunUntilInRealTime(() => asked() == 2, 5));
+			EngineHost.Run(0.1f);
+
+			Assert.False(banner.RequestBanner());
+			Assert.False(online.RequestInterstitial());
+			Assert.True(RunUntilInRealTime(() => asked() == 4, 5));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AfterTheStoreHouseAdAndBackRestartReloadsTheLevel()
+	{
+		Application.internetReachability = NetworkReachability.NotReachable;
+		AdsController ads = Ads("http://127.0.0.1:1/unused");
+		RequestInterstitials(ads, 4);
+		LevelScene.Click(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		Assert.Equal(ScenesController.MARKET_SCREEN, Application.loadedLevelName);
+
+		LevelScene.Level level = null;
+		EngineHost.RegisterScene("Level_1", () =>
+		{
+			level = LevelScene.Create();
+			LevelScene.IdleRing();
+		});
+		LevelScene.LevelData(0);
+		EngineHost.LoadScene("Level_1");
+		EngineHost.Run(0.2f);
+		GameController first = level.Game;
+		LevelScene.Tap(level.PauseButton);
+		LevelScene.Tap(level.PauseMenu.restartButton);
+		Assert.True(first == null, "the level was not restarted");
+		Assert.Equal("Level_1", Application.loadedLevelName);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AnAdColonyManagerInASceneLoadedAgainIsKeptOnceSoAVideoLeavesTheGameRunningWithSound()
+	{
+		EngineHost.RegisterScene("Level_1", () => new GameObject("ADCAdManager").AddComponent<ADCAdManager>());
+		EngineHost.LoadScene("Level_1");
+		EngineHost.LoadScene("Level_1");
+		EngineHost.Step();
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<ADCAdManager>());
+
+		ADCAdManager.ShowVideoAdByZoneKey("adzone1");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(1f, AudioListener.volume);
+		Assert.False(AudioListener.pause);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AnAdMobRequestIsChildDirectedOnlyForAPlayerUnder13OrOfUnknownAge()
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			EngineHost.Build(() => new GameObject("AdMobBannerController").AddComponent<AdMobBannerController>());
+			Assert.Contains("child-directed True", log.ToString());
+			Assert.DoesNotContain("child-directed False", log.ToString());
+
+			CryptoPlayerPrefs.SetInt("FB_MIN_AGE", 18);
+			log.GetStringBuilder().Clear();
+			AdMobBannerController.current.RequestBanner();
+			Assert.Contains("child-directed False", log.ToString());
+			Assert.DoesNotContain("child-directed True", log.ToString());
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void AfterAPurchaseNoAdIsRequested()
 	{
 		EngineHost.Build(() => new GameObject("IAPManager").AddComponent<IAPManager>());
@@ -253,6 +349,8 @@ public class ServiceTests : SceneTest
 					answer = Encoding.UTF8.GetBytes("{\"numberOfItems\":1,\"banners\":[{\"name\":\"" + Url + "ad.png\",\"url\":\"" + Url + "promo\"}]}");
 				else if (path == "/ad.png")
 					answer = Png;
+				else if (path == "/empty")
+					answer = new byte[0];
 				if (answer == null)
 					context.Response.StatusCode = 404;
 				else
