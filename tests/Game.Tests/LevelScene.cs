@@ -236,6 +236,15 @@ public static class LevelScene
 		EngineHost.Run(0.05f);
 	}
 
+	/// <summary>Opens the pause menu and taps restart; true when the level's controller went with a reload.</summary>
+	public static bool RestartedFromThePauseMenu(Level level)
+	{
+		GameController first = level.Game;
+		Tap(level.PauseButton);
+		Tap(level.PauseMenu.restartButton);
+		return first == null;
+	}
+
 	/// <summary>A tap on a GUI item.</summary>
 	public static void Tap(Component item)
 	{

@@ -396,10 +396,7 @@ public class ProgressTests : SceneTest
 
 		EngineHost.LoadScene("Level_3");
 		EngineHost.Run(0.2f);
-		GameController first = level.Game;
-		LevelScene.Tap(level.PauseButton);
-		LevelScene.Tap(level.PauseMenu.restartButton);
-		Assert.True(first == null, "the level was not restarted");
+		Assert.True(LevelScene.RestartedFromThePauseMenu(level), "the level was not restarted");
 		Assert.Equal("Level_3", Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -171,10 +171,7 @@ public class ServiceTests : SceneTest
 		LevelScene.LevelData(0);
 		EngineHost.LoadScene("Level_1");
 		EngineHost.Run(0.2f);
-		GameController first = level.Game;
-		LevelScene.Tap(level.PauseButton);
-		LevelScene.Tap(level.PauseMenu.restartButton);
-		Assert.True(first == null, "the level was not restarted");
+		Assert.True(LevelScene.RestartedFromThePauseMenu(level), "the level was not restarted");
 		Assert.Equal("Level_1", Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}
