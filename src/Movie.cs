@@ -46,13 +46,13 @@ public class Movie : MonoBehaviour
         var i = 0;
         var end = false;
         // This is the last frame index: a folder of 120 textures gives 119.
-        var num = UnityScript.Lang.Extensions.get_length(Resources.LoadAll(path, typeof(Texture2D))) - 1;
-        print(num.ToString());
+        var lastFrame = UnityScript.Lang.Extensions.get_length(Resources.LoadAll(path, typeof(Texture2D))) - 1;
+        print(lastFrame.ToString());
         while (!end)
         {
-            var indexString = (string)null;
-            // Playback stops only after the frame at index num has been shown and waited on.
-            if (i > num)
+            string indexString = null;
+            // Playback stops only after the frame at index lastFrame has been shown and waited on.
+            if (i > lastFrame)
             {
                 end = true;
                 break;
@@ -63,32 +63,31 @@ public class Movie : MonoBehaviour
             {
                 for (var k = 0; k < numberDigits - 1; k++)
                     indexString = RuntimeServices.op_Addition(indexString,"0");
-                indexString = (string)RuntimeServices.op_Addition(indexString,i);
+                indexString = RuntimeServices.op_Addition(indexString,i);
             }
             if (i < 100 && i >= 10)
             {
                 for (var l = 0; l < numberDigits - 2; l++)
                     indexString = RuntimeServices.op_Addition(indexString,"0");
-                indexString = (string)RuntimeServices.op_Addition(indexString,i);
+                indexString = RuntimeServices.op_Addition(indexString,i);
             }
             if (i < 1000 && i >= 100)
             {
                 for (var m = 0; m < numberDigits - 3; m++)
                     indexString = RuntimeServices.op_Addition(indexString,"0");
-                indexString = (string)RuntimeServices.op_Addition(indexString,i);
+                indexString = RuntimeServices.op_Addition(indexString,i);
             }
             if (i < 10000 && i >= 1000)
             {
                 for (var n = 0; n < numberDigits - 4; n++)
                     indexString = RuntimeServices.op_Addition(indexString,"0");
-                indexString = (string)RuntimeServices.op_Addition(indexString,i);
+                indexString = RuntimeServices.op_Addition(indexString,i);
             }
             // With the default folder, frame 7 loads "intro_/intro_00007".
             var imageToLoad = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(path,"/"),path),indexString);
             print(imageToLoad);
-            Texture2D texture = (Texture2D)Resources.Load(imageToLoad);
             // OnGUI draws whatever texture mTex holds on each GUI pass.
-            mTex = texture;
+            mTex = (Texture2D)Resources.Load(imageToLoad);
             i++;
             // At 30 fps each frame stays on screen for about 0.033 seconds.
             yield return new WaitForSeconds(1f / fps);
