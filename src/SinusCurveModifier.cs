@@ -12,7 +12,7 @@ public class SinusCurveModifier : MonoBehaviour
 
     public float speed;
 
-    private Vector3[] baseHeight;
+    private Vector3[] baseVertices;
 
     private Mesh mesh;
 
@@ -33,19 +33,19 @@ public class SinusCurveModifier : MonoBehaviour
     {
         // The base vertices are captured once, on the first Update, so each frame offsets the
         // original shape rather than the previous frame's output.
-        if (Boo.Lang.Runtime.RuntimeServices.op_Equality(baseHeight, null))
-            baseHeight = mesh.vertices;
-        var vertices = new Vector3[baseHeight.Length];
+        if (Boo.Lang.Runtime.RuntimeServices.op_Equality(baseVertices, null))
+            baseVertices = mesh.vertices;
+        var vertices = new Vector3[baseVertices.Length];
         for (var i = 0; i < vertices.Length; i++)
         {
-            var vector = baseHeight[i];
+            var vector = baseVertices[i];
             // The phase depends on the vertex position, so neighbouring vertices move out of step
             // and form a wave. A scale of 2.5 gives a peak offset of 0.025 units.
-            vector.y = vector.y + Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z)
+            vector.y = vector.y + Mathf.Sin(Time.time * speed + baseVertices[i].x + baseVertices[i].y + baseVertices[i].z)
                 * scaley * 0.01f;
-            vector.x = vector.x + Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z)
+            vector.x = vector.x + Mathf.Sin(Time.time * speed + baseVertices[i].x + baseVertices[i].y + baseVertices[i].z)
                 * scalex * 0.01f;
-            vector.z = vector.z + Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z)
+            vector.z = vector.z + Mathf.Sin(Time.time * speed + baseVertices[i].x + baseVertices[i].y + baseVertices[i].z)
                 * scalez * 0.01f;
             vertices[i] = vector;
         }
