@@ -15,7 +15,7 @@ public class ParticleSystemScaler : MonoBehaviour
 	private float			initialScale = 1.0f;
 	private float			initialStartSize = 1.0f;
 	private float			initialStartSpeed = 1.0f;
-	private Vector3			initialParticletVel = Vector3.zero;
+	private Vector3			initialParticleVel = Vector3.zero;
 	
 	private void Awake()
 	{
@@ -32,9 +32,9 @@ public class ParticleSystemScaler : MonoBehaviour
 	{
 		// Example: reference x going from 2 to 3 gives a factor of 1.5 for size, speed and
 		// velocity.
-		float newScale = scaleReference.localScale.x/initialScale;
-		particleSystem.startSize = initialStartSize*newScale;
-		particleSystem.startSpeed = initialStartSpeed*newScale;
+		float scaleFactor = scaleReference.localScale.x/initialScale;
+		particleSystem.startSize = initialStartSize*scaleFactor;
+		particleSystem.startSpeed = initialStartSpeed*scaleFactor;
 		
 		TryGetDemoParticle();
 
@@ -44,7 +44,7 @@ public class ParticleSystemScaler : MonoBehaviour
 		{
 			// Every live particle is given the sample velocity times the factor, replacing its own
 			// direction.
-			particles[i].velocity = initialParticletVel*newScale;
+			particles[i].velocity = initialParticleVel*scaleFactor;
 		}
 		
 		particleSystem.SetParticles(particles, parNum);
@@ -67,7 +67,7 @@ public class ParticleSystemScaler : MonoBehaviour
 			ParticleSystem.Particle[] particles = new ParticleSystem.Particle[particleSystem.particleCount];
 			int parNum = particleSystem.GetParticles(particles);
 			
-			initialParticletVel = particles[0].velocity;
+			initialParticleVel = particles[0].velocity;
 			
 			gotDemoParticle = true;
 		}
