@@ -61,20 +61,20 @@ public class PauseMenu : MonoBehaviour
 			// Texts show elapsed-time ranges per star: star one from 0 to bt1-bt2-1, star two from
 			// bt1-bt2 to bt1-bt3-1, star three from bt1-bt3 to bt1. Example: bt1=120, bt2=90,
 			// bt3=60 gives 0:00-0:29, 0:30-0:59, 1:00-2:00.
-			string s1baa = SupportMethods.FloatTimeToMinsSecs(bt1-bt1);
-			string s1bab = SupportMethods.FloatTimeToMinsSecs(bt1-bt2-1);
-			string s2baa = SupportMethods.FloatTimeToMinsSecs(bt1-bt2);
-			string s2bab = SupportMethods.FloatTimeToMinsSecs(bt1-bt3-1);
-			string s3baa = SupportMethods.FloatTimeToMinsSecs(bt1-bt3);
-			string s3bab = SupportMethods.FloatTimeToMinsSecs(bt1);
+			string star1From = SupportMethods.FloatTimeToMinsSecs(bt1-bt1);
+			string star1To = SupportMethods.FloatTimeToMinsSecs(bt1-bt2-1);
+			string star2From = SupportMethods.FloatTimeToMinsSecs(bt1-bt2);
+			string star2To = SupportMethods.FloatTimeToMinsSecs(bt1-bt3-1);
+			string star3From = SupportMethods.FloatTimeToMinsSecs(bt1-bt3);
+			string star3To = SupportMethods.FloatTimeToMinsSecs(bt1);
 			
-			bonusTime1a.text = s1baa;
-			bonusTime2a.text = s2baa;
-			bonusTime3a.text = s3baa;
+			bonusTime1a.text = star1From;
+			bonusTime2a.text = star2From;
+			bonusTime3a.text = star3From;
 			
-			bonusTime1b.text = s1bab;
-			bonusTime2b.text = s2bab;
-			bonusTime3b.text = s3bab;
+			bonusTime1b.text = star1To;
+			bonusTime2b.text = star2To;
+			bonusTime3b.text = star3To;
 		}
 	}
 
