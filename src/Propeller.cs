@@ -45,18 +45,18 @@ public class Propeller : MonoBehaviour {
 	public void Fire() {
 		// Charge scales linearly up to maxMultiplier; e.g. 1 s of 2 s max with multiplier 3 gives
 		// 1.5 x normalForce.
-		float normalized = timeCharging * maxMultiplier / maxChargeTime;
-		float reialForce = normalForce * normalized;	
+		float chargeMultiplier = timeCharging * maxMultiplier / maxChargeTime;
+		float force = normalForce * chargeMultiplier;	
 
-		Debug.Log("Force to Apply: " + reialForce);
+		Debug.Log("Force to Apply: " + force);
 
 
 		// A fixed 100-unit radius, with force falling off across it by AddExplosionForce.
-		Collider[] complements = Physics.OverlapSphere(exitPoint.position, 100.0f, propellerMask);
+		Collider[] collidersInRange = Physics.OverlapSphere(exitPoint.position, 100.0f, propellerMask);
 		
-		foreach(Collider item in complements) {
+		foreach(Collider item in collidersInRange) {
 			if(item.rigidbody){
-				item.rigidbody.AddExplosionForce(reialForce, exitPoint.position, 100.0f);		
+				item.rigidbody.AddExplosionForce(force, exitPoint.position, 100.0f);		
 			}
 		}
 
