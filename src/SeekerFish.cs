@@ -65,8 +65,8 @@ public class SeekerFish : MovingObject {
 
                     // This is the plain distance from the anchor, not a squared value. Once it
                     // reaches chaseRadius the chase is abandoned.
-                    double sqrDist = Mathf.Abs(Vector3.Distance(transform.position, lastIdlePos));
-                    if (sqrDist >= chaseRadius)
+                    double distFromAnchor = Mathf.Abs(Vector3.Distance(transform.position, lastIdlePos));
+                    if (distFromAnchor >= chaseRadius)
                     {
                         state = SeekState.Return;
                         targetItem = null;
@@ -121,8 +121,8 @@ public class SeekerFish : MovingObject {
                     {
                         // While returning, the fish only chases items that are still inside the
                         // leash around the anchor.
-                        double sqrDist = Mathf.Abs(Vector3.Distance(newItem.transform.position, lastIdlePos));
-                        if (sqrDist >= chaseRadius)
+                        double distFromAnchor = Mathf.Abs(Vector3.Distance(newItem.transform.position, lastIdlePos));
+                        if (distFromAnchor >= chaseRadius)
                         {
                             canChase = false;
                         }
