@@ -40,23 +40,23 @@ public class SelectionButton : GUI3DItem
 			SetInputClickListener(LoadLevel);
 	}
 
-	public void SetParentMenu(SelectionMenu m)
+	public void SetParentMenu(SelectionMenu parentMenu)
 	{
-		menu = m;
+		menu = parentMenu;
 	}
 
-	public void SetMenuMusicInstance(MenuMusic m)
+	public void SetMenuMusicInstance(MenuMusic menuMusic)
 	{
-		menuMusicInstance = m;
+		menuMusicInstance = menuMusic;
 	}
 
 	/// <summary>
 	/// The scene name uses a 1-based suffix, e.g. ("Level", 0) gives "Level1".
 	/// </summary>
-	public void SetLevelToLoad(string lvlName, int i)
+	public void SetLevelToLoad(string lvlName, int levelNumber)
 	{
-		levelToLoadNumber = i;
-		levelToLoad = lvlName + (i + 1);
+		levelToLoadNumber = levelNumber;
+		levelToLoad = lvlName + (levelNumber + 1);
 	}
 
 	public virtual void Lock()
