@@ -39,7 +39,7 @@ public class SelectionMenu : GUI3DItem
 	protected Vector3 centerPagePos = Vector3.zero;
 
 	protected Vector2 swipeStartPos;
-	protected Vector3 lastInpuPos = Vector3.zero;
+	protected Vector3 lastInputPos = Vector3.zero;
 	protected float pageSep;
 
 	protected SelectionPage[] pages;
@@ -51,8 +51,7 @@ public class SelectionMenu : GUI3DItem
     public override void Awake()
     {
 		base.Awake();
-        // Value -2 is Unity's SleepTimeout.SystemSetting.
-        Screen.sleepTimeout = -2;
+        Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		moveThreshold = 5;
 		// scrollDirection still holds its default (Horizontal) here because SetPagination runs
 		// later, so the width is used in every case.
@@ -108,7 +107,7 @@ public class SelectionMenu : GUI3DItem
 	public void HandleStartInput(GUI3DItem item, ScreenInput touch, Vector3 touch3D)
 	{
 		StopAutoScroll();
-		lastInpuPos = touch3D;
+		lastInputPos = touch3D;
 		swipeStartPos = touch.position;
 	}
 	
@@ -124,7 +123,7 @@ public class SelectionMenu : GUI3DItem
 	public void HandleMoveInput(GUI3DItem item, ScreenInput touch, Vector3 touch3D)
 	{
 		StopAutoScroll();
-		Vector3 newTargetPos = touch3D - lastInpuPos;
+		Vector3 newTargetPos = touch3D - lastInputPos;
 		newTargetPos.z = 0;
 		switch (scrollDirection) {
 		case ScrollDirection.Horizontal:
@@ -138,7 +137,7 @@ public class SelectionMenu : GUI3DItem
 		{
 			pages[i].transform.position = pages[i].transform.position + newTargetPos;
 		}
-		lastInpuPos = touch3D;
+		lastInputPos = touch3D;
 	}
 	
 	public void HandleEndInput(GUI3DItem item, ScreenInput touch, Vector3 touch3D)
@@ -204,11 +203,11 @@ public class SelectionMenu : GUI3DItem
 		}
 		if(pages.Length > 1)
 		{
-			float d1 = Mathf.Abs(pages[1].transform.position.x - pages[0].transform.position.x);
-			float d2 = Mathf.Abs(pages[1].transform.position.y - pages[0].transform.position.y);
+			float xGap = Mathf.Abs(pages[1].transform.position.x - pages[0].transform.position.x);
+			float yGap = Mathf.Abs(pages[1].transform.position.y - pages[0].transform.position.y);
 			// The axis with the larger gap between the first two pages becomes the scroll axis.
 			// With one page the direction stays at its current value.
-			if(d1 >= d2)
+			if(xGap >= yGap)
 				scrollDirection = ScrollDirection.Horizontal;
 			else
 				scrollDirection = ScrollDirection.Vertical;
@@ -256,17 +255,17 @@ public class SelectionMenu : GUI3DItem
 	/// </summary>
 	protected int GetClosestPageToCenter()
 	{
-		float dMin = float.MaxValue;
+		float minDist = float.MaxValue;
 		int index = -1;
 		for (int i = 0; i < pages.Length; i++) 
 		{
 			float dist = Vector3.Distance(pages[i].transform.position, centerPagePos);
-			if(dist < dMin)
+			if(dist < minDist)
 			{
-				dMin = dist;
+				minDist = dist;
 				index = i;
 			}
-			else if(dist > dMin)
+			else if(dist > minDist)
 				break;
 		}
 		return index;
@@ -279,11 +278,11 @@ public class SelectionMenu : GUI3DItem
 	protected int GetNextPageAfterSwipe(Vector2 endPos)
 	{
 		int index = GetClosestPageToCenter();
-		float dis = 0;
+		float swipeLength = 0;
 		int dir = 0;
 		switch (scrollDirection) {
 		case ScrollDirection.Horizontal:
-			dis = endPos.x - swipeStartPos.x;
+			swipeLength = endPos.x - swipeStartPos.x;
 			if(endPos.x < swipeStartPos.x)
 				if(pages[index].transform.position.x > centerPagePos.x)
 					dir = 1;
@@ -292,7 +291,7 @@ public class SelectionMenu : GUI3DItem
 					dir = -1;
 			break;
 		case ScrollDirection.Vertical:
-			dis = endPos.y - swipeStartPos.y;
+			swipeLength = endPos.y - swipeStartPos.y;
 			if(endPos.y < swipeStartPos.y)
 				if(pages[index].transform.position.y < centerPagePos.y)
 					dir = 1;
@@ -301,7 +300,7 @@ public class SelectionMenu : GUI3DItem
 					dir = -1;
 			break;
 		}
-		if(Mathf.Abs(dis) >= scrollSwipeSize)
+		if(Mathf.Abs(swipeLength) >= scrollSwipeSize)
 		{
 			if(dir > 0 && index < pages.Length - 1)
 				index++;
