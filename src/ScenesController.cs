@@ -73,8 +73,8 @@ public class ScenesController : MonoBehaviour
 	{
 		// 0 when currentLevel is the tenth level of its area. For example, index 29 gives (29+1) %
 		// 10 = 0.
-		int dummy = (currentLevel + 1) % 10;
-		if(dummy == 0 && currentLevel < totalPlayableLevels - 1)
+		int nextIndexInArea = (currentLevel + 1) % SaveLoadController.LEVELS_PER_AREA;
+		if(nextIndexInArea == 0 && currentLevel < totalPlayableLevels - 1)
 		{
 			return -1;
 		}
@@ -102,11 +102,11 @@ public class ScenesController : MonoBehaviour
 	/// </summary>
 	public static string GetNextLevelName(int currentLevel)
 	{		
-		int dummy = (currentLevel+1) % 10;
+		int nextIndexInArea = (currentLevel+1) % SaveLoadController.LEVELS_PER_AREA;
 		// This bound is totalPlayableLevels, not totalPlayableLevels - 1, so the final level goes
 		// to its presentation screen when it is the tenth of its area. The index must be a key in
 		// presentationScreens, or the dictionary lookup throws KeyNotFoundException.
-		if(dummy == 0 && currentLevel < totalPlayableLevels)
+		if(nextIndexInArea == 0 && currentLevel < totalPlayableLevels)
 		{
 			return presentationScreens[currentLevel];			
 		}
@@ -143,7 +143,7 @@ public class ScenesController : MonoBehaviour
 		
 		// This is the last index of area areaNumber - 1. For example, area 3 checks index 29
 		// (Level_30).
-		int levelNumber = (10 * areaNumber) - 1;
+		int levelNumber = (SaveLoadController.LEVELS_PER_AREA * areaNumber) - 1;
 		
 		bool completed = SaveLoadController.levels[levelNumber].complete;
 		
@@ -355,8 +355,8 @@ public class ScenesController : MonoBehaviour
 		if(SaveLoadController.levels != null && area < SaveLoadController.TOTAL_AREAS)
 		{
 			// For example, area 2 scans indices 20 to 29.
-			int start = area * 10;
-			int max = start + 10;
+			int start = area * SaveLoadController.LEVELS_PER_AREA;
+			int max = start + SaveLoadController.LEVELS_PER_AREA;
 			
 			for(int i = start; i < max; i++)
 			{
