@@ -59,9 +59,9 @@ public class GunnerFish : AllyFish
 		if (itemToFire == null) {
 				return;
 		}
-		MovableItem m = other.GetComponent<MovableItem> ();
+		MovableItem item = other.GetComponent<MovableItem> ();
 		// Only the held ball leaving clears the load and starts the reload wait.
-		if (m && m.ItemId == itemToFire.ItemId) {
+		if (item && item.ItemId == itemToFire.ItemId) {
 				itemToFire = null;
 				StartReloadWait ();
 		}
@@ -83,9 +83,8 @@ public class GunnerFish : AllyFish
 	{
 		// Fire direction is the exit point's local up axis.
 		Vector3 direction = exitPoint.TransformDirection (Vector3.up);
-		Vector3 v = direction * fireSpeed;
 		// Velocity is set directly, replacing the zeroed velocity from FixBulletPos.
-		itemToFire.rigidbody.velocity = v;
+		itemToFire.rigidbody.velocity = direction * fireSpeed;
 
 		if (itemToFire.Type == MovableItem.ItemType.CanonBall) {
 			((CanonBall) (itemToFire)).SetAsFired ();
@@ -116,13 +115,13 @@ public class GunnerFish : AllyFish
 				return;
 		}
 
-		MovableItem m = other.GetComponent<MovableItem> ();
-		if (m && m.Type == MovableItem.ItemType.CanonBall) {
+		MovableItem item = other.GetComponent<MovableItem> ();
+		if (item && item.Type == MovableItem.ItemType.CanonBall) {
 				// A fired ball is reset so it can be loaded again.
-				if (((CanonBall) m).Fired) {
-						((CanonBall) m).SetAsUnfired ();
+				if (((CanonBall) item).Fired) {
+						((CanonBall) item).SetAsUnfired ();
 				}
-				itemToFire = m;
+				itemToFire = item;
 				FixBulletPos ();
 				SharedMatFXController.currentMatFXController.AddObjectToFX (canonObject, SharedMatFXController.MatFXID.CanonGlow);
 				SharedMatFXController.currentMatFXController.StartFXIfNeeded (SharedMatFXController.MatFXID.CanonGlow);
