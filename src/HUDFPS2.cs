@@ -6,7 +6,7 @@ public class HUDFPS2 : MonoBehaviour
     private int fps = 0, fpsCount = 0;
     private float sec = 0, lastTime = 0;
 
-    private option PerSecond = option.PerSecond;
+    private option countMode = option.PerSecond;
     private enum option
     {
         PerDuration, PerSecond
@@ -16,7 +16,7 @@ public class HUDFPS2 : MonoBehaviour
 
     void Update()
     {
-        if (PerSecond == option.PerSecond)
+        if (countMode == option.PerSecond)
         {
             // Time.deltaTime is scaled, so frames are counted until one second times timeScale has
             // passed. At 60 frames per second and timeScale 1, fps shows about 60.
