@@ -66,20 +66,20 @@ public class HUDButton : GUI3DItem
     }
 
     // Show and hide button
-    protected void SetVisible(bool v)
+    protected void SetVisible(bool show)
     {
         foreach (Renderer rend in buttonRenderers)
         {
-            rend.enabled = v;
+            rend.enabled = show;
         }
 
-        visible = v;
+        visible = show;
     }
 
     // Enable and disable button
-    protected void SetEnabled(bool e)
+    protected void SetEnabled(bool enable)
     {
-        if (e == true)
+        if (enable == true)
         {
             // Goes through the override, which records the listener again; harmless because it is
             // the same one.
@@ -91,8 +91,8 @@ public class HUDButton : GUI3DItem
         }
 
         // Scale feedback is turned off with input so a paused button gives no press reaction.
-        this.useScaleFeedback = e;
+        this.useScaleFeedback = enable;
 
-        buttonEnabled = e;
+        buttonEnabled = enable;
     }
 }
