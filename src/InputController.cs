@@ -177,7 +177,7 @@ public class InputController : MonoBehaviour {
 		
 		
 		//controller works around all the touches on this frame
-		for(int i = registeredTouches.Count, k = 0; k < i; k++){
+		for(int count = registeredTouches.Count, k = 0; k < count; k++){
 			//general touch dynamics
 			ProcessSimpleTouch(registeredTouches[k]);
 			
@@ -296,8 +296,7 @@ public class InputController : MonoBehaviour {
 	//handle touch over GUI objects
 	private bool HandleTouchOverGUI(ScreenInput touch){
 		if(guiController){
-			bool touchOverGUIObj = guiController.CheckTouchOverGUI(touch);
-			return touchOverGUIObj;
+			return guiController.CheckTouchOverGUI(touch);
 		}
 		return false;
 	}
@@ -351,7 +350,7 @@ public class InputController : MonoBehaviour {
 					gameController.CreateTouchImpulse(new Vector2(touch.position.x, 0.0f), data.GetTime());
 				}
 				
-				for(int i = objsWaitingFullTouch.Count, k = 0; k < i; k++){
+				for(int count = objsWaitingFullTouch.Count, k = 0; k < count; k++){
 					if(objsWaitingFullTouch[k].FingerId == data.FingerId){
 						objsWaitingFullTouch[k].HandleCompleteTouch(data);
 					}
@@ -430,7 +429,7 @@ public class InputController : MonoBehaviour {
 	}
 	
 	private TouchData GetTouchDataWithId(int id){
-		for(int i = touchesOnProgress.Count, k = 0; k < i; k++){
+		for(int count = touchesOnProgress.Count, k = 0; k < count; k++){
 			if(touchesOnProgress[k].FingerId == id){
 				return touchesOnProgress[k];
 			}
