@@ -43,7 +43,7 @@ public class GroupSelectMenu : SelectionMenu
 	protected  override void SetButtonProperties()
 	{
 		int totalStars =  ScenesController.GetTotalEarnedStars();
-		int currentTotalStars = 0;
+		int unlockedAreaCount = 0;
 		
 		//Sort buttons
 		Array.Sort(buttons, ButtonCompare);
@@ -70,7 +70,7 @@ public class GroupSelectMenu : SelectionMenu
 					buttons[i].Unlock();
 					// This counts unlocked areas, not stars, even though it is passed to the maps
 					// as progress.
-					currentTotalStars ++;
+					unlockedAreaCount ++;
 					
 					int totalEarnedStarsForArea = ScenesController.GetTotalEarnedStarsForArea(i);
 					int mapNumber = 0;
@@ -115,8 +115,8 @@ public class GroupSelectMenu : SelectionMenu
 		{
 			// Each map receives what is left after the earlier maps' maximum progress is
 			// subtracted. The value may go negative for later maps.
-			maps[i].ShowProgress(currentTotalStars);
-			currentTotalStars -= maps[i].GetMaximunProgress();
+			maps[i].ShowProgress(unlockedAreaCount);
+			unlockedAreaCount -= maps[i].GetMaximunProgress();
 		}
 		
 		base.SetButtonProperties();
