@@ -5,7 +5,7 @@ public class GroupSelectButtonLocal : GroupSelectButton
 {
 	public GameObject newGlow;
 	public bool disableIfLocked;
-	private bool signal;
+	private bool spinUnlockStar;
 	
 	public override void Start()
 	{
@@ -14,9 +14,9 @@ public class GroupSelectButtonLocal : GroupSelectButton
 	
 	private void Update()
 	{
-		// The signal flag is never set here, so the unlock star only spins if something else sets
+		// The spin flag is never set here, so the unlock star only spins if something else sets
 		// it.
-		if(signal)
+		if(spinUnlockStar)
 		{
 			unlockStarLogo.transform.Rotate(unlockStarLogo.transform.forward, 20*Time.deltaTime, Space.Self);
 		}
