@@ -60,7 +60,7 @@ public class LevelSelectMenu : SelectionMenu
 		if (areaData)
 		{
 			// Each area has 10 levels, so area 2 begins at global level 20.
-			areaOffset = areaData.AreaNumber * 10;	
+			areaOffset = areaData.AreaNumber * SaveLoadController.LEVELS_PER_AREA;	
 		}
 		
 		
