@@ -72,7 +72,7 @@ public class LevelSelectMenuLocal : LevelSelectMenu
 		bool hasKey					=	ScenesController.HasKey(areaData.AreaNumber);
 		bool hasShared				=	ScenesController.HasSharedOrLiked();
 		
-		bool stars 		 			= 	areaUnlockStars <= totalEarnedStars;
+		bool hasEnoughStars			= 	areaUnlockStars <= totalEarnedStars;
 		bool previousCompleted  	= 	ScenesController.IsPreviousAreaCompleted(areaData.AreaNumber);
 		
 		
@@ -84,7 +84,7 @@ public class LevelSelectMenuLocal : LevelSelectMenu
 		
 		// unlockAll skips the star, previous-area and key conditions but still requires a real
 		// area index.
-		if ((stars && previousCompleted && fulfilledAreaConditions ) || unlockAll)
+		if ((hasEnoughStars && previousCompleted && fulfilledAreaConditions ) || unlockAll)
 		{
 			if (areaData.AreaNumber	< SaveLoadController.TOTAL_AREAS)
 			{
