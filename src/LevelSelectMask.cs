@@ -22,9 +22,9 @@ public class LevelSelectMask : MonoBehaviour
 	{
 	}
 	
-	public void SetSelectionMenu(LevelSelectMenuLocal sm)
+	public void SetSelectionMenu(LevelSelectMenuLocal menu)
 	{
-		selectionMenu = sm;
+		selectionMenu = menu;
 	}
 	
 	public bool IsAnimReady()
