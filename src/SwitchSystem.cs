@@ -24,13 +24,13 @@ public class SwitchSystem : MonoBehaviour {
 	
 	public virtual void DoSwitchOnAction(){
 		this.audio.Play();
-		foreach(SwitchActionObject x in activableObjects)
-			x.Activate();
+		foreach(SwitchActionObject activableObject in activableObjects)
+			activableObject.Activate();
 	}
 	
 	public virtual void DoSwitchOffAction(){
-		foreach(SwitchActionObject x in activableObjects)
-			x.Deactivate();
+		foreach(SwitchActionObject activableObject in activableObjects)
+			activableObject.Deactivate();
 	}
 	
 }

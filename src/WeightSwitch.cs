@@ -29,8 +29,8 @@ public class WeightSwitch : MovingObject {
 	}
 
 	//adds mass to total mass received per object
-	public void AddMass(float m){
-		totalMass+=m;
+	public void AddMass(float mass){
+		totalMass+=mass;
 	}
 	
 	protected void MoveByMass(){
@@ -38,11 +38,11 @@ public class WeightSwitch : MovingObject {
 		if(!activated || totalMass < activationMass){
 			// Target depth is mass times distanceByMass, e.g. 20 mass at 0.1 gives 2 units down
 			// along the plate's up axis.
-			Vector3 myVec=initialPos-transform.up*totalMass*distanceByMass;
-			float dist=(transform.position-myVec).magnitude;
+			Vector3 targetPos=initialPos-transform.up*totalMass*distanceByMass;
+			float dist=(transform.position-targetPos).magnitude;
 			if(dist>0)
 				switchSystem.MoveEngine();
-			MoveTowards(myVec);
+			MoveTowards(targetPos);
 		}
 		// Cleared every step because measurers add their masses again on each physics step.
 		totalMass=0;
