@@ -28,7 +28,7 @@ public class TimeDisplay : MonoBehaviour
 	private void Start()
 	{
 		// The text is looked up in Start, so a GUI3DText added later is not seen.
-		textDisplay = (GUI3DText)GetComponent<GUI3DText>();
+		textDisplay = GetComponent<GUI3DText>();
 		timeTask = new Task(TimeUpdate());
 	}
 

@@ -84,7 +84,7 @@ public class TimeVisualControl : MonoBehaviour {
 		currentTimeDisplay = backwardDisplay.GetComponentInChildren<TimeDisplayBackward>();
 		currentTimeDisplay.SetMaxTime(maxTime);
 		
-		if(((TimeDisplayBackward)currentTimeDisplay).timerIsFreezed){
+		if(currentTimeDisplay.timerIsFreezed){
 		}
 	}
 
