@@ -94,9 +94,8 @@ public class TeleporterTrap : MonoBehaviour {
 	private void ChangeRigidBodySpeed(Rigidbody body){
 		// Keeps the speed but points it out along the exit point's back direction, dropping the
 		// entry direction.
-		Vector3 newVel=otherSide.exitPoint.TransformDirection(-Vector3.forward);
-		float mulVal=body.velocity.magnitude;
-		Vector3 calcVel=newVel*mulVal;
-		body.velocity=calcVel;
+		Vector3 exitDirection=otherSide.exitPoint.TransformDirection(-Vector3.forward);
+		float speed=body.velocity.magnitude;
+		body.velocity=exitDirection*speed;
 	}
 }
