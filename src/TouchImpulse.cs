@@ -33,22 +33,22 @@ public class TouchImpulse : MonoBehaviour {
 
 
 				//Apply Physics Force
-				Vector3 distance = currentRing.transform.position - this.transform.position;
-				float normalizedDist = distance.magnitude * 1.0f / radius;
+				Vector3 ringOffset = currentRing.transform.position - this.transform.position;
+				float normalizedDist = ringOffset.magnitude * 1.0f / radius;
 				// Force falls linearly to zero at the radius; e.g. half the radius away gives half
 				// the force.
-				float fin_force = force - force * normalizedDist;
+				float pushForce = force - force * normalizedDist;
 
 
 
-				Ray ray = new Ray(this.transform.position, distance.normalized);
+				Ray ray = new Ray(this.transform.position, ringOffset.normalized);
 
 				RaycastHit hit;
 				// The push is applied where the ray first hits a ring, which may be a different
 				// ring than currentRing.
 				if(Physics.Raycast(ray, out hit, radius, impulseMask)) {
 					//Apply Physics force to kick ring from the collider position
-					currentRing.rigidbody.AddForceAtPosition( distance.normalized * fin_force, hit.point, ForceMode.Impulse);
+					currentRing.rigidbody.AddForceAtPosition( ringOffset.normalized * pushForce, hit.point, ForceMode.Impulse);
 				}
 
 				
