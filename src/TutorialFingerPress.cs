@@ -73,16 +73,15 @@ public class TutorialFingerPress : MonoBehaviour
 			finger.renderer.material.color = new Color(originalColor.r,originalColor.g,originalColor.b,0);
 			// Alpha changes by 1.5 per second, so a fully opaque finger takes about 0.67 s to
 			// fade.
-			float alphaReduction = 1.5f;
+			float fadeSpeed = 1.5f;
 			float alpha = 0;
 			
 			while(alpha < originalColor.a){
-				alpha = finger.renderer.material.color.a + alphaReduction * Time.deltaTime;
+				alpha = finger.renderer.material.color.a + fadeSpeed * Time.deltaTime;
 					
 				if(alpha > originalColor.a) alpha = originalColor.a;
 				
-				Color alphaColor = new Color(originalColor.r,originalColor.g,originalColor.b,alpha);
-				finger.renderer.material.color = alphaColor;
+				finger.renderer.material.color = new Color(originalColor.r,originalColor.g,originalColor.b,alpha);
 				yield return null;
 			}
 			
@@ -121,12 +120,11 @@ public class TutorialFingerPress : MonoBehaviour
 			alpha = finger.renderer.material.color.a;
 			
 			while(alpha > 0){
-				alpha = finger.renderer.material.color.a - alphaReduction * Time.deltaTime;
+				alpha = finger.renderer.material.color.a - fadeSpeed * Time.deltaTime;
 					
 				if(alpha < 0) alpha = 0;
 				
-				Color alphaColor = new Color(originalColor.r,originalColor.g,originalColor.b,alpha);
-				finger.renderer.material.color = alphaColor;
+				finger.renderer.material.color = new Color(originalColor.r,originalColor.g,originalColor.b,alpha);
 				yield return null;
 			}
 
