@@ -63,9 +63,7 @@ public class SupportMethods{
 		var s = FloorToIntTime(fTime % 60.0f);
 		var ss = (s < 10) ? "0" + s : "" + s;
 		
-		var time = mm + ":" + ss;
-		
-		return time;
+		return mm + ":" + ss;
 	}
 
 	public static string FloatTimeToMinsSecsV2(float fTime){
@@ -85,9 +83,7 @@ public class SupportMethods{
 		var s = FloorToIntTime(fTime % 60.0f);
 		var ss = (s < 10) ? "0" + s : "" + s;
 		
-		var time = mm + "\'" + ss + "\'\'";
-		
-		return time;
+		return mm + "\'" + ss + "\'\'";
 	}
 
 	public static string FillNumberWithLeftZeros(int number, int maxDigits){
@@ -112,7 +108,7 @@ public class SupportMethods{
 
 	public static int FloorToIntTime(float time){
 		
-		var items = Mathf.FloorToInt(time);
+		var flooredTime = Mathf.FloorToInt(time);
 		
 		// Times at or past 2^31 clamp to int.MaxValue instead of returning the out-of-range
 		// conversion.
@@ -120,7 +116,7 @@ public class SupportMethods{
 			return int.MaxValue;
 		}
 		
-		return items;
+		return flooredTime;
 	}
 
 
