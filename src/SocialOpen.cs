@@ -22,8 +22,8 @@ public class SocialOpen : MonoBehaviour
 	{
 		if (page.Contains("fb:/"))
 		{
-			int num = page.LastIndexOf("/");
-			page = page.Substring(num + 1);
+			int slashIndex = page.LastIndexOf("/");
+			page = page.Substring(slashIndex + 1);
 		}
 		base.StartCoroutine(this.OpenFacebook(page));
 	}
@@ -54,8 +54,8 @@ public class SocialOpen : MonoBehaviour
 		{
 			// Keeps the text after the last '='. With no '=', LastIndexOf gives -1 and the whole
 			// string is kept.
-			int num = page.LastIndexOf("=");
-			page = page.Substring(num + 1);
+			int equalsIndex = page.LastIndexOf("=");
+			page = page.Substring(equalsIndex + 1);
 		}
 		base.StartCoroutine(this.OpenTwitter(page));
 	}
@@ -116,22 +116,22 @@ public class SocialOpen : MonoBehaviour
 	/// </summary>
 	private bool checkPackageAppIsPresent(string package)
 	{
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getPackageManager", new object[0]);
-		AndroidJavaObject androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getInstalledPackages", new object[]
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager", new object[0]);
+		AndroidJavaObject installedPackages = packageManager.Call<AndroidJavaObject>("getInstalledPackages", new object[]
 		{
 			0
 		});
-		int num = androidJavaObject3.Call<int>("size", new object[0]);
-		for (int i = 0; i < num; i++)
+		int packageCount = installedPackages.Call<int>("size", new object[0]);
+		for (int i = 0; i < packageCount; i++)
 		{
-			AndroidJavaObject androidJavaObject4 = androidJavaObject3.Call<AndroidJavaObject>("get", new object[]
+			AndroidJavaObject packageInfo = installedPackages.Call<AndroidJavaObject>("get", new object[]
 			{
 				i
 			});
-			string text = androidJavaObject4.Get<string>("packageName");
-			if (text.Contains(package))
+			string packageName = packageInfo.Get<string>("packageName");
+			if (packageName.Contains(package))
 			{
 				return true;
 			}
