@@ -85,8 +85,8 @@ public class VictoryWindow : EndLevelWindow {
 	
 	private void ShareResults(){
 		Debug.Log ("Shared");
-		int self_levelNumber = levelData.data.number;
-		Debug.Log("Level: " + self_levelNumber + ". Previous: " + previousWasCompleted + ". Current: " + levelData.data.complete);
+		int levelNumber = levelData.data.number;
+		Debug.Log("Level: " + levelNumber + ". Previous: " + previousWasCompleted + ". Current: " + levelData.data.complete);
 		
 		if ( !previousWasCompleted && levelData.data.complete){
 			victoryDetails = VictoryDetails.FIRST_TIME;
@@ -108,7 +108,7 @@ public class VictoryWindow : EndLevelWindow {
 		}
 		
 		FacebookManager.Instance.FBShare( 
-				"[Ringed!] Level " + ScenesController.GetLevelDisplayName(self_levelNumber) + " Complete!", 
+				"[Ringed!] Level " + ScenesController.GetLevelDisplayName(levelNumber) + " Complete!", 
 				story, 
 				"Completion time: " + SupportMethods.FloatTimeToMinsSecs(levelData.data.time) + ". "
 					+ stars + ( stars == 1 ? " star earned." : " stars earned."),
@@ -201,10 +201,10 @@ public class VictoryWindow : EndLevelWindow {
 		}
 	}
 
-	IEnumerator ShowInterstitalAd(string thenextLevelName)
+	IEnumerator ShowInterstitalAd(string nextLevelName)
 	{
 		// Unscaled time keeps the 30 s ad timeout running even if the game's timeScale is 0.
-		float timerequest = Time.unscaledTime;
+		float requestTime = Time.unscaledTime;
 		if(!interstitialisrequested)
 		{
 			interstitialisrequested = true;
@@ -212,7 +212,7 @@ public class VictoryWindow : EndLevelWindow {
 				AdsController.current.RequestInterstitial(false);
 				
 				while(!AdsController.current.isInterstitialHidden()){
-					if((Time.unscaledTime - timerequest) > 30.0f || breakinterstitial){
+					if((Time.unscaledTime - requestTime) > 30.0f || breakinterstitial){
 						break;
 					}
 					yield return 0;
@@ -232,7 +232,7 @@ public class VictoryWindow : EndLevelWindow {
 		}
 		
 		ShowLoadingCourtain();
-		Application.LoadLevel(thenextLevelName);
+		Application.LoadLevel(nextLevelName);
 	}
 	
 	/// <summary>
