@@ -48,16 +48,16 @@ public class Watercourse : MonoBehaviour
 		// the one furthest along the course.
 		for (int i = nodes.Count - 1; i >= 0; --i)
 		{
-			foreach (MovableItem it in nodes [i].ItemsOnContact)
+			foreach (MovableItem item in nodes [i].ItemsOnContact)
 			{
 				// The list is indexed by item id, so each item gets at most one impulse per
 				// physics step even when it touches several nodes.
-				if (itemsOnCourse [it.ItemId] == null)
+				if (itemsOnCourse [item.ItemId] == null)
 				{
 					if (nodes [i])
 					{
-						itemsOnCourse [it.ItemId] = it;
-						nodes [i].ApplyImpulseToItem (it);
+						itemsOnCourse [item.ItemId] = item;
+						nodes [i].ApplyImpulseToItem (item);
 					}
 				}
 			}
@@ -228,11 +228,11 @@ public class Watercourse : MonoBehaviour
 	
 	public void ClearCourse ()
 	{
-		foreach (WatercourseNode w in nodes)
+		foreach (WatercourseNode node in nodes)
 		{
-			if (w)
+			if (node)
 			{
-				w.DestroyNow ();
+				node.DestroyNow ();
 			}
 		}
 	}
@@ -271,12 +271,12 @@ public class Watercourse : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Steps from the last node toward n2 in MIN_NODE_DISTANCE strides until the remaining gap is
+	/// Steps from the last node toward toNode in MIN_NODE_DISTANCE strides until the remaining gap is
 	/// shorter than that or resources run out. A gap of 4 gives two new nodes, at 1.5 and 3.
 	/// </summary>
-	private void FillWithNodesBetween (WatercourseNode n1, WatercourseNode n2, float distance)
+	private void FillWithNodesBetween (WatercourseNode fromNode, WatercourseNode toNode, float distance)
 	{
-		Vector3 pathVector = n2.transform.position - n1.transform.position;
+		Vector3 pathVector = toNode.transform.position - fromNode.transform.position;
 		pathVector.Normalize ();
 		
 		pathVector *= MIN_NODE_DISTANCE;
@@ -285,7 +285,7 @@ public class Watercourse : MonoBehaviour
 		{
 			WatercourseNode lastNode = nodes [nodes.Count - 1];
 			WatercourseNode nextNode = (Instantiate (gameController.courseNode, lastNode.transform.position + pathVector, Quaternion.identity)) as WatercourseNode;
-			distance = Vector3.Distance (nextNode.transform.position, n2.transform.position);
+			distance = Vector3.Distance (nextNode.transform.position, toNode.transform.position);
 		
 			AddNodeWithoutVerify (nextNode);
 		}
