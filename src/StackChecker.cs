@@ -12,25 +12,25 @@ public class StackChecker : MonoBehaviour {
 
 	private void OnTriggerEnter(Collider other) {
 		//Get different Rings
-		RingChecker tempChecker = other.GetComponent<RingChecker>();
-		if(tempChecker) {
-			AddRing( tempChecker.ParentRing);
+		RingChecker ringChecker = other.GetComponent<RingChecker>();
+		if(ringChecker) {
+			AddRing( ringChecker.ParentRing);
 		} 
 	}
 	
 	private void OnTriggerStay(Collider other) {
 		//Get different Checkers
-		RingChecker tempChecker = other.GetComponent<RingChecker>();
-		if(tempChecker) {
-			AddRing( tempChecker.ParentRing);
+		RingChecker ringChecker = other.GetComponent<RingChecker>();
+		if(ringChecker) {
+			AddRing( ringChecker.ParentRing);
 		} 
 	}
 	
 	private void OnTriggerExit(Collider other) {
 		//Get different Checkers
-		RingChecker tempChecker = other.GetComponent<RingChecker>();
-		if(tempChecker) {
-			RemoveRing( tempChecker.ParentRing);
+		RingChecker ringChecker = other.GetComponent<RingChecker>();
+		if(ringChecker) {
+			RemoveRing( ringChecker.ParentRing);
 		} 
 	}
 
