@@ -133,10 +133,10 @@ public class TooltipMenu : GUI3DItem {
 		}
 	}
 
-	protected void InitTooltip (Tooltip t, HelpController.TooltipType tType) {
-		t.transform.position = transform.position;
-		t.Init(tType);
-		t.gameObject.SetActive(false);
+	protected void InitTooltip (Tooltip tooltip, HelpController.TooltipType tType) {
+		tooltip.transform.position = transform.position;
+		tooltip.Init(tType);
+		tooltip.gameObject.SetActive(false);
 	}
 
 	/// <summary>
