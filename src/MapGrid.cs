@@ -33,7 +33,7 @@ public class MapGrid : MonoBehaviour {
 		
 		// Cell size and origin are computed only here in the gizmo pass and serialized, so the
 		// grid must be drawn in the editor before play for GetCellPos to work.
-		cellSize = new Vector3(width/(float)this.columns, height/(float)this.rows, 1.0f);
+		cellSize = new Vector3(width/this.columns, height/this.rows, 1.0f);
 		// Cell (0,0) sits at the top-right and indices grow toward -x and -y; e.g. width 100 with
 		// 4 columns gives 25-unit cells, with the first centre at x + 37.5.
 		initPos = new Vector3( (transform.position.x+(width/2.0f)) - (cellSize.x/2.0f),
