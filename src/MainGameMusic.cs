@@ -22,9 +22,9 @@ public class MainGameMusic : MonoBehaviour {
 	/// <summary>
 	/// Has effect only when an AudioSource is attached.
 	/// </summary>
-	public void ChangePitch(float v) {
+	public void ChangePitch(float pitch) {
 		if (audio) {
-			audio.pitch = v;
+			audio.pitch = pitch;
 		}
 	}
 	
