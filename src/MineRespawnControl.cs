@@ -13,9 +13,9 @@ public class MineRespawnControl : MonoBehaviour
 	private float respawnTime = 1f;
 	private float scaleTime = 0.5f;
 	
-	public void SetRespawnTime (float t)
+	public void SetRespawnTime (float time)
 	{
-		this.respawnTime = t;
+		this.respawnTime = time;
 	}
 	
 	public void SetPosAndRot (Transform trans)
@@ -42,8 +42,8 @@ public class MineRespawnControl : MonoBehaviour
 		// Passing the same control lets the new mine respawn again.
 		mine.SetRespawnControlInstance (this);
 		
-		float scale1 = 0.1f;
-		Vector3 initialItemScale = new Vector3 (scale1, scale1, scale1);
+		float initialScale = 0.1f;
+		Vector3 initialItemScale = new Vector3 (initialScale, initialScale, initialScale);
 		Vector3 finalItemScale = mine.transform.localScale;
 		mine.transform.localScale = initialItemScale;
 		
