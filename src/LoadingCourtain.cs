@@ -14,18 +14,18 @@ public class LoadingCourtain : MonoBehaviour
         TextMesh[] all = FindObjectsOfType(typeof(TextMesh)) as TextMesh[];
         for (int i = 0; i < all.Length; i++)
         {
-            bool dont = true;
+            bool outsideOverlay = true;
             for (int j = 0; j < loadingStuff.Length; j++)
             {
                 // Matches by GameObject, so overlay text stays visible even when found through
                 // FindObjectsOfType.
                 if (all[i].gameObject.GetInstanceID() == loadingStuff[j].gameObject.GetInstanceID())
                 {
-                    dont = false;
+                    outsideOverlay = false;
                     break;
                 }
             }
-            if (dont)
+            if (outsideOverlay)
             {
                 all[i].gameObject.SetActive(false);
             }
