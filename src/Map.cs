@@ -78,8 +78,8 @@ public class Map : MonoBehaviour {
 	/// Any index below 0 goes to the last tile, and any index past the end goes to tile 0. For
 	/// example, -5 goes to the last tile.
 	/// </summary>
-	public void GoToTile(int i){
-		int selectedTile = i;
+	public void GoToTile(int tileIndex){
+		int selectedTile = tileIndex;
 		if(selectedTile < 0){
 			selectedTile = tiles.Length - 1;
 		}else if(selectedTile >= tiles.Length){
@@ -170,10 +170,10 @@ public class Map : MonoBehaviour {
 	}
 	
 	//called to activate and deactivate each map tile
-	private void ActivateTile(int i){
-		tiles[i].Activate();
+	private void ActivateTile(int tileIndex){
+		tiles[tileIndex].Activate();
 	}
-	private void DeactivateTile(int i){
-		tiles[i].Deactivate();
+	private void DeactivateTile(int tileIndex){
+		tiles[tileIndex].Deactivate();
 	}
 }
