@@ -85,11 +85,11 @@ public class MorpherController : MonoBehaviour
 		
 		// Every mesh is checked against this vertex count, since SetComplexMorph lerps vertex i of
 		// two meshes into slot i of mMesh.
-		int vertices = mMesh.vertexCount;
+		int vertexCount = mMesh.vertexCount;
 		
 		for(int i = 0; i < meshes.Length;i++)
 		{
-			if(meshes[i].vertexCount != vertices)
+			if(meshes[i].vertexCount != vertexCount)
 			{	
 				Debug.Log("Mesh " + i + " doesn't have the same number of vertices as the first mesh");
 				morphAutomatically = false;
@@ -286,14 +286,14 @@ public class MorpherController : MonoBehaviour
 	protected void SetMorphSequence(float t)
 	{
 		
-		int st = (int)t;
-		// Clamping to Length-2 keeps st+1 in range, so t equal to the last index gives the last
+		int pairStart = (int)t;
+		// Clamping to Length-2 keeps pairStart+1 in range, so t equal to the last index gives the last
 		// pair at weight 1 instead of overrunning.
-		st = Mathf.Clamp(st,0,meshes.Length-2);
-		float dt = t - st;
-		dt = Mathf.Clamp(t - st, 0f ,1f);
+		pairStart = Mathf.Clamp(pairStart,0,meshes.Length-2);
+		float pairWeight = t - pairStart;
+		pairWeight = Mathf.Clamp(t - pairStart, 0f ,1f);
 		
-		SetComplexMorph(st, st+1 , dt); 
+		SetComplexMorph(pairStart, pairStart+1 , pairWeight); 
 	}
 
 	/// <summary>
