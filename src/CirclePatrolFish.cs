@@ -20,10 +20,8 @@ public class CirclePatrolFish : MovingObject
 		base.Start ();
 		
 		// The angle is t * currentSpeed. Center supplies the z value.
-		Vector3 newPos = new Vector3((Xradius) * Mathf.Cos((float)t * currentSpeed), 
-		                             (Yradius) * Mathf.Sin((float)t * currentSpeed), 0) + Center.position;
-		
-		this.Position = newPos;
+		this.Position = new Vector3((Xradius) * Mathf.Cos(t * currentSpeed), 
+		                            (Yradius) * Mathf.Sin(t * currentSpeed), 0) + Center.position;
 		transform.position = new Vector3(Position.x, Position.y, Position.z);
 		// This sets it to your starting position when the game starts.
 		// If you don't do this your object will move to the centre of your circle (the center of its movement)
@@ -35,10 +33,8 @@ public class CirclePatrolFish : MovingObject
 		base.FixedUpdate ();
 		if (Center != null)
 		{
-			Vector3 newPos = new Vector3((Xradius) * Mathf.Cos((float)t * currentSpeed), 
-			                             (Yradius) * Mathf.Sin((float)t * currentSpeed), 0) + Center.position;
-			
-			Position = newPos;
+			Position = new Vector3((Xradius) * Mathf.Cos(t * currentSpeed), 
+			                       (Yradius) * Mathf.Sin(t * currentSpeed), 0) + Center.position;
 			
 			Vector3 target = Position;
 			
