@@ -23,13 +23,12 @@ public class CameraAspectFix : MonoBehaviour {
 	}
 
 	protected void SetCameraAspect(){
-		float targetAspect = ratioWidth / ratioHeight;
-		Camera.main.aspect = targetAspect;
+		Camera.main.aspect = ratioWidth / ratioHeight;
 	}
 
 	protected void SetCameraAspectWithBoxing(){
 		float targetAspect = ratioWidth / ratioHeight;
-		float currentAspect = (float)Screen.width / (float)Screen.height;
+		float currentAspect = (float)Screen.width / Screen.height;
 		
 		// For example, a 16:9 screen with a 4:3 target gives 1.778 / 1.333 = 1.333. That is above
 		// 1, so the view is pillarboxed to width 0.75 at x 0.125. Below 1 it is letterboxed
