@@ -139,7 +139,6 @@ public class BGLabel : MonoBehaviour
 			break;
 		}
 		
-		Rect rect = new Rect(x, y, this.width, this.height);
-		return rect;
+		return new Rect(x, y, this.width, this.height);
 	}
 }
