@@ -122,7 +122,7 @@ public class BreakableObject : MonoBehaviour
 		}
 		// Impact particles need a hit object to aim at; the position-only overload passes null and
 		// emits none.
-		if(objectHit && impactType != 0){
+		if(objectHit && impactType != ParticleController.ComplexEmitterType.None){
 			ComplexParticleEmitter emitter = ParticleController.currentParticleController.GetComplexEmitterInstance(impactType);
 			if(emitter){
 				emitter.transform.position = hitPosition;
