@@ -172,8 +172,8 @@ public class Bomb : ExplosionItem
 
 	IEnumerator GrowTask ()
 	{
-		float scale1 = 0.1f;
-		Vector3 initialItemScale = new Vector3 (scale1, scale1, scale1);
+		float startScale = 0.1f;
+		Vector3 initialItemScale = new Vector3 (startScale, startScale, startScale);
 		Vector3 finalItemScale = this.transform.localScale;
 		transform.localScale = initialItemScale;
 		
