@@ -27,8 +27,8 @@ public class BubbleTrap : MonoBehaviour
 
 		normalScale = transform.localScale;
 		if(growOnAwake){
-			float size0 = 0.1f;
-			Vector3 initialScale = new Vector3(size0, size0, size0);
+			float startSize = 0.1f;
+			Vector3 initialScale = new Vector3(startSize, startSize, startSize);
 			Vector3 finalScale = transform.localScale;
 			StartGrowTask(initialScale, finalScale);
 		}
