@@ -39,20 +39,20 @@ public class BalloonFish : Touchable {
         //INITIATE EMITTERS ON CurrentParticleController
         if (ParticleController.currentParticleController)
         {
-            ParticleController.EmitterType emitterObject = ParticleController.EmitterType.BalloonFishImpulse;
+            ParticleController.EmitterType emitterType = ParticleController.EmitterType.BalloonFishImpulse;
             switch (fishSize)
             {
                 case BalloonFish.FishSize.Small:
-                    emitterObject = ParticleController.EmitterType.BalloonFishImpulse;
+                    emitterType = ParticleController.EmitterType.BalloonFishImpulse;
                     break;
                 case BalloonFish.FishSize.Big:
-                    emitterObject = ParticleController.EmitterType.BigBalloonFishImpulse;
+                    emitterType = ParticleController.EmitterType.BigBalloonFishImpulse;
                     break;
                 default:
-                    emitterObject = ParticleController.EmitterType.BalloonFishImpulse;
+                    emitterType = ParticleController.EmitterType.BalloonFishImpulse;
                     break;
             }
-            impulseEmitter = ParticleController.currentParticleController.GetEmitterInstance(emitterObject);
+            impulseEmitter = ParticleController.currentParticleController.GetEmitterInstance(emitterType);
         }
     }
 
@@ -61,10 +61,10 @@ public class BalloonFish : Touchable {
 		if (triggerType != TriggerType.OnCollision && triggerType != TriggerType.OnTouchAndCollision) {
 			return;
 		}
-		MovableItem newItem = other.gameObject.GetComponent<MovableItem>();
+		MovableItem item = other.gameObject.GetComponent<MovableItem>();
 		// A hit counts only while the fish is inflated. The inflate cycle then runs, so hits
 		// during that cycle do nothing until it reports inflated again.
-		if(newItem && morpherController && morpherController.IsInflated()){
+		if(item && morpherController && morpherController.IsInflated()){
 			morpherController.DoInflateCycle ();
             CreateImpulse();
             if (audio)
@@ -91,8 +91,7 @@ public class BalloonFish : Touchable {
 		}
 		// Full-touch fish scale the push by how long the touch lasted.
 		base.HandleStaticTouch ( touch );
-		float touchTime = touch.GetTime ();
-		CreateImpulse(touchTime);		
+		CreateImpulse(touch.GetTime ());
 	}
 
 	void CreateImpulse () {
@@ -106,9 +105,9 @@ public class BalloonFish : Touchable {
 	private void CreateImpulse (float touchTime) {
 		if (impulseObject) {
 			touchTime = Mathf.Clamp (touchTime, 0f, 1f);
-			float force = touchTime * 3.5f / 1f;
+			float extraForceFactor = touchTime * 3.5f / 1f;
 			TouchImpulse impulse = Instantiate(impulseObject, this.transform.position, Quaternion.identity) as TouchImpulse;
-			impulse.force += impulse.force * force;
+			impulse.force += impulse.force * extraForceFactor;
 			// The shared emitter is moved to this fish before emitting, because other fish of the
 			// same size use the same instance.
 			if (impulseEmitter) {
