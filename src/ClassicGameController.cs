@@ -46,14 +46,14 @@ public class ClassicGameController : GameController
         rightPropeller.SetPropellerPosition(ClassicPropeller.PropellerPosition.Right);
 
         //Buscamos los objetos afectados por el empuje
-        PropellerActivatedObject[] temp = FindObjectsOfType(typeof(PropellerActivatedObject)) as PropellerActivatedObject[];
+        PropellerActivatedObject[] foundObjects = FindObjectsOfType(typeof(PropellerActivatedObject)) as PropellerActivatedObject[];
 
         // Snapshot taken once in Awake, so objects created later are never pushed.
         propelerObjects = new List<PropellerActivatedObject>();
 
-        for (int i = 0; i < temp.Length; ++i)
+        for (int i = 0; i < foundObjects.Length; ++i)
         {
-            propelerObjects.Add(temp[i]);
+            propelerObjects.Add(foundObjects[i]);
         }
 
         leftButton.SetInputDownListener(LeftPropelerOnDown);
@@ -185,17 +185,17 @@ public class ClassicGameController : GameController
     void ActivatePropeler(ClassicPropeller propeller, float inputTime)
     {
         // Strength is the held fraction of maxInputTime, capped at 1. Example: released 0.05 s
-        // after the press with maxInputTime 0.1 gives p = 0.5; held 0.1 s or longer gives 1.
+        // after the press with maxInputTime 0.1 gives strength = 0.5; held 0.1 s or longer gives 1.
         float timeDiff = Time.timeSinceLevelLoad - inputTime;
 
-        float p = timeDiff / maxInputTime;
+        float strength = timeDiff / maxInputTime;
 
-        if (p > 1.0f)
+        if (strength > 1.0f)
         {
-            p = 1.0f;
+            strength = 1.0f;
         }
 
-        propeller.Fire(p);
+        propeller.Fire(strength);
 
         if (mainBubblesEmitter)
         {
@@ -271,14 +271,14 @@ public class ClassicGameController : GameController
         pulseStopped = true;
     }
 
-    void StopPulseOnControl(PulsingControl pc)
+    void StopPulseOnControl(PulsingControl pulsingControl)
     {
-        if (pc)
+        if (pulsingControl)
         {
-            pc.StopPulsing();
+            pulsingControl.StopPulsing();
             // Assumes any object with a PulsingControl also carries a TutorialFingerPress; without
             // one this call throws.
-            pc.GetComponent<TutorialFingerPress>().StopPulsing();
+            pulsingControl.GetComponent<TutorialFingerPress>().StopPulsing();
         }
     }
 }
