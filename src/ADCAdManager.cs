@@ -226,20 +226,20 @@ public class ADCAdManager : MonoBehaviour {
         if (ContainsZoneKey(zoneKey))
         {
             // Get the zone object
-            ADCVideoZone tempVideoZone = GetVideoZoneObjectByKey(zoneKey);
-            if (tempVideoZone != null)
+            ADCVideoZone videoZone = GetVideoZoneObjectByKey(zoneKey);
+            if (videoZone != null)
             {
                 // Switch Based on Zone Type
-                if (tempVideoZone.zoneType == ADCVideoZoneType.Interstitial)
+                if (videoZone.zoneType == ADCVideoZoneType.Interstitial)
                 {
-                    if (AdColony.IsVideoAvailable(tempVideoZone.zoneId))
+                    if (AdColony.IsVideoAvailable(videoZone.zoneId))
                     {
                         zoneIsAvailable = true;
                     }
                 }
-                else if (tempVideoZone.zoneType == ADCVideoZoneType.V4VC)
+                else if (videoZone.zoneType == ADCVideoZoneType.V4VC)
                 {
-                    if (AdColony.IsV4VCAvailable(tempVideoZone.zoneId))
+                    if (AdColony.IsV4VCAvailable(videoZone.zoneId))
                     {
                         zoneIsAvailable = true;
                     }
