@@ -25,20 +25,20 @@ public class CartographerFish : AllyFish
 	{
 		base.DoAction ();
 
-		foreach (Ring r in stackChecker.GetStackedRings()) {
-				r.DoChangeTileActions ();
+		foreach (Ring ring in stackChecker.GetStackedRings()) {
+				ring.DoChangeTileActions ();
 
 				// Parenting to this fish first gives the pose relative to it, which is then copied
 				// under the next fish so the rings keep the same place on it.
-				r.transform.parent = transform;
+				ring.transform.parent = transform;
 
-				Vector3 pos = r.transform.localPosition;
-				Quaternion rot = r.transform.localRotation;
+				Vector3 pos = ring.transform.localPosition;
+				Quaternion rot = ring.transform.localRotation;
 
-				r.transform.parent = nextFish.transform;
-				r.transform.localPosition = pos;
-				r.transform.localRotation = rot;
-				nextTile.MoveRingToTile (r);
+				ring.transform.parent = nextFish.transform;
+				ring.transform.localPosition = pos;
+				ring.transform.localRotation = rot;
+				nextTile.MoveRingToTile (ring);
 		}
 
 		// The stack is cleared only after every ring has been handed to the next tile.
