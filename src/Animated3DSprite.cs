@@ -112,14 +112,14 @@ public class Animated3DSprite : MonoBehaviour
 		return false;
 	}
 
-	private void SetFrame(int f)
+	private void SetFrame(int frameIndex)
 	{
 		for (int i=0; i<this.frames.Length; i++)
 		{
 			this.frames[i].gameObject.SetActive(false);
 		}
 		
-		this.frames[f].gameObject.SetActive(true);
+		this.frames[frameIndex].gameObject.SetActive(true);
 	}
 	
 	private void SetInitialFrame()
