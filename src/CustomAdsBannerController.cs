@@ -59,14 +59,14 @@ public class CustomAdsBannerController : MonoBehaviour
 		{
 			return;
 		}
-		JSONNode jSONNode = JSON.Parse(textAsset.text);
-		int asInt = jSONNode["numberOfItems"].AsInt;
-		this.InternalUrl = new string[asInt];
-		this.InternalTextureAd = new Texture[asInt];
-		for (int i = 0; i < asInt; i++)
+		JSONNode adList = JSON.Parse(textAsset.text);
+		int numItems = adList["numberOfItems"].AsInt;
+		this.InternalUrl = new string[numItems];
+		this.InternalTextureAd = new Texture[numItems];
+		for (int i = 0; i < numItems; i++)
 		{
-			this.InternalUrl[i] = jSONNode["banners"][i]["url"];
-			this.InternalTextureAd[i] = (Resources.Load("InternalAds/Banner/" + jSONNode["banners"][i]["name"], typeof(Texture)) as Texture);
+			this.InternalUrl[i] = adList["banners"][i]["url"];
+			this.InternalTextureAd[i] = (Resources.Load("InternalAds/Banner/" + adList["banners"][i]["name"], typeof(Texture)) as Texture);
 			if (this.InternalTextureAd[i] == null)
 			{
 				return;
@@ -157,11 +157,11 @@ public class CustomAdsBannerController : MonoBehaviour
 		}
 		// Bottom strip as the online banner: height 10% of the screen and width 10.24 times that,
 		// centred on the bottom edge.
-		float num = (float)Screen.height * 0.1f;
-		float num2 = num * 10.24f;
-		Rect r = new Rect((float)Screen.width / 2f - num2 / 2f, (float)Screen.height - num, num2, num);
-		GUI.DrawTexture(r, texture);
-		if (GUI.Button(r, string.Empty, string.Empty))
+		float bannerHeight = Screen.height * 0.1f;
+		float bannerWidth = bannerHeight * 10.24f;
+		Rect bannerRect = new Rect(Screen.width / 2f - bannerWidth / 2f, Screen.height - bannerHeight, bannerWidth, bannerHeight);
+		GUI.DrawTexture(bannerRect, texture);
+		if (GUI.Button(bannerRect, string.Empty, string.Empty))
 		{
 			this.ClickBanner();
 		}
