@@ -57,15 +57,15 @@ public class CustomAdsInterstitialController : MonoBehaviour
 		{
 			return;
 		}
-		JSONNode jSONNode = JSON.Parse(textAsset.text);
-		int asInt = jSONNode["numberOfItems"].AsInt;
-		this.InternalUrl = new string[asInt];
-		this.InternalTextureAd = new Texture[asInt];
-		for (int i = 0; i < asInt; i++)
+		JSONNode adList = JSON.Parse(textAsset.text);
+		int numItems = adList["numberOfItems"].AsInt;
+		this.InternalUrl = new string[numItems];
+		this.InternalTextureAd = new Texture[numItems];
+		for (int i = 0; i < numItems; i++)
 		{
-			Debug.Log(jSONNode["banners"][i]["name"] + "   " + jSONNode["banners"][i]["url"]);
-			this.InternalUrl[i] = jSONNode["banners"][i]["url"];
-			this.InternalTextureAd[i] = (Resources.Load("InternalAds/Interstitial/" + jSONNode["banners"][i]["name"], typeof(Texture)) as Texture);
+			Debug.Log(adList["banners"][i]["name"] + "   " + adList["banners"][i]["url"]);
+			this.InternalUrl[i] = adList["banners"][i]["url"];
+			this.InternalTextureAd[i] = (Resources.Load("InternalAds/Interstitial/" + adList["banners"][i]["name"], typeof(Texture)) as Texture);
 			// A missing texture stops loading with init still false, so nothing is drawn and the
 			// next request reloads the whole list.
 			if (this.InternalTextureAd[i] == null)
@@ -174,15 +174,15 @@ public class CustomAdsInterstitialController : MonoBehaviour
 		{
 			// Square of 80% of screen height, centred. At 1920x1080 that is side 864 at (528,
 			// 108).
-			float num2 = (float)Screen.height * 0.8f;
-			float num3 = num2;
-			if (this.GUIButtonTexture2D(new Rect((float)Screen.width / 2f - num3 / 2f, (float)Screen.height / 2f - num2 / 2f, num3, num2), this.InternalTextureAd[this.currentBanner]))
+			float adHeight = Screen.height * 0.8f;
+			float adWidth = adHeight;
+			if (this.GUIButtonTexture2D(new Rect(Screen.width / 2f - adWidth / 2f, Screen.height / 2f - adHeight / 2f, adWidth, adHeight), this.InternalTextureAd[this.currentBanner]))
 			{
 				this.ClickBanner();
 			}
 			// Close button is 10% of the side, centred on the ad's top-right corner. At 1920x1080
 			// it is 86.4 px at (1348.8, 64.8).
-			if (this.GUIButtonTexture2D(new Rect((float)Screen.width / 2f + num3 / 2f - num3 * 0.05f, (float)Screen.height / 2f - num2 / 2f - num2 * 0.05f, num3 * 0.1f, num2 * 0.1f), this.closebutton))
+			if (this.GUIButtonTexture2D(new Rect(Screen.width / 2f + adWidth / 2f - adWidth * 0.05f, Screen.height / 2f - adHeight / 2f - adHeight * 0.05f, adWidth * 0.1f, adHeight * 0.1f), this.closebutton))
 			{
 				this.Hide();
 			}
