@@ -241,9 +241,9 @@ public class CustomAdsOnlineBanner : MonoBehaviour
 		{
 			// Height is 10% of the screen and width 10.24 times that, centred on the bottom edge.
 			// At 1920x1080 that is 1105.92 x 108 at (407.04, 972).
-			float num = (float)Screen.height * 0.1f;
-			float num2 = num * 10.24f;
-			if (this.GUIButtonTexture2D(new Rect((float)Screen.width / 2f - num2 / 2f, (float)Screen.height - num, num2, num), this.OnlineTextureAd[this.currentBanner]))
+			float bannerHeight = Screen.height * 0.1f;
+			float bannerWidth = bannerHeight * 10.24f;
+			if (this.GUIButtonTexture2D(new Rect(Screen.width / 2f - bannerWidth / 2f, Screen.height - bannerHeight, bannerWidth, bannerHeight), this.OnlineTextureAd[this.currentBanner]))
 			{
 				this.ClickBanner();
 			}
