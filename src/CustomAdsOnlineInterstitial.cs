@@ -224,16 +224,16 @@ public class CustomAdsOnlineInterstitial : MonoBehaviour
 		if (!this.hidden && this.init && this.OnlineTextureAd.Length > 0)
 		{
 			// Square of 80% of screen height, centred: side 864 at (528, 108) on 1920x1080.
-			float num = (float)Screen.height * 0.8f;
-			float num2 = num;
-			if (this.GUIButtonTexture2D(new Rect((float)Screen.width / 2f - num2 / 2f, (float)Screen.height / 2f - num / 2f, num2, num), this.OnlineTextureAd[this.currentInterstitial]))
+			float adHeight = Screen.height * 0.8f;
+			float adWidth = adHeight;
+			if (this.GUIButtonTexture2D(new Rect(Screen.width / 2f - adWidth / 2f, Screen.height / 2f - adHeight / 2f, adWidth, adHeight), this.OnlineTextureAd[this.currentInterstitial]))
 			{
 				this.ClickInterstitial();
 			}
 			// Close button is 15% of the side, set 5% in from the right edge and 5% above the top.
 			// On 1920x1080 it is 129.6 px at (1348.8, 64.8), so 86.4 px sticks out to the right
 			// and 43.2 px above.
-			if (this.GUIButtonTexture2D(new Rect((float)Screen.width / 2f + num2 / 2f - num2 * 0.05f, (float)Screen.height / 2f - num / 2f - num * 0.05f, num2 * 0.15f, num * 0.15f), this.closebutton))
+			if (this.GUIButtonTexture2D(new Rect(Screen.width / 2f + adWidth / 2f - adWidth * 0.05f, Screen.height / 2f - adHeight / 2f - adHeight * 0.05f, adWidth * 0.15f, adHeight * 0.15f), this.closebutton))
 			{
 				this.Hide();
 			}
