@@ -68,24 +68,23 @@ public class EndLevelWindow : MonoBehaviour {
 			
 			// Row n shows a range derived from oneStarTime. With one, two and three star times
 			// 120, 90 and 60, the rows read 0–29, 30–59 and 60–120 before formatting. The -1 keeps
-			// adjacent ranges from sharing a bound. The local names do not match the fields they
-			// fill.
-			string bonusTime1zero = SupportMethods.FloatTimeToMinsSecs(oneStarTime - oneStarTime);
-			string bonusTime2a = SupportMethods.FloatTimeToMinsSecs(oneStarTime - twoStarTime - 1);
-			string bonusTime2b = SupportMethods.FloatTimeToMinsSecs(oneStarTime - twoStarTime);
+			// adjacent ranges from sharing a bound.
+			string row1Start = SupportMethods.FloatTimeToMinsSecs(oneStarTime - oneStarTime);
+			string row1End = SupportMethods.FloatTimeToMinsSecs(oneStarTime - twoStarTime - 1);
+			string row2Start = SupportMethods.FloatTimeToMinsSecs(oneStarTime - twoStarTime);
 			
-			string bonusTime3a = SupportMethods.FloatTimeToMinsSecs(oneStarTime - threeStarTime - 1);
-			string bonusTime3b = SupportMethods.FloatTimeToMinsSecs(oneStarTime - threeStarTime);
+			string row2End = SupportMethods.FloatTimeToMinsSecs(oneStarTime - threeStarTime - 1);
+			string row3Start = SupportMethods.FloatTimeToMinsSecs(oneStarTime - threeStarTime);
 			
-			string bonusTimeFastestTime = SupportMethods.FloatTimeToMinsSecs(oneStarTime);
+			string row3End = SupportMethods.FloatTimeToMinsSecs(oneStarTime);
 			
-			this.bonusTime1a.text = bonusTime1zero;			
-			this.bonusTime2a.text = bonusTime2b;			
-			this.bonusTime3a.text = bonusTime3b;			
+			this.bonusTime1a.text = row1Start;			
+			this.bonusTime2a.text = row2Start;			
+			this.bonusTime3a.text = row3Start;			
 			
-			this.bonusTime1b.text = bonusTime2a;
-			this.bonusTime2b.text = bonusTime3a;
-			this.bonusTime3b.text = bonusTimeFastestTime;
+			this.bonusTime1b.text = row1End;
+			this.bonusTime2b.text = row2End;
+			this.bonusTime3b.text = row3End;
         }
 	}
 	
