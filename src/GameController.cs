@@ -657,8 +657,8 @@ public class GameController : MonoBehaviour
 	protected IEnumerator CheckEndGameConditions(List<Ring> stackedRings)
 	{
 		//Start all timers
-		int size = stackedRings.Count; 
-		for(int i = 0; i < size; i++)
+		int timerCount = stackedRings.Count; 
+		for(int i = 0; i < timerCount; i++)
 		{
 			// Each ring must stay stacked and still for gameOverSecondsCheck seconds before it
 			// counts.
@@ -674,8 +674,8 @@ public class GameController : MonoBehaviour
 		{
 			bool yieldTask = false;
 
-			int size2 = stackedRings.Count; 
-			for(int i = 0; i < size2; i++)
+			int checkerCount = stackedRings.Count; 
+			for(int i = 0; i < checkerCount; i++)
 			{
 				if(stackedRings[i].IsCheckingIfStaticStacked())
 				{
@@ -699,8 +699,8 @@ public class GameController : MonoBehaviour
 		}
 
 		//If ALL rings are still stacked, game will pass as a victory
-		int size3 = stackedRings.Count; 
-		for(int i = 0; i < size3; i++)
+		int stackedCount = stackedRings.Count; 
+		for(int i = 0; i < stackedCount; i++)
 		{
 			// Rings are checked again after the wait, since a ring may fall off once its own check
 			// has ended.
@@ -910,7 +910,7 @@ public class GameController : MonoBehaviour
 
 	private IEnumerator ShowInterstitalAd()
 	{
-		float timerequest = Time.unscaledTime;
+		float requestTime = Time.unscaledTime;
 		if(!interstitialisrequested)
 		{
 			interstitialisrequested = true;
@@ -922,7 +922,7 @@ public class GameController : MonoBehaviour
 				{
 					// The ad wait ends after 30 unscaled seconds or on a second tap, since time
 					// scale may be zero.
-					if(Time.unscaledTime - timerequest > 30 || breakinterstitial)
+					if(Time.unscaledTime - requestTime > 30 || breakinterstitial)
 					{
 						break;
 					}
