@@ -45,32 +45,32 @@ public class GUIInputController : MonoBehaviour
         }
     }
 
-    public void SetAsMainInputController(bool ismain)
+    public void SetAsMainInputController(bool isMain)
     {
-        mainInputController = ismain;
+        mainInputController = isMain;
     }
 
     public bool CheckTouchOverGUI(ScreenInput touch)
     {
         Ray cameraRay = guiCamera.ScreenPointToRay(new Vector3(touch.position.x, touch.position.y, 0));
         RaycastHit hit;
-        GUI3DItem results = null;
+        GUI3DItem hitItem = null;
 
         // Raycast is limited to the GUI layer and the camera's far plane; only the nearest hit
         // item counts.
         if (Physics.Raycast(cameraRay, out hit, guiCamera.farClipPlane, guiMask))
         {
-            results = hit.transform.GetComponent<GUI3DItem>();
+            hitItem = hit.transform.GetComponent<GUI3DItem>();
         }
 
         for (int i = 0, l = guiItems.Length; i < l; ++i)
         {
             // Every item hears every touch, with the hit item or null, so items can react to exits
             // and releases elsewhere. With no hit, hit.point stays at its default value.
-            guiItems[i].HandleInput(touch, hit.point, results);
+            guiItems[i].HandleInput(touch, hit.point, hitItem);
         }
 
-        if (results)
+        if (hitItem)
         {
             return true;
         }
