@@ -52,9 +52,9 @@ public class ClassicPropeller : MonoBehaviour
         gameController = controller;
     }
 
-    public void SetPropellerPosition(PropellerPosition pp)
+    public void SetPropellerPosition(PropellerPosition position)
     {
-        positionID = pp;
+        positionID = position;
     }
 
     public void Fire()
@@ -78,8 +78,8 @@ public class ClassicPropeller : MonoBehaviour
     {
         // SetGameController must be called before firing.
         System.Collections.Generic.List<MovableItem> allItems = gameController.GetItemsList();
-        int all = allItems.Count;
-        for (int i = 0; i < all; i++)
+        int itemCount = allItems.Count;
+        for (int i = 0; i < itemCount; i++)
         {
             MovableItem item = allItems[i];
             if (item && item.rigidbody)
@@ -101,21 +101,21 @@ public class ClassicPropeller : MonoBehaviour
             }
         }
 
-        System.Collections.Generic.List<PropellerActivatedObject> proOjbects = gameController.GetPropelerObjects();
+        System.Collections.Generic.List<PropellerActivatedObject> propellerObjects = gameController.GetPropelerObjects();
         // These objects are notified once per radius, so a single Fire calls DoAction
         // allRadius.Length times.
-        for (int i = 0; i < proOjbects.Count; ++i)
+        for (int i = 0; i < propellerObjects.Count; ++i)
         {
-            proOjbects[i].DoAction(positionID);
+            propellerObjects[i].DoAction(positionID);
         }
     }
 
     public void OnStop()
     {
-        System.Collections.Generic.List<PropellerActivatedObject> proOjbects = gameController.GetPropelerObjects();
-        for (int i = 0; i < proOjbects.Count; ++i)
+        System.Collections.Generic.List<PropellerActivatedObject> propellerObjects = gameController.GetPropelerObjects();
+        for (int i = 0; i < propellerObjects.Count; ++i)
         {
-            proOjbects[i].StopAction(positionID);
+            propellerObjects[i].StopAction(positionID);
         }
     }
 
