@@ -20,30 +20,30 @@ public class GA_Tests : MonoBehaviour
 			for (int i = 0; i < 25; i++)
 			{
 				float rnd = UnityEngine.Random.value;
-				string r;
+				string endResult;
 				if (rnd < 0.33f)
 				{
-					r = "WIN";
+					endResult = "WIN";
 				}
 				else if (rnd < 0.66f)
 				{
-					r = "FAIL";
+					endResult = "FAIL";
 				}
 				else
 				{
-					r = "REPEAT";
+					endResult = "REPEAT";
 				}
 
-				string s = UnityEngine.Random.value < 0.5f ? "PRE" : "POST";
-				if (r == "WIN")
+				string prevCompletedString = UnityEngine.Random.value < 0.5f ? "PRE" : "POST";
+				if (endResult == "WIN")
 				{
 					// The level is 1 or 2. Only WIN events add a 1 to 3 suffix and a value from 1
 					// to 359.
-					GA.API.Design.NewEvent("Level" + UnityEngine.Random.Range(1, 3) + ":EndResult:" + s + ":" + r + ":" + UnityEngine.Random.Range(1, 4), (float)UnityEngine.Random.Range(1, 360));
+					GA.API.Design.NewEvent("Level" + UnityEngine.Random.Range(1, 3) + ":EndResult:" + prevCompletedString + ":" + endResult + ":" + UnityEngine.Random.Range(1, 4), UnityEngine.Random.Range(1, 360));
 				}
 				else
 				{
-					GA.API.Design.NewEvent("Level" + UnityEngine.Random.Range(1, 3) + ":EndResult:" + s + ":" + r);
+					GA.API.Design.NewEvent("Level" + UnityEngine.Random.Range(1, 3) + ":EndResult:" + prevCompletedString + ":" + endResult);
 				}
 			}
 			Debug.Log("+25");
