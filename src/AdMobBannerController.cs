@@ -17,7 +17,7 @@ public class AdMobBannerController : MonoBehaviour
 	bool bannerinit = false;
 	bool invokedDestroy = false;
 	bool invokedinterDestroy = false;
-	float timesincelastrequest;
+	float lastRequestTime;
 	bool interstitialhidden = true;
 	bool bannerhidden = true;
 	
@@ -97,7 +97,7 @@ public class AdMobBannerController : MonoBehaviour
 		bannerView.AdClosing += HandleAdClosing;
 		bannerView.AdClosed += HandleAdClosed;
 		bannerView.AdLeftApplication += HandleAdLeftApplication;
-		timesincelastrequest = Time.unscaledTime;
+		lastRequestTime = Time.unscaledTime;
 		// Load a banner ad.
 		bannerView.LoadAd(createAdRequest());
 		// A new banner starts hidden and becomes visible only through ShowBanner.
@@ -216,7 +216,7 @@ public class AdMobBannerController : MonoBehaviour
 			bannerhidden = true;
 			return false;
 						}
-		timesincelastrequest = Time.unscaledTime;
+		lastRequestTime = Time.unscaledTime;
 		bannerView.Show ();
 		// Restart the 30 s timer so every show gets the full period. Stopping by name works
 		// because the coroutine was started by name.

@@ -11,7 +11,7 @@ public class AdsController : MonoBehaviour
 	public static AdsController current;
 
 	bool hidden = false;
-	float timesincelanstinterstitial = 0;
+	float lastInterstitialTime = 0;
 	int request = 0; //request post interstitial
 
 	public string ADCAppID; //not used
@@ -36,13 +36,13 @@ public class AdsController : MonoBehaviour
 	/// <summary>
 	/// Starting at -200 lets the 30 s check pass from the very first call.
 	/// </summary>
-	float timeSinceLastRequest = -200;
+	float lastRequestTime = -200;
 
 	public int requestInterval = 3; // inters interval 
 
 	bool adcolonyinterstitialhidden = true;
 
-	float timesincelastvideo = -1;
+	float lastVideoTime = -1;
 	bool firstvideorequest = true;
 
 	// Use this for initialization
@@ -79,8 +79,8 @@ public class AdsController : MonoBehaviour
 		if (IAPManager.CheckIfAnythingWasBought ())
 			return;
 		// check for recall of banner
-		if (Time.unscaledTime - timeSinceLastRequest > 30 || forced) {
-			timeSinceLastRequest = Time.unscaledTime;
+		if (Time.unscaledTime - lastRequestTime > 30 || forced) {
+			lastRequestTime = Time.unscaledTime;
 
 			// The banner odds are written here rather than read from the chance fields. 5% of
 			// requests go straight to custom banners, and half of those try online first: 0.05 ×
@@ -201,8 +201,8 @@ public class AdsController : MonoBehaviour
 		reqforvideo++;
 		reqforadmob++;
 		Debug.Log ("Requesting Interstitial tries: " + request);
-		if (request > requestInterval || Time.unscaledTime - timesincelanstinterstitial > 200) { //time sence interstital > 200 sec
-			timesincelanstinterstitial = Time.unscaledTime;
+		if (request > requestInterval || Time.unscaledTime - lastInterstitialTime > 200) { //time sence interstital > 200 sec
+			lastInterstitialTime = Time.unscaledTime;
 			request = 0;
 			Debug.Log("Requesting Interstate...");
 			if(UnityEngine.Random.Range(0f,1f) < customChance)
@@ -239,7 +239,7 @@ public class AdsController : MonoBehaviour
 			
 				// && binds tighter than ||. While firstvideorequest is true, only 10 or more
 				// requests qualify, and the first call that does not qualify clears the flag.
-				if(Time.unscaledTime - timesincelastvideo > 500f  && firstvideorequest == false || reqforvideo >= 10) {
+				if(Time.unscaledTime - lastVideoTime > 500f  && firstvideorequest == false || reqforvideo >= 10) {
 					// The integer range gives 0 to 99, so Unity Ads goes first 49% of the time and
 					// AdColony first 51%.
 					if(UnityEngine.Random.Range(0,100)> 50) {
@@ -277,7 +277,7 @@ public class AdsController : MonoBehaviour
 
 				if(showingvideo) {
 					reqforvideo = 0;
-					timesincelastvideo = Time.unscaledTime;
+					lastVideoTime = Time.unscaledTime;
 					Debug.Log ("A video will be played");
 					return;
 				}
@@ -314,7 +314,7 @@ public class AdsController : MonoBehaviour
 			return;
 		if (IAPManager.CheckIfAnythingWasBought ())
 			return;
-		if (Time.unscaledTime - timeSinceLastRequest > 30)
+		if (Time.unscaledTime - lastRequestTime > 30)
 			RequestBanner (true);
 		
 		switch (showing) {

@@ -27,7 +27,7 @@ public class CustomAdsOnlineBanner : MonoBehaviour
 	/// Starts at -200 so the first eligible request passes the 30-second gap at once: unscaledTime
 	/// near 0 gives 200 &gt; 30.
 	/// </summary>
-	private float timeSinceLastRequest = -200f;
+	private float lastRequestTime = -200f;
 
 	private int reqInterval = 3;
 
@@ -147,12 +147,12 @@ public class CustomAdsOnlineBanner : MonoBehaviour
 		// A new pick needs 30 s since the last pick and either reqInterval calls or ForceAd. With
 		// reqInterval 3, calls 1 and 2 reuse the banner. Call 3 picks if 30 s have passed; if not,
 		// the count keeps growing until they have.
-		if (Time.unscaledTime - this.timeSinceLastRequest > 30f)
+		if (Time.unscaledTime - this.lastRequestTime > 30f)
 		{
 			if (this.requests >= this.reqInterval || this.forced)
 			{
 				this.requests = 0;
-				this.timeSinceLastRequest = Time.unscaledTime;
+				this.lastRequestTime = Time.unscaledTime;
 				this.currentBanner = UnityEngine.Random.Range(0, this.OnlineUrls.Length);
 				this.forced = false;
 				this.Show();
