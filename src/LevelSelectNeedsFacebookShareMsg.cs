@@ -93,7 +93,7 @@ public class LevelSelectNeedsFacebookShareMsg : MonoBehaviour
 		}
         if (!FB.IsLoggedIn)
         {
-            Singleton<FacebookManager>.Instance.Login(LoadFacebookCallback);
+            Singleton<FacebookManager>.Instance.Login(LoginFacebookCallback);
         }
         else
         {
@@ -101,7 +101,7 @@ public class LevelSelectNeedsFacebookShareMsg : MonoBehaviour
         }
     }
 
-    private void LoadFacebookCallback(FBResult result)
+    private void LoginFacebookCallback(FBResult result)
     {
         Debug.Log("Logged in. ID: " + FB.UserId);
 

@@ -65,14 +65,14 @@ public class VictoryWindow : EndLevelWindow {
 		GlobalSoundsController.PlayButtonSound();
 		Debug.Log("Trying to Share");
 		if (!FB.IsLoggedIn){
-			FacebookManager.Instance.Login(LoadFacebookCallback);
+			FacebookManager.Instance.Login(LoginFacebookCallback);
 		}
 		else{
 			ShareResults();
 		}
 	}
 	
-    private void LoadFacebookCallback(FBResult result)
+    private void LoginFacebookCallback(FBResult result)
     {
         Debug.Log ("Logged in. ID: " + FB.UserId);
 		// A failed or cancelled login returns here, so nothing is shared.
