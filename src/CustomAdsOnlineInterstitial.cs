@@ -76,17 +76,17 @@ public class CustomAdsOnlineInterstitial : MonoBehaviour
 				this.isinitiating = false;
 				yield break;
 			}
-			JSONNode N = JSON.Parse(config);
-			int numItems = N["numberOfItems"].AsInt;
+			JSONNode adList = JSON.Parse(config);
+			int numItems = adList["numberOfItems"].AsInt;
 			this.OnlineUrls = new string[numItems];
 			this.OnlineTextureAd = new Texture[numItems];
 			for (int i = 0; i < numItems; i++)
 			{
-				Debug.Log(N["banners"][i]["name"] + "   " + N["banners"][i]["url"]);
-				this.OnlineUrls[i] = N["banners"][i]["url"];
+				Debug.Log(adList["banners"][i]["name"] + "   " + adList["banners"][i]["url"]);
+				this.OnlineUrls[i] = adList["banners"][i]["url"];
 				// "name" is the image URL. Images load in order. One failure drops the whole list
 				// with init false, so the next request retries.
-				WWW wwwimg = new WWW(N["banners"][i]["name"]);
+				WWW wwwimg = new WWW(adList["banners"][i]["name"]);
 				yield return wwwimg;
 				if (wwwimg.error == null)
 				{
